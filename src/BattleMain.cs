@@ -1,0 +1,148 @@
+using UnityEngine;
+
+public class BattleMain : MonoBehaviour {
+
+	/** Reset data of BattleData
+	 * save save-data
+	 * */
+	public void EndBattle()
+	{
+		// Ignores the call while a fade runs, so a repeated press during the scene change cannot
+		// end the battle and award coins twice.
+		if(Singleton<FadeMan>.Instance.isFading)
+		{
+			return;
+		}
+
+		Logger.Log("EndBattle");
+
+		var battle_data = Singleton<GameDataManagerN>.Instance.GetData<BattleData>(GameDataManagerN.GAME_DATA_TAG.BATTLE_DATA);
+
+		int result_type = 1;
+
+		SetResult(result_type);
+
+		if(result_type == -1)
+		{
+			//EndGameOver 
+			CommonN.StartGameOver();
+		}
+		else
+		{
+			//seenselect victory
+			Singleton<SeenSelectSysN>.Instance.SelectSeen(7);
+
+		}
+	}
+
+
+
+	private void SetResult(int  result)
+	{
+
+		//refer to
+		var battle_data  = Singleton<GameDataManagerN>.Instance.GetData<BattleData>(GameDataManagerN.GAME_DATA_TAG.BATTLE_DATA);
+		var world_master = Singleton<GameDataManagerN>.Instance.GetData<WorldMaster>(GameDataManagerN.GAME_DATA_TAG.WORLD_MASTER);
+		
+		var world_data =  battle_data.world_data;
+
+		var player_data = Singleton<GameDataManagerN>.Instance.GetData<PlayerData>(GameDataManagerN.GAME_DATA_TAG.PLAYER_DATA);
+
+		// clear_flg drives every branch below: 0 and 1 add nothing more, 2 and 3 handle area and
+		// title, and 4 sets up game over.
+		battle_data.clear_flg = result;
+		
+		//Setting for Header_Footer
+		var gameobj = GameObject.Find("Header_Footre_UIRoot");
+		// The header may be absent from the scene; the result is still recorded without it.
+		if(gameobj != null)
+		{
+			gameobj.GetComponent<Header_Footre>().StopParam();
+			gameobj.GetComponent<Header_Footre>().SetFooterActive(true);
+			
+		}
+		
+
+
+		//GET COIN  MIL	
+		var got_coin = player_data.UpBattleCoin(battle_data.clear_flg,world_data.coin);
+
+		player_data.coin += got_coin;
+		battle_data.get_coin = got_coin;
+
+		// Military points use the same reward rule as coins, scaled from the world's mil value.
+		var got_mil = player_data.UpBattleCoin(battle_data.clear_flg,world_data.mil);
+
+		player_data.mil += got_mil;
+		battle_data.get_mil = got_mil;
+
+		if(battle_data.clear_flg == 0 
+		 || battle_data.clear_flg == 1)
+		{
+			//no concquest and no rand_count
+		}
+		
+		else if(battle_data.clear_flg == 2 
+		      || battle_data.clear_flg == 3)
+		{
+			if(battle_data.clear_flg == 1
+			 && battle_data.clear_flg == 2)
+			{
+				var master = world_master.world_data[battle_data.world_data.id];
+
+				if(world_data.area_id != master.area_id)
+				{
+					player_data.drop_coin++;
+					Logger.Log("エリア開放");
+				}
+			}
+			else if(battle_data.clear_flg == 3)
+			{
+				Logger.Log("中国統一");
+
+				//TITLE HISTORY
+				player_data.AddHistory("TOITSU");
+				
+			}
+
+		}
+
+		else if(battle_data.clear_flg == 4)
+		{
+			var game_over_data = new GameOverData();
+
+			game_over_data.type = "HAIBOKU";
+
+			// The game over data is handed over before the player and battle data are reset.
+			CommonN.SetGameOver(game_over_data);
+			player_data.Reset();
+			battle_data.Reset();
+
+		}
+
+		//Setting flag
+
+		battle_data.set_flg = true;
+
+		//Saving data of PlayerData
+
+		player_data.Save();
+
+		// Written back after set_flg so the next scene reads the finished result.
+		Singleton<GameDataManagerN>.Instance.SetData<BattleData>(battle_data,GameDataManagerN.GAME_DATA_TAG.BATTLE_DATA);
+
+
+	}
+
+
+
+	public void OnButtonSkip()
+	{
+		// The sound plays even when EndBattle ignores the press during a fade.
+		Singleton<SoundMan>.Instance.PlaySE("OK", 1f);
+		EndBattle();
+	}
+
+
+
+}

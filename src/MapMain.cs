@@ -1,0 +1,178 @@
+using UnityEngine;
+
+public class MapMain : MonoBehaviour
+{
+
+	static public readonly int MapMaxNo = 4;
+	/// <summary>
+	/// Number of levels in each of the four maps; this has to stay in step with MapMaxNo and
+	/// I_MapObject.
+	/// </summary>
+	static public readonly int[] MapCuntSuu = { 18, 21, 16, 16 };
+	public GameObject[] I_MapObject;
+	
+	bool ok;
+	
+	PlayerData playerData;
+	// Use this for initialization
+	void Awake ()
+	{
+	}
+
+	void Start ()
+	{
+	  	Invoke("showNend", 1.0f);
+		MapInit ();
+	}
+	//---------------------------------------------------------------
+	// Update is called once per frame
+	//---------------------------------------------------------------
+	void Update ()
+	{
+		if (!ok) {
+			ok = true;
+			InitMember ();
+		}
+	}
+	//---------------------------------------------------------------
+	// Memberのパラメータ設定
+	//---------------------------------------------------------------
+	private void InitMember ()
+	{
+	}
+	
+	public void OnTestMapButton ()
+	{
+		MapUP ();
+	}  
+	
+	public void MapInit ()
+	{
+	
+		playerData = Singleton<GameDataManagerN>.Instance.GetData<PlayerData> (GameDataManagerN.GAME_DATA_TAG.PLAYER_DATA);		
+		
+		if (playerData != null) {
+			SetMapMapLevelInit ();
+			SetMapMapInit ();
+		}
+	} 	
+	
+	
+	public void MapUP ()
+	{
+		
+		playerData = Singleton<GameDataManagerN>.Instance.GetData<PlayerData> (GameDataManagerN.GAME_DATA_TAG.PLAYER_DATA);		
+		
+		if (playerData != null) {
+			// Uses <=, so MapLevel may reach count+1 before the map advances.
+			if (playerData.MapLevel <= MapCuntSuu [playerData.MapNo]) {
+				
+				playerData.MapLevel ++;
+							
+				foreach (Transform tr in I_MapObject[playerData.MapNo].transform) {
+					if (tr.name.IndexOf ("OBJ") != - 1) {
+						// Map objects must start with two digits giving the level at which they
+						// appear, or int.Parse throws.
+						string s = tr.name.Substring (0, 2);			
+						int h = int.Parse (s);
+						if (h <= playerData.MapLevel) {
+							tr.transform.gameObject.SetActive (true);										                   
+						} else {
+							tr.transform.gameObject.SetActive (false);										                   
+						}
+					}
+				}
+			} else {
+				I_MapObject [playerData.MapNo].SetActive (false);	
+				playerData.MapNo ++;
+				if (playerData.MapNo >= MapMaxNo) {
+					// Past the last map, it stays on the last map with its level kept.
+					playerData.MapNo = MapMaxNo - 1;
+				} else {
+					playerData.MapLevel = 0;
+				}				
+				I_MapObject [playerData.MapNo].SetActive (true);	
+			}
+			playerData.Save ();
+		}
+	}
+	
+	public void SetMapMapInit ()
+	{
+		for (int i=0; i<I_MapObject.Length; i++) {
+			if (playerData.MapNo == i) {
+				I_MapObject [i].SetActive (true);			
+			} else {
+				I_MapObject [i].SetActive (false);			
+			}
+		}
+	}
+	
+	public void SetMapMapLevelInit ()
+	{
+		// Turns the total level into a map and a level within that map. Example: level 20 gives
+		// 19, which leaves 1 left on map 1 after map 0 uses 18.
+		int lv = playerData.lv - 1;
+		int n = 0;
+		int m = 0;
+		for (int i=0; i<MapCuntSuu.Length; i++) {
+			if (MapCuntSuu [i] <= lv) {
+				m ++;
+				lv -= MapCuntSuu [i];
+			} else {
+				n = lv;
+				break;
+			}
+		}		
+		playerData.MapNo = m;
+		playerData.MapLevel = n;
+		//音楽の都市の数を超えてたら最後の街の設定にする
+		if (MapCuntSuu.Length <= playerData.MapNo) {
+			playerData.MapNo = MapCuntSuu.Length - 1;
+			playerData.MapLevel = MapCuntSuu [playerData.MapNo];
+		}
+		playerData.Save ();
+		
+		int tMapNo = playerData.MapNo;
+		int tMapLevel = playerData.MapLevel;
+			
+		foreach (Transform tr in I_MapObject[tMapNo].transform) {
+			if (tr.name.IndexOf ("OBJ") != - 1) {
+				string s = tr.name.Substring (0, 2);			
+				int h = int.Parse (s);
+				if (h <= tMapLevel) {
+					tr.transform.gameObject.SetActive (true);										                   
+				} else {
+					tr.transform.gameObject.SetActive (false);										                   
+				}
+			}
+		}
+		//再編成されていない枠を 0に
+		int u = playerData.GetMemberNum ();
+		// Slots at or beyond the current member count are cleared to 0.
+		for (int i=0; i<playerData.member.Length; i++) {
+			if (u <= i) {
+				playerData.member [i] = 0;
+			}
+		}
+		playerData.Save ();		
+	}
+	
+	public void MemberInit ()
+	{
+		
+		playerData = Singleton<GameDataManagerN>.Instance.GetData<PlayerData> (GameDataManagerN.GAME_DATA_TAG.PLAYER_DATA);		
+		if (playerData != null) {
+			Logger.Log ("playerData.friend.Length : " + playerData.friend.Length);
+		}
+	}
+	
+	void LateUpdate ()
+	{
+	}
+		
+	private void OnSetMemberButton ()
+	{
+	}
+		
+}

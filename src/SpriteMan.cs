@@ -1,0 +1,45 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/***
+ * スプライト管理
+ */
+public class SpriteMan : Singleton<SpriteMan> 
+{
+	List<Sprite> spriteList = new List<Sprite>();
+
+	void Awake() //シングルトンなのでインスタンスも作成
+	{	
+		if (this != Instance)
+		{
+			Destroy (this.gameObject);
+			return;
+		}
+		DontDestroyOnLoad (this.gameObject);
+		base.Awake ();
+	}
+
+	public Sprite GetSprite(string _path,string _name, bool _atlas_flg = false){
+
+		// The cache is searched by sprite name only, so sprites with the same name from different
+		// paths collide.
+		Sprite _spr = CommonN.SerchSpriteByName(spriteList.ToArray(),_name);
+		
+		if(_spr == null){
+			if(!_atlas_flg){
+				// A failed load adds null to the cache, and that null is returned.
+				_spr = Resources.Load<Sprite>(_path + _name);
+				spriteList.Add(_spr);
+			}else{
+				// For atlases, every sprite at the path is cached at once, so later lookups by
+				// name are served from the cache.
+				Sprite[] aaa = Resources.LoadAll<Sprite>(_path);
+				spriteList.AddRange(aaa);
+				_spr = CommonN.SerchSpriteByName(aaa,_name);
+			}	
+		}
+
+		return _spr;
+	}
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[AddComponentMenu("MyScript/script/StagePoint")]
+public class StagePoint : MonoBehaviour {
+
+}
