@@ -2,6 +2,16 @@ using UnityEngine;
 
 public class BattleMain : MonoBehaviour {
 
+	//戦闘結果 (BattleData.clear_flg)
+	public enum STATE
+	{
+		LOSE,		//引き分け
+		WIN,		//引き分け(半分以上のダメージ)
+		CLEAR,		//制圧
+		GAME_CLEAR,	//最終制圧
+		FINISH,		//負け
+	}
+
 	/** Reset data of BattleData
 	 * save save-data
 	 * */

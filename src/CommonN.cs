@@ -323,7 +323,7 @@ public static class CommonN
 		Singleton<GameDataManagerN>.Instance.SetData<GameOverData>( _data , GameDataManagerN.GAME_DATA_TAG.GAME_OVER);
 	}
 	
-	public static void PresentItem(bool _max, Generator.GeneRateType _type = Generator.GeneRateType.NORMAL)
+	public static void PresentItem(bool _max, Generator.GeneRateType _type = Generator.GeneRateType.ITEM_NORMAL)
 	{
 		PlayerData pd = Singleton<GameDataManagerN>.Instance.GetData<PlayerData>( GameDataManagerN.GAME_DATA_TAG.PLAYER_DATA );
 		int item_num = GameObject.Find("Items").transform.childCount + 3;

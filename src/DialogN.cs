@@ -2,6 +2,15 @@ using UnityEngine;
 
 public class DialogN : Singleton<DialogN>
 {
+    //Tutrial2N.StartErrorDialogTextのtype
+    public enum DIALOG_STATE
+    {
+        UNDEFINED = 0,
+        MESSEGE_N = 1,      //通信エラー
+        ERROR_2 = 2,
+        UPDATE_INFO = 99,   //メンテナンス
+    }
+
     private bool Status;
 
     private string backrootname = "DialogBackgroundN_UI Root";

@@ -18,6 +18,12 @@ public class FriendListDiarog : MonoBehaviour
 		public int SetNo=0;
 	}
 
+	//FriendListData.TypeFlg
+	public static class FRIEND_TYPE_FLG
+	{
+		public const int MEMBER = 1;	//メンバー設定
+	}
+
 	//==================================================
 	//各ボタン
 	//==================================================

@@ -39,9 +39,9 @@ public class GameDataManagerN : Singleton<GameDataManagerN>
     public int GUEAST_ID = -1;
     [System.NonSerialized] public string Maintenance = string.Empty;
     public int RESET_TYPE = -1; //-1:通常
-    public int EXP_LV_RATE = -1;
+    public int EXP_LV_RATE = 10;
     public int LOSE_UP_RATE = 4;//負け時の経験値絵本比率
-    public int EVENE_ENEMY_TIME = 1; //飛び出す回数
+    public int EVENE_ENEMY_TIME = 60; //敵周イベントの制限時間(秒)
     public int[] TEKISHU_ENEMY_ID = new int[] { 32, 33 }; //敵周IDs	
     public int TEKISYU_ATTACK_COUNT = 4; //敵周の攻撃数
     public int SANZOKU_ATTACK_COUNT = 2;  //山賊の攻撃
@@ -49,8 +49,8 @@ public class GameDataManagerN : Singleton<GameDataManagerN>
     public int EVENT_DIALOG_DELETE_TIME = 300; //イベント消えるまでの時間
     #endregion
     #region 変数
-    public int MEMBER_TIME = 0;
-    public int[] FRIENDS_USE_SKILLS = null;
+    public int MEMBER_TIME = 180;
+    public int[] FRIENDS_USE_SKILLS = new int[] { 1, 5, 10 };
     public bool TUTORIAL_FLG = false;
     private Dictionary<string, string> holdDatas = new Dictionary<string, string>();
     private Dictionary<string, System.Object> holdDataObjects = new Dictionary<string, System.Object>();

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LWFAnimation;
 using System.Collections.Generic;
 
 public class SearchMain : MonoBehaviour {
@@ -206,7 +205,7 @@ public class SearchMain : MonoBehaviour {
 
     //探索中の時の表示
     private void ShowSearching(){
-        CommonN.PlayFlash("searching",new CallBackFlashAnimation(CallSearchingEnd),true,true);
+        CommonN.PlayFlash("searching",new LWFAnimation.CallBackFlashAnimation(CallSearchingEnd),true,true);
     }
 
     public void CallSearchingEnd(int end){}
@@ -216,7 +215,7 @@ public class SearchMain : MonoBehaviour {
         searching = false;
         searchEndFlag = false;
         Singleton<TimeMan>.Instance.DeleteKey(TimeMan.TIMER_KEY.SEARCH_TIMER,"0");
-        CommonN.PlayFlash("searchend",new CallBackFlashAnimation(SearchResult),true,true);
+        CommonN.PlayFlash("searchend",new LWFAnimation.CallBackFlashAnimation(SearchResult),true,true);
     }
 
     public void SearchResult(int result){

@@ -21,6 +21,11 @@ public class SeenSelectSysN : Singleton<SeenSelectSysN>
 		SHOP_MILITARY,
 	}
 
+	public enum SEEN_TYPE{
+		BATTLE = SEEN_DATA.BATTLE_FRIEND_LIST,
+		STAGE_CLEAR = SEEN_DATA.GAMEOVER,
+	}
+
 	/// <summary>
 	/// Rows must follow the SEEN_DATA order: column 0 is the scene to load, and column 1 is the
 	/// name of that scene's UI root object.

@@ -1,0 +1,149 @@
+// Stand-in for the Unity engine (UnityEngine.Object): object identity, destroyed objects equal to
+// null, deferred Destroy, DontDestroyOnLoad, Instantiate and the object lookups. Not Unity itself.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        static int nextId = 1;
+        internal readonly int id = nextId++;
+        internal bool destroyed, dying;
+        string objName = string.Empty;
+
+        public virtual string name { get { return objName; } set { objName = value ?? string.Empty; } }
+
+        public int GetInstanceID() { return id; }
+
+        static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
+
+        public static bool operator ==(Object a, Object b)
+        {
+            if (IsNull(a) || IsNull(b)) return IsNull(a) && IsNull(b);
+            return ReferenceEquals(a, b);
+        }
+        public static bool operator !=(Object a, Object b) { return !(a == b); }
+        public override bool Equals(object o) { return o is Object ob ? this == ob : (o == null && IsNull(this)); }
+        public override int GetHashCode() { return id; }
+        public static implicit operator bool(Object o) { return !IsNull(o); }
+        public override string ToString() { return name + " (" + GetType().Name + ")"; }
+
+        public static void Destroy(Object obj) { Destroy(obj, 0f); }
+        public static void Destroy(Object obj, float t)
+        {
+            if (IsNull(obj)) return;
+            Engine.QueueDestroy(obj, t);
+        }
+        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
+
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+            if (go != null) go.transform.root.gameObject.keep = true;
+        }
+
+        public static Object FindObjectOfType(Type type)
+        {
+            return FindObjectsOfType(type).FirstOrDefault();
+        }
+        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            var list = new List<Object>();
+            foreach (var go in Engine.AllObjects())
+            {
+                if (!go.activeInHierarchy) continue;
+                if (type.IsInstanceOfType(go)) list.Add(go);
+                foreach (var c in go.components) if (type.IsInstanceOfType(c) && !c.destroyed) list.Add(c);
+            }
+            return list.ToArray();
+        }
+
+        public static Object Instantiate(Object original) { return Instantiate(original, null, null); }
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Instantiate(original, (Vector3?)position, (Quaternion?)rotation); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
+
+        static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
+        {
+            GameObject src = original as GameObject ?? ((Component)original).gameObject;
+            var map = new Dictionary<Object, Object>();
+            GameObject copy = CloneTree(src, null, map);
+            copy.name = src.name + "(Clone)";
+            if (position.HasValue) copy.transform.position = position.Value;
+            if (rotation.HasValue) copy.transform.rotation = rotation.Value;
+            foreach (var pair in map)
+                if (pair.Value is Component c && !(c is Transform)) CopyFields(pair.Key, c, map);
+            foreach (var pair in map.ToList())
+                if (pair.Value is GameObject g) foreach (var c in g.components.ToList()) g.Wake(c);
+            return original is GameObject ? copy : map[original];
+        }
+
+        static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
+        {
+            var go = new GameObject(src.name, parent, src.activeSelf);
+            go.tag = src.tag; go.layer = src.layer;
+            map[src] = go;
+            map[src.transform] = go.transform;
+            go.transform.CopyLocal(src.transform);
+            foreach (var c in src.components)
+            {
+                if (c is Transform || c.destroyed) continue;
+                var nc = (Component)Activator.CreateInstance(c.GetType(), true);
+                if (c is Behaviour b) ((Behaviour)nc).enabledField = b.enabledField;
+                go.Attach(nc);
+                map[c] = nc;
+            }
+            foreach (Transform child in src.transform.children.ToList())
+                if (!child.destroyed) CloneTree(child.gameObject, go.transform, map);
+            return go;
+        }
+
+        static void CopyFields(Object from, Object to, Dictionary<Object, Object> map)
+        {
+            for (var t = from.GetType(); t != null && t != typeof(object) && !IsEngineCore(t); t = t.BaseType)
+            {
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    f.SetValue(to, Remap(f.GetValue(from), map));
+            }
+        }
+
+        static bool IsEngineCore(Type t)
+        {
+            return t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(Transform);
+        }
+
+        static object Remap(object v, Dictionary<Object, Object> map)
+        {
+            if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
+            if (v is Array a && typeof(Object).IsAssignableFrom(a.GetType().GetElementType()))
+            {
+                var na = (Array)a.Clone();
+                for (int i = 0; i < na.Length; i++) na.SetValue(Remap(na.GetValue(i), map), i);
+                return na;
+            }
+            if (v is IList l && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>)
+                && typeof(Object).IsAssignableFrom(v.GetType().GetGenericArguments()[0]))
+            {
+                var nl = (IList)Activator.CreateInstance(v.GetType());
+                foreach (var e in l) nl.Add(Remap(e, map));
+                return nl;
+            }
+            return v;
+        }
+    }
+
+    public enum HideFlags { None = 0 }
+
+    [AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
+    [AttributeUsage(AttributeTargets.Class)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
+    [AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class Header : Attribute { public Header(string header) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class Range : Attribute { public Range(float min, float max) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class Tooltip : Attribute { public Tooltip(string t) { } }
+}
