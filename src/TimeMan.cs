@@ -208,7 +208,7 @@ public class TimeMan : Singleton<TimeMan> {
 			TimeSpan time = DateTime.Now - before_log;
 
 			//秒に変換
-			resumeTime = time.Seconds + time.Minutes*60 + time.Hours*60*60;
+			resumeTime = time.Seconds + time.Minutes*60 + time.Hours*60*60 + time.Days*24*60*60;
 		}
 	}
 

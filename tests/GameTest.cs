@@ -24,6 +24,30 @@ public abstract class GameTest : IDisposable
 		if (Directory.Exists(prefsFolder)) Directory.Delete(prefsFolder, true);
 	}
 
+	/// <summary>The start as the host runs it, up to the main screen; the test builds the
+	/// scene objects that the levels hold through <paramref name="scene"/>.</summary>
+	protected static void BootToMain(System.Action<string> scene = null)
+	{
+		if (scene != null) Engine.LevelLoaded += (name, additive) => scene(name);
+		Boot.Start();
+		Engine.Step(40);
+	}
+
+	protected static GameObject Child(GameObject parent, string name)
+	{
+		var go = new GameObject(name);
+		if (parent != null) go.transform.parent = parent.transform;
+		return go;
+	}
+
+	/// <summary>A button wired as the scene wires it: a tap runs target.method.</summary>
+	protected static UIButton Button(GameObject parent, string name, MonoBehaviour target, string method)
+	{
+		var button = Child(parent, name).AddComponent<UIButton>();
+		button.onClick.Add(new EventDelegate(target, method));
+		return button;
+	}
+
 	protected static PlayerData Player()
 	{
 		return Singleton<GameDataManagerN>.Instance.GetData<PlayerData>(GameDataManagerN.GAME_DATA_TAG.PLAYER_DATA);

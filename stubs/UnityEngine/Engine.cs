@@ -56,6 +56,13 @@ namespace UnityEngine
             PlayerPrefs.Reload();
         }
 
+        /// <summary>What the device does when the app goes to the background (true) or comes back:
+        /// OnApplicationPause on every active script.</summary>
+        public static void ApplicationPause(bool pause)
+        {
+            foreach (var b in Live()) Send(b, "OnApplicationPause", pause);
+        }
+
         /// <summary>Runs n frames.</summary>
         public static void Step(int n = 1) { for (int i = 0; i < n; i++) Frame(); }
 
