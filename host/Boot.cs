@@ -11,9 +11,9 @@ public static class Boot
 
 	public static void FirstScene()
 	{
-		Add<SaveDataN>("SaveDataN");
+		// TimeMan keeps itself through the object it shares with SaveDataN.
+		Add<SaveDataN>("SaveDataN").gameObject.AddComponent<TimeMan>();
 		Add<GameDataManagerN>("GameDataManagerN");
-		Add<TimeMan>("TimeMan");
 		Add<SoundMan>("SoundMan");
 		Add<SpriteMan>("SpriteMan");
 		Add<DialogN>("DialogN");

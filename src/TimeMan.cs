@@ -181,6 +181,7 @@ public class TimeMan : Singleton<TimeMan> {
 		}else{
 			timerDic[timer_key].Set( _range , _value , true);
 		}
+		timerDic[timer_key].once = true;
 	}
 
 	/***
