@@ -30,13 +30,13 @@ public class FlashPopUp : MonoBehaviour {
         public int DeleteCount = -1;
     }
 
-    PopUPData popup;
+    PopUP.PopUPData popup;
 
     void Start ()
     {
         // Popup contents are read from shared game data instead of passed in. Only the title is
         // shown.
-        popup = Singleton<GameDataManagerN>.Instance.GetData<PopUPData>(GameDataManagerN.GAME_DATA_TAG.POPUPDATA);
+        popup = Singleton<GameDataManagerN>.Instance.GetData<PopUP.PopUPData>(GameDataManagerN.GAME_DATA_TAG.POPUPDATA);
 
         if(popup != null)
         {
@@ -78,7 +78,7 @@ public class FlashPopUp : MonoBehaviour {
 		}
 		 
 		Singleton<SoundMan>.Instance.PlaySE("OK");
-		popup = Singleton<GameDataManagerN>.Instance.GetData<PopUPData>(GameDataManagerN.GAME_DATA_TAG.POPUPDATA);
+		popup = Singleton<GameDataManagerN>.Instance.GetData<PopUP.PopUPData>(GameDataManagerN.GAME_DATA_TAG.POPUPDATA);
 
         Logger.Log(UIButton.current.name);
 
