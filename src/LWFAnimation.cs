@@ -47,7 +47,7 @@ public class LWFAnimation : MonoBehaviour
 			halfCall = true;
 			if (call != null) call(1);
 		}
-		if (playTime >= flashTime && callBack == call)
+		if (playTime >= flashTime)
 		{
 			playName = string.Empty;
 			callBack = null;
