@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
@@ -175,13 +174,9 @@ namespace UnityEngine
             {
                 Errors.Add(e.InnerException);
                 Debug.LogError(e.InnerException);
-                if (ThrowErrors) ExceptionDispatchInfo.Capture(e.InnerException).Throw();
                 return null;
             }
         }
-
-        /// <summary>Where true, a script's exception goes on up to the caller instead of being logged.</summary>
-        public static bool ThrowErrors;
 
         internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
         {
@@ -235,7 +230,6 @@ namespace UnityEngine
             {
                 Errors.Add(e); Debug.LogError(e);
                 more = false;
-                if (ThrowErrors) { c.done = true; coroutines.Remove(c); throw; }
             }
             if (!more) { c.done = true; coroutines.Remove(c); return; }
             switch (c.routine.Current)
