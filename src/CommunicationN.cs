@@ -107,6 +107,7 @@ public class CommunicationN : Singleton<CommunicationN> {
 			Singleton<Tutrial2N>.Instance.StartErrorDialogText(1, "通信エラー", "通信環境の良いところでもう一度お試しください");
 			Invoke("ShowError", 0.1f);
 		}
+		callback(web.text, !string.IsNullOrEmpty(web.error));
 		
 		web.Dispose() ;
 		

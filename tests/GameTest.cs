@@ -48,6 +48,13 @@ public abstract class GameTest : IDisposable
 		return button;
 	}
 
+	/// <summary>A field that the scene sets in the inspector.</summary>
+	protected static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+			.SetValue(target, value);
+	}
+
 	protected static PlayerData Player()
 	{
 		return Singleton<GameDataManagerN>.Instance.GetData<PlayerData>(GameDataManagerN.GAME_DATA_TAG.PLAYER_DATA);

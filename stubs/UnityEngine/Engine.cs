@@ -47,7 +47,7 @@ namespace UnityEngine
                 foreach (var c in go.components) c.destroyed = true;
             }
             objects.Clear(); invokes.Clear(); coroutines.Clear(); destroyQueue.Clear(); levelQueue.Clear();
-            LoadedLevels.Clear(); OpenedUrls.Clear(); Errors.Clear();
+            LoadedLevels.Clear(); OpenedUrls.Clear(); Errors.Clear(); Social.Reports.Clear();
             LevelLoaded = null; Quit = false;
             Time.Reset();
             Input.Reset();
@@ -77,7 +77,10 @@ namespace UnityEngine
                 if (p.at > Time.time || !invokes.Contains(p)) continue;
                 if (p.owner.destroyed) { invokes.Remove(p); continue; }
                 if (p.repeat < 0) invokes.Remove(p); else p.at += Math.Max(p.repeat, 0.0001f);
-                Send(p.owner, p.method);
+                // As Unity: Invoke calls only a method without parameters, else it logs an error.
+                if (p.owner.GetType().GetMethod(p.method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+                    Debug.LogError("Trying to Invoke method: " + p.owner.GetType().Name + "." + p.method + " couldn't be called.");
+                else Send(p.owner, p.method);
             }
             foreach (var c in coroutines.ToList()) Resume(c);
             StartPending();

@@ -25,12 +25,12 @@ namespace UnityEngine
             public void Authenticate(Action<bool> callback) { callback(false); }
         }
 
-        /// <summary>Every report made, as "progress id value" or "score board value".</summary>
+        /// <summary>Every report made, as "progress id value" or "score board value", and each UI opened.</summary>
         public static readonly List<string> Reports = new List<string>();
         public static ILocalUser localUser { get; } = new SignedOutUser();
 
         public static void ShowLeaderboardUI() { Debug.Log("Social: leaderboard UI (signed out)"); }
-        public static void ShowAchievementsUI() { Debug.Log("Social: achievements UI (signed out)"); }
+        public static void ShowAchievementsUI() { Reports.Add("achievements UI"); Debug.Log("Social: achievements UI (signed out)"); }
         public static void ReportProgress(string id, double progress, Action<bool> callback)
         {
             Reports.Add("progress " + id + " " + progress);
