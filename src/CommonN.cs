@@ -284,7 +284,7 @@ public static class CommonN
 		param.Add("x", _x);
 		param.Add("y", _y);
 		param.Add("time", _time);
-		param.Add("ease", iTween.EaseType.linear);
+		param.Add("easetype", iTween.EaseType.linear);
 		param.Add("oncompletetarget", _obj);
 		param.Add("oncomplete", _call);
 		param.Add("oncompleteparams", _param);

@@ -508,6 +508,7 @@ public class GueastController : CharacterContoller,IEventObject,IGenerateObject 
 
         if (gueastData == null) {
             gueastData = new GueastData();
+            gueastData.uid = ++GueastUID;
             nextState = STATE.FADEIN;
         }
         else {

@@ -19,7 +19,7 @@ public class DialogTest : GameTest
 			var panel = Child(root, "PopUP_Panel");
 			popup = panel.AddComponent<PopUP>();
 			popup.i_label = new[] { Child(panel, "Title").AddComponent<UILabel>(), Child(panel, "Text").AddComponent<UILabel>() };
-			buttons = new[] { Button(panel, "PopUP_OkButton", popup, "OnButton"), Button(panel, "PopUP_OkButton", popup, "OnButton"),
+			buttons = new[] { Button(panel, "PopUP_OkButton", popup, "OnButton"), Button(panel, "PopUP_OkButton2", popup, "OnButton"),
 				Button(panel, "PopUP_BackButton", popup, "OnButton") };
 			popup.i_ButtonObj = System.Array.ConvertAll(buttons, b => b.gameObject);
 		}

@@ -33,19 +33,12 @@ public abstract class GameTest : IDisposable
 		Engine.Step(40);
 	}
 
-	protected static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		if (parent != null) go.transform.parent = parent.transform;
-		return go;
-	}
+	protected static GameObject Child(GameObject parent, string name) { return Scenes.Child(parent, name); }
 
 	/// <summary>A button wired as the scene wires it: a tap runs target.method.</summary>
 	protected static UIButton Button(GameObject parent, string name, MonoBehaviour target, string method)
 	{
-		var button = Child(parent, name).AddComponent<UIButton>();
-		button.onClick.Add(new EventDelegate(target, method));
-		return button;
+		return Scenes.Button(parent, name, target, method);
 	}
 
 	/// <summary>A field that the scene sets in the inspector.</summary>

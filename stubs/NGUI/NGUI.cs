@@ -35,6 +35,7 @@ public class UI2DSprite : UIWidget
 }
 
 /// <summary>A target component and the name of one of its methods (or a plain callback).</summary>
+[System.Serializable]
 public class EventDelegate
 {
     public delegate void Callback();

@@ -104,10 +104,11 @@ namespace UnityEngine
         {
             foreach (var d in destroyQueue.ToList())
                 if (d.Value <= Time.time) { destroyQueue.Remove(d); DestroyNow(d.Key); }
-            var levels = levelQueue.ToList();
-            levelQueue.Clear();
-            foreach (var l in levels)
+            // A level that a loading level asks for is loaded before the frame ends too.
+            while (levelQueue.Count > 0)
             {
+                var l = levelQueue[0];
+                levelQueue.RemoveAt(0);
                 if (!l.Value)
                 {
                     foreach (var go in AllObjects().Where(g => g.transform.parent == null && !g.keep)) DestroyNow(go);

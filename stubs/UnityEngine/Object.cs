@@ -102,12 +102,15 @@ namespace UnityEngine
             return go;
         }
 
-        static void CopyFields(Object from, Object to, Dictionary<Object, Object> map)
+        /// <summary>Copies what Unity serializes (public or [SerializeField] fields of serializable
+        /// types); the rest keeps the values that the new instance was made with.</summary>
+        static void CopyFields(object from, object to, Dictionary<Object, Object> map)
         {
             for (var t = from.GetType(); t != null && t != typeof(object) && !IsEngineCore(t); t = t.BaseType)
             {
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    f.SetValue(to, Remap(f.GetValue(from), map));
+                    if (!f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && Serialized(f.FieldType))
+                        f.SetValue(to, Remap(f.GetValue(from), map));
             }
         }
 
@@ -116,21 +119,44 @@ namespace UnityEngine
             return t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(Transform);
         }
 
+        static bool Serialized(Type t)
+        {
+            if (t.IsArray) return Serialized(t.GetElementType());
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serialized(t.GetGenericArguments()[0]);
+            return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
+                || (t.IsValueType && t.Namespace == "UnityEngine") || IsData(t);
+        }
+
+        /// <summary>A [Serializable] class of the project's or a library's own (an NGUI EventDelegate, a
+        /// data row), copied field by field as Unity's serialization copies it.</summary>
+        static bool IsData(Type t)
+        {
+            return t.IsClass && t.IsSerializable && t != typeof(string) && !typeof(Object).IsAssignableFrom(t)
+                && !typeof(Delegate).IsAssignableFrom(t) && !typeof(IEnumerable).IsAssignableFrom(t);
+        }
+
         static object Remap(object v, Dictionary<Object, Object> map)
         {
             if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
-            if (v is Array a && typeof(Object).IsAssignableFrom(a.GetType().GetElementType()))
+            if (v is Array a)
             {
                 var na = (Array)a.Clone();
                 for (int i = 0; i < na.Length; i++) na.SetValue(Remap(na.GetValue(i), map), i);
                 return na;
             }
-            if (v is IList l && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>)
-                && typeof(Object).IsAssignableFrom(v.GetType().GetGenericArguments()[0]))
+            if (v is IList l && v.GetType().IsGenericType)
             {
                 var nl = (IList)Activator.CreateInstance(v.GetType());
                 foreach (var e in l) nl.Add(Remap(e, map));
                 return nl;
+            }
+            if (v != null && IsData(v.GetType()))
+            {
+                var type = v.GetType();
+                var copy = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                    ? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+                CopyFields(v, copy, map);
+                return copy;
             }
             return v;
         }

@@ -1,0 +1,213 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MainTest : GameTest
+{
+	readonly Scenes s = new Scenes();
+
+	static void Seconds(float t) { Engine.Step((int)(t * 30) + 1); }
+
+	/// <summary>A start after the first, with the tutorial's items taken.</summary>
+	void SecondStart()
+	{
+		BootToMain(s.Build);
+		foreach (Transform t in s.items) Object.Destroy(t.gameObject);
+		Engine.Step(1);
+		Reboot();
+	}
+
+	/// <summary>A second start of the game on the same save.</summary>
+	void Reboot()
+	{
+		Engine.ApplicationPause(true);
+		Engine.Reset();
+		PlayerPrefs.Folder = prefsFolder;
+		BootToMain(s.Build);
+	}
+
+	static string Uid(GueastController g) { return LitJson.JsonMapper.ToObject(g.GetDataObject())["uid"].ToString(); }
+
+	GueastController Visitor(int place, string saved = null)
+	{
+		var data = s.generator.GetGeneraterData(Generator.GeneRateType.GUEAST_NORMAL);
+		s.generator.Generate(data, place, data.basePrefab[0]);
+		var g = s.events.Find("Gueast" + place).GetComponent<GueastController>();
+		if (saved != null) g.SetDataObject(saved);
+		Engine.Step(1);
+		return g;
+	}
+
+	[Fact]
+	public void FirstStartOpensHelpAndForcesTheTutorialItems()
+	{
+		BootToMain(s.Build);
+		Assert.Empty(Engine.Errors);
+		Assert.Contains("Help (additive)", Engine.LoadedLevels);
+		Assert.Equal(25, s.items.childCount);
+		Assert.True(Singleton<SoundMan>.Instance.IsPlayingGBMName("BGM_MAIN"));
+		Assert.Equal(new[] { false, false, false, false, false }, s.weapons.Select(w => w.activeSelf));
+		Assert.Equal("1", s.header.LevelLabel.text);
+	}
+
+	[Fact]
+	public void GameOverIsClearedAndTheFireRewardDropsItems()
+	{
+		SecondStart();
+		Assert.Equal(0, s.items.childCount);
+		Singleton<GameDataManagerN>.Instance.SetData<bool>(true, GameDataManagerN.GAME_DATA_TAG.FIRE_EVENT);
+		CommonN.SetGameOver(new GameOverData("SANZOKU", -1));
+		Singleton<FadeMan>.Instance.LoadLevel("GameMain");
+		Engine.Step(60);
+
+		Assert.Equal(string.Empty, Singleton<GameDataManagerN>.Instance.GetData<GameOverData>(GameDataManagerN.GAME_DATA_TAG.GAME_OVER).type);
+		Assert.False(Singleton<GameDataManagerN>.Instance.GetData<bool>(GameDataManagerN.GAME_DATA_TAG.FIRE_EVENT));
+		Assert.Equal((20, 5), (s.items.childCount, s.coins.childCount));
+	}
+
+	[Fact]
+	public void ItemsAppearOnTheirTimerAreRestoredAndATapGivesTheirGain()
+	{
+		SecondStart();
+		Seconds(10);
+		int count = s.items.childCount;
+		Assert.InRange(count, 1, Player().dust);
+		var places = Singleton<SaveDataN>.Instance.LoadPosition(SaveDataN.DATA_TAG.GENERATER_POS, "ITEM_NORMAL");
+		foreach (Transform t in s.items)
+			Assert.True(Vector3.Distance(t.localPosition, places[CommonN.GetIntFromString(t.name) - 1]) < 8f);
+		var names = s.items.Cast<Transform>().Select(t => t.name).ToList();
+
+		Reboot();
+		Assert.Subset(s.items.Cast<Transform>().Select(t => t.name).ToHashSet(), names.ToHashSet());
+
+		var item = s.items.GetChild(0).GetComponent<Item>();
+		int coin = Player().coin;
+		item.GetComponentInChildren<UIButton>().OnClick();
+		Assert.False(item.GetComponentInChildren<UIButton>().isEnabled);
+		Assert.Contains(GameObject.Find("ItemEffects").GetComponentsInChildren<UILabel>(), l => l.text != string.Empty);
+		Seconds(1);
+		Assert.Equal(coin + item.itemParam.skill_add, Player().coin);
+		Assert.Equal(item.itemParam.exp, Player().exp + (Player().lv - 1) * 10);
+		Assert.True(item == null);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void VisitorsKeepTheirOwnTimersAndAFriendPaysCoins()
+	{
+		BootToMain(s.Build);
+		var a = Visitor(1);
+		var b = Visitor(2);
+		var timers = Singleton<TimeMan>.Instance;
+		Assert.NotEqual(Uid(a), Uid(b));
+		string uidA = Uid(a), uidB = Uid(b);
+		a.CallFinish();
+		Assert.False(timers.IsKeyActive(TimeMan.TIMER_KEY.GUEST_TIMER, uidA));
+		Assert.True(timers.IsKeyActive(TimeMan.TIMER_KEY.GUEST_TIMER, uidB));
+
+		var friend = Visitor(3, "{\"uid\":90,\"friend_id\":2,\"step\":0,\"tap\":0,\"type\":2}");
+		int coin = Player().coin;
+		friend.GetComponentInChildren<UIButton>().OnClick();
+		Engine.Step(2);
+		Assert.Equal("関羽の来訪", s.popupTitle.text);
+		Assert.Contains("(17コイン獲得)", s.popupText.text);
+		s.popupButtons[1].OnClick();
+		Assert.Equal(coin + 17, Player().coin);
+	}
+
+	[Fact]
+	public void BanditThatGetsAwayEndsTheGame()
+	{
+		BootToMain(s.Build);
+		Player().lv = 2;
+		Visitor(1, "{\"uid\":91,\"friend_id\":30,\"step\":0,\"tap\":20,\"type\":4}");
+		Seconds(130);
+
+		Assert.Contains("GameOver (additive)", Engine.LoadedLevels);
+		Assert.Equal(1, Player().lv);
+		Assert.Empty(s.events.Cast<Transform>());
+	}
+
+	[Fact]
+	public void RaidBeatenGivesItemsAndRaidOutlastedEndsTheGame()
+	{
+		SecondStart();
+		EnemyController.enemyFlg = 0;
+		var raid = s.generator.GetGeneraterData(Generator.GeneRateType.EVENT);
+		s.generator.ForcedGenerate(raid, 1);
+		Seconds(6);
+		Assert.Equal("敵襲", s.popupTitle.text);
+		var raiders = s.events.GetComponentsInChildren<GueastController>();
+		Assert.NotEmpty(raiders);
+		for (int i = 0; i < 10; i++)
+		{
+			foreach (var r in raiders.Where(r => r != null)) r.GetComponentInChildren<UIButton>().OnClick();
+			// The hit effect's clip ends with its animation event.
+			foreach (var e in GameObject.Find("GueastEffects").GetComponentsInChildren<EffectController>()) e.FinishAnimation();
+			Engine.Step(1);
+		}
+		Engine.Step(2);
+		Assert.Equal("撃退成功", s.popupTitle.text);
+		Assert.Equal(Player().dust + 3, s.items.childCount);
+		Assert.Equal(0, EnemyController.enemyFlg);
+
+		Player().lv = 2;
+		s.generator.ForcedGenerate(raid, 1);
+		Seconds(62);
+		Assert.Contains("GameOver (additive)", Engine.LoadedLevels);
+		Assert.Equal("TEKISYU", Singleton<GameDataManagerN>.Instance.GetData<GameOverData>(GameDataManagerN.GAME_DATA_TAG.GAME_OVER).type);
+		Assert.Equal(1, Player().lv);
+	}
+
+	[Fact]
+	public void ActiveMemberPaysItsSkillAndAnEmptySlotOpensThePick()
+	{
+		BootToMain(s.Build);
+		Player().member[0] = 1;
+		Player().MapLevel = 4;
+		Singleton<FadeMan>.Instance.LoadLevel("GameMain");
+		Engine.Step(40);
+		Seconds(91);
+		int coin = Player().coin;
+		s.member[0].GetComponent<UIButton>().OnClick();
+		Seconds(1);
+		Assert.Equal(coin + 12, Player().coin);
+
+		s.member[1].GetComponent<UIButton>().OnClick();
+		Engine.Step(60);
+		Assert.Contains("FriendListSet (additive)", Engine.LoadedLevels);
+		Assert.Equal(1, Singleton<GameDataManagerN>.Instance.GetData<FriendListDiarog.FriendListData>(GameDataManagerN.GAME_DATA_TAG.FRIENDDATA).SetNo);
+	}
+
+	[Fact]
+	public void GeneratorPicksOnlyFreePlacesUnderItsCap()
+	{
+		BootToMain(s.Build);
+		var parent = new GameObject("P").transform;
+		var places = new Vector3[3];
+		Scenes.Child(parent.gameObject, "Item1");
+		Scenes.Child(parent.gameObject, "Item3");
+		Assert.Equal(2, s.generator.SerchItemSpace(5, parent, places));
+		Assert.Equal(-1, s.generator.SerchItemSpace(2, parent, places));
+		Scenes.Child(parent.gameObject, "Item2");
+		Assert.Equal(-1, s.generator.SerchItemSpace(5, parent, places));
+	}
+
+	[Fact]
+	public void ExperienceGoesToTheParameterOfItsType()
+	{
+		BootToMain();
+		var p = Player();
+		p.UpEXP(1, 5); p.UpEXP(2, 5); p.UpEXP(3, 7); p.UpEXP(4, 1); p.UpEXP(6, 100); p.UpEXP(8, 2);
+		Assert.Equal((1010, 8.0, 2.0), (p.coin, p.exp, p.pp));
+	}
+
+	[Fact]
+	public void MemberSkillCountIsClampedToTheMemberTime()
+	{
+		BootToMain(s.Build);
+		var skill = new CharacterMaster.CharacterSkillData(1, 11, 60);
+		Assert.Equal(2, s.member[0].GetSkillEffectClamp(skill, 2));
+		Assert.Equal(3, s.member[0].GetSkillEffectClamp(skill, 5));
+	}
+}
