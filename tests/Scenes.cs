@@ -20,6 +20,9 @@ public class Scenes
 	public UIButton[] popupButtons;
 	public UILabel popupTitle, popupText;
 	public LWFAnimation flash;
+	public PopUPSearchStart searchStart;
+	public UIButton[] searchButtons;
+	public PopUPSearch found;
 	/// <summary>Extra scene builders of a test, by level name.</summary>
 	public readonly Dictionary<string, System.Action> more = new Dictionary<string, System.Action>();
 
@@ -31,6 +34,8 @@ public class Scenes
 			case "GameMain": GameMainScene(); break;
 			case "DialogBackgroundN": new GameObject("DialogBackgroundN_UI Root"); break;
 			case "PopUP": PopUPScene(); break;
+			case "PopUPSearchStart": SearchStartScene(); break;
+			case "PopUPSearch": SearchScene(); break;
 		}
 		if (more.TryGetValue(level, out var build)) build();
 	}
@@ -204,6 +209,27 @@ public class Scenes
 			e.AddComponent<Animator>();
 			e.transform.parent.gameObject.SetActive(false);
 		}
+	}
+
+	void SearchStartScene()
+	{
+		var panel = Child(new GameObject("PopUPSearchStart_UI_Root"), "PopUPSearchStart_Panel");
+		searchStart = panel.AddComponent<PopUPSearchStart>();
+		searchStart.i_label = new UILabel[4];
+		for (int i = 0; i < 4; i++) searchStart.i_label[i] = Child(panel, "Label" + i).AddComponent<UILabel>();
+		searchStart.IGrid = Child(panel, "Grid").AddComponent<UIGrid>();
+		searchButtons = new[] { Button(panel, "PopUP_SearchButton", searchStart, "OnButton"),
+			Button(panel, "PopUP_SpeedSearchButton", searchStart, "OnButton"), Button(panel, "PopUP_CloseButton", searchStart, "OnButton") };
+	}
+
+	void SearchScene()
+	{
+		var panel = Child(new GameObject("PopUPSearch_UI_Root"), "PopUPSearch_Panel");
+		found = panel.AddComponent<PopUPSearch>();
+		found.i_label = new[] { Child(panel, "Title").AddComponent<UILabel>(), Child(panel, "Text").AddComponent<UILabel>() };
+		found.sprite = Child(panel, "Icon").AddComponent<UI2DSprite>();
+		found.i_ButtonObj = new[] { Button(panel, "PopUP_OkButton", found, "OnButton").gameObject,
+			Button(panel, "PopUP_OkButton2", found, "OnButton").gameObject, Button(panel, "PopUP_BackButton", found, "OnButton").gameObject };
 	}
 
 	void PopUPScene()
