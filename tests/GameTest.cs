@@ -33,6 +33,9 @@ public abstract class GameTest : IDisposable
 		Engine.Step(40);
 	}
 
+	/// <summary>Frames for t seconds of play.</summary>
+	protected static void Seconds(float t) { Engine.Step((int)(t * 30) + 1); }
+
 	protected static GameObject Child(GameObject parent, string name) { return Scenes.Child(parent, name); }
 
 	/// <summary>A button wired as the scene wires it: a tap runs target.method.</summary>

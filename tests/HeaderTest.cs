@@ -6,8 +6,6 @@ public class HeaderTest : GameTest
 {
 	readonly Scenes s = new Scenes();
 
-	static void Seconds(float t) { Engine.Step((int)(t * 30) + 1); }
-
 	bool ButtonsOn() { return s.header.transform.Find("Header_Footre_Camera").GetComponentsInChildren<UIButton>().All(b => b.isEnabled); }
 
 	[Fact]

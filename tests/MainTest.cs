@@ -6,8 +6,6 @@ public class MainTest : GameTest
 {
 	readonly Scenes s = new Scenes();
 
-	static void Seconds(float t) { Engine.Step((int)(t * 30) + 1); }
-
 	/// <summary>A start after the first, with the tutorial's items taken.</summary>
 	void SecondStart()
 	{
