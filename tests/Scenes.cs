@@ -197,6 +197,20 @@ public class Scenes
 		main.weaponObjects = weapons;
 	}
 
+	/// <summary>A shop screen's list: the grid and the row that it clones.</summary>
+	public static GameObject ShopRow(GameObject grid, string name)
+	{
+		var row = Child(grid, name);
+		foreach (var label in new[] { "name_Label", "text_Label" }) Child(row, label).AddComponent<UILabel>();
+		Child(row, "Limit01Sprite");
+		Child(row, "Image2_2DSprite").AddComponent<UI2DSprite>();
+		var buy = Child(row, "BayButton");
+		buy.AddComponent<UIButton>();
+		Child(buy, "BuyLabel").AddComponent<UILabel>();
+		row.SetActive(false);
+		return row;
+	}
+
 	/// <summary>An effect pool: inactive children, each holding an effect.</summary>
 	static void Pool(GameObject root, string name)
 	{

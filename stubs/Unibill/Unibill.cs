@@ -1,6 +1,6 @@
 // Stand-in for the Unibill billing library (billing service: plain stand-in). Unibiller reads the
 // inventory (Resources/unibillInventory.json.txt), reports ready, and answers every purchase
-// unpaid (failed) unless a test's own call has set PayForTests.
+// unpaid (failed) a few frames later, as a store does, unless a test's own call has set PayForTests.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -74,13 +74,16 @@ public static class Unibiller
 
     public static void initiatePurchase(PurchasableItem item)
     {
-        if (!PayForTests)
+        Engine.Answer(10, () =>
         {
-            onPurchaseFailed?.Invoke(new Unibill.PurchaseFailedEvent { PurchasedItem = item, Reason = "Billing is not available: unpaid." });
-            return;
-        }
-        purchases[item.Id] = GetPurchaseCount(item) + 1;
-        onPurchaseCompleteEvent?.Invoke(new Unibill.PurchaseEvent { PurchasedItem = item, Receipt = "test-receipt-" + item.Id });
+            if (!PayForTests)
+            {
+                onPurchaseFailed?.Invoke(new Unibill.PurchaseFailedEvent { PurchasedItem = item, Reason = "Billing is not available: unpaid." });
+                return;
+            }
+            purchases[item.Id] = GetPurchaseCount(item) + 1;
+            onPurchaseCompleteEvent?.Invoke(new Unibill.PurchaseEvent { PurchasedItem = item, Receipt = "test-receipt-" + item.Id });
+        });
     }
 
     public static int GetPurchaseCount(PurchasableItem item) { return purchases.TryGetValue(item.Id, out var n) ? n : 0; }
