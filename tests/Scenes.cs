@@ -211,6 +211,26 @@ public class Scenes
 		return row;
 	}
 
+	/// <summary>A companion row as the companion lists clone it.</summary>
+	public static GameObject FriendRow(GameObject grid)
+	{
+		var row = Child(grid, "ShopItemList_Button");
+		foreach (var label in new[] { "name_Label", "skill_Label", "have_Label", "mil_Label", "attack_Label", "speed_Label", "level_label" })
+			Child(row, label).AddComponent<UILabel>();
+		Child(row, "Element").AddComponent<UI2DSprite>();
+		Child(row, "Image2_2DSprite").AddComponent<UI2DSprite>();
+		Child(row, "Limit01Sprite");
+		var combo = Child(row, "BomboParent");
+		Child(combo, "Center").AddComponent<UI2DSprite>();
+		for (int i = 1; i <= 8; i++) Child(combo, "" + i);
+		var level = Child(row, "LevelButton");
+		level.AddComponent<UIButton>();
+		Child(level, "LevelLabel").AddComponent<UILabel>();
+		Child(row, "SetButton").AddComponent<UIButton>();
+		row.SetActive(false);
+		return row;
+	}
+
 	/// <summary>An effect pool: inactive children, each holding an effect.</summary>
 	static void Pool(GameObject root, string name)
 	{
