@@ -108,8 +108,8 @@ public class BattleResult : MonoBehaviour {
 					string src = "";
 					// The "n ⇒ n+1" owned count is shown only when at least one is already held;
 					// otherwise the label stays empty.
-					if(player_data.friendInvate[getCharaAtlasID]>0)
-						src = ""+player_data.friendInvate[getCharaAtlasID]+" ⇒ "+(player_data.friendInvate[getCharaAtlasID]+1);
+					if(player_data.friendInvate[getCharaAtlasID-1]>0)
+						src = ""+player_data.friendInvate[getCharaAtlasID-1]+" ⇒ "+(player_data.friendInvate[getCharaAtlasID-1]+1);
 					panel2.haveLabel.text = src;
 				}
 				else {
