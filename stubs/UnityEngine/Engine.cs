@@ -81,7 +81,7 @@ namespace UnityEngine
                 if (p.owner.destroyed) { invokes.Remove(p); continue; }
                 if (p.repeat < 0) invokes.Remove(p); else p.at += Math.Max(p.repeat, 0.0001f);
                 // As Unity: Invoke calls only a method without parameters, else it logs an error.
-                if (p.owner.GetType().GetMethod(p.method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+                if (!Parameterless(p.owner.GetType(), p.method))
                     Debug.LogError("Trying to Invoke method: " + p.owner.GetType().Name + "." + p.method + " couldn't be called.");
                 else Send(p.owner, p.method);
             }
@@ -185,6 +185,13 @@ namespace UnityEngine
                 Debug.LogError(e.InnerException);
                 return null;
             }
+        }
+
+        static bool Parameterless(Type t, string name)
+        {
+            for (; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                if (t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null) != null) return true;
+            return false;
         }
 
         /// <summary>An outside service answers a few frames later, as a store does.</summary>
