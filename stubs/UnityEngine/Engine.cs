@@ -17,7 +17,6 @@ namespace UnityEngine
         static readonly List<Pending> invokes = new List<Pending>();
         /// <summary>Answers of outside services (a store), each after its number of frames.</summary>
         static readonly List<KeyValuePair<int, Action>> answers = new List<KeyValuePair<int, Action>>();
-        static int frameCount;
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly List<KeyValuePair<string, bool>> levelQueue = new List<KeyValuePair<string, bool>>();
@@ -85,8 +84,7 @@ namespace UnityEngine
                     Debug.LogError("Trying to Invoke method: " + p.owner.GetType().Name + "." + p.method + " couldn't be called.");
                 else Send(p.owner, p.method);
             }
-            frameCount++;
-            foreach (var a in answers.Where(a => a.Key <= frameCount).ToList()) { answers.Remove(a); a.Value(); }
+            foreach (var a in answers.Where(a => a.Key <= Time.frameCount).ToList()) { answers.Remove(a); a.Value(); }
             foreach (var c in coroutines.ToList()) Resume(c);
             StartPending();
             foreach (var b in Live()) if (b.started) Send(b, "LateUpdate");
@@ -195,7 +193,7 @@ namespace UnityEngine
         }
 
         /// <summary>An outside service answers a few frames later, as a store does.</summary>
-        internal static void Answer(int frames, Action answer) { answers.Add(new KeyValuePair<int, Action>(frameCount + frames, answer)); }
+        internal static void Answer(int frames, Action answer) { answers.Add(new KeyValuePair<int, Action>(Time.frameCount + frames, answer)); }
 
         internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
         {

@@ -131,7 +131,7 @@ namespace UnityEngine
         /// data row), copied field by field as Unity's serialization copies it.</summary>
         static bool IsData(Type t)
         {
-            return t.IsClass && t.IsSerializable && t != typeof(string) && !typeof(Object).IsAssignableFrom(t)
+            return t.IsClass && t.IsSerializable && !typeof(Object).IsAssignableFrom(t)
                 && !typeof(Delegate).IsAssignableFrom(t) && !typeof(IEnumerable).IsAssignableFrom(t);
         }
 
