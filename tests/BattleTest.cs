@@ -96,26 +96,12 @@ public class BattleTest : GameTest
 			Button(root, "SkipButton", root.AddComponent<BattleMain>(), "OnButtonSkip");
 		};
 		s.more["GameOver"] = () => new GameObject("GameOver_UI_Root").AddComponent<GameOverMain>();
-		s.more["FlashPopUp"] = () =>
-		{
-			var panel = Child(new GameObject("FlashPopUp_UI_Root"), "FlashPopUp_Panel");
-			var flash = panel.AddComponent<FlashPopUp>();
-			flash.i_label = new[] { Child(panel, "Title").AddComponent<UILabel>() };
-			Button(panel, "PopUP_OkButton", flash, "OnButton");
-		};
 	}
 
 	static BattleData.BattlePlayerData Unit(int id, int mil, int attack, int speed = 20)
 	{
 		return new BattleData.BattlePlayerData { id = id, name = "u" + id, mil = mil, attack = attack, speed = speed, combo = 1, lazer = 1, element = 1 };
 	}
-
-	static WorldMaster.WorldData World(int id)
-	{
-		return Singleton<GameDataManagerN>.Instance.GetData<WorldMaster>(GameDataManagerN.GAME_DATA_TAG.WORLD_MASTER).world_data[id - 1];
-	}
-
-	static BattleData Data() { return Singleton<GameDataManagerN>.Instance.GetData<BattleData>(GameDataManagerN.GAME_DATA_TAG.BATTLE_DATA); }
 
 	void Fight(BattleData.BattlePlayerData[] players, BattleData.BattlePlayerData[] enemies, int world = 1)
 	{
@@ -167,7 +153,7 @@ public class BattleTest : GameTest
 		Seconds(6);
 
 		Assert.Null(Find("Enemy0"));
-		var data = Data();
+		var data = Battle();
 		Assert.Equal(((int)BattleMain.STATE.CLEAR, true), (data.clear_flg, data.set_flg));
 		Assert.Equal((1, 1, 1000 + 110), (Player().world[0], Player().friend[0], Player().coin));
 		Assert.Equal(100 * 75 / 100 + 3, Player().mil);
@@ -205,7 +191,7 @@ public class BattleTest : GameTest
 		Engine.Step(60);
 		GameObject.Find("SkipButton").GetComponent<UIButton>().OnClick();
 		Engine.Step(60);
-		Assert.Equal(((int)BattleMain.STATE.WIN, true, 22, 22), (Data().clear_flg, Data().set_flg, Data().get_coin, Data().get_mil));
+		Assert.Equal(((int)BattleMain.STATE.WIN, true, 22, 22), (Battle().clear_flg, Battle().set_flg, Battle().get_coin, Battle().get_mil));
 		Assert.Equal((1022, 22), (Player().coin, Player().mil));
 		Assert.Contains("WorldMapDialog (additive)", Engine.LoadedLevels);
 	}
@@ -261,7 +247,7 @@ public class BattleTest : GameTest
 			Seconds(8);
 		}
 		Engine.Step(60);
-		var data = Data();
+		var data = Battle();
 		Assert.Equal(((int)BattleMain.STATE.WIN, 100), (data.clear_flg, data.player_rate));
 		Assert.Equal((1000 + (200 + 10) / 5, (100 + 5) * 20 / 100), (Player().coin, Player().mil));
 		Assert.Equal(0, Player().world[1]);

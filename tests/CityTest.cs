@@ -124,12 +124,7 @@ public class CityTest : GameTest
 		Singleton<SeenSelectSysN>.Instance.SelectSeen(13);
 		Engine.Step(60);
 		Assert.False(fire.activeSelf);
-		Engine.ApplicationPause(true);
-		PlayerPrefs.SetString("DATE_TIME", "{\"old_date\":\"" + (DateTime.Now - TimeSpan.FromMinutes(31)).ToString() + "\"}");
-		PlayerPrefs.Save();
-		Engine.Reset();
-		PlayerPrefs.Folder = prefsFolder;
-		BootToMain(s.Build);
+		Restart(s.Build, TimeSpan.FromMinutes(31));
 		Singleton<SeenSelectSysN>.Instance.SelectSeen(13);
 		Engine.Step(60);
 

@@ -3,45 +3,25 @@ using Xunit;
 
 public class DialogTest : GameTest
 {
-	PopUP popup;
-	UIButton[] buttons;
+	readonly Scenes s = new Scenes();
 	Help help;
 	GameObject[] pages;
 	UIButton[] helpButtons;
 
-	// The objects that the dialog scenes hold and that the scripts look up.
-	void Scene(string name)
+	public DialogTest() { s.more["Help"] = HelpScene; }
+
+	// The objects that the help scene holds and that the script looks up.
+	void HelpScene()
 	{
-		if (name == "DialogBackgroundN") new GameObject("DialogBackgroundN_UI Root");
-		if (name == "PopUP")
-		{
-			var root = new GameObject("PopUP_UI_Root");
-			var panel = Child(root, "PopUP_Panel");
-			popup = panel.AddComponent<PopUP>();
-			popup.i_label = new[] { Child(panel, "Title").AddComponent<UILabel>(), Child(panel, "Text").AddComponent<UILabel>() };
-			buttons = new[] { Button(panel, "PopUP_OkButton", popup, "OnButton"), Button(panel, "PopUP_OkButton2", popup, "OnButton"),
-				Button(panel, "PopUP_BackButton", popup, "OnButton") };
-			popup.i_ButtonObj = System.Array.ConvertAll(buttons, b => b.gameObject);
-		}
-		if (name == "FlashPopUp")
-		{
-			var panel = Child(new GameObject("FlashPopUp_UI_Root"), "FlashPopUp_Panel");
-			var flash = panel.AddComponent<FlashPopUp>();
-			flash.i_label = new[] { Child(panel, "Title").AddComponent<UILabel>() };
-			buttons = new[] { Button(panel, "PopUP_OkButton", flash, "OnButton") };
-		}
-		if (name == "Help")
-		{
-			var panel = Child(new GameObject("Help_UI_Root"), "Help_Panel");
-			help = panel.AddComponent<Help>();
-			pages = new[] { Child(panel, "Page1"), Child(panel, "Page2"), Child(panel, "Page3") };
-			var prev = Child(panel, "Prev");
-			var next = Child(panel, "Next");
-			help.HelpPanel = pages;
-			help.HelpButtonPanel = new[] { prev, next };
-			helpButtons = new[] { Button(prev, "Help_OkButton", help, "OnButton"), Button(next, "Help_BackButton", help, "OnButton"),
-				Button(panel, "Help_CloseButton", help, "OnButton") };
-		}
+		var panel = Child(new GameObject("Help_UI_Root"), "Help_Panel");
+		help = panel.AddComponent<Help>();
+		pages = new[] { Child(panel, "Page1"), Child(panel, "Page2"), Child(panel, "Page3") };
+		var prev = Child(panel, "Prev");
+		var next = Child(panel, "Next");
+		help.HelpPanel = pages;
+		help.HelpButtonPanel = new[] { prev, next };
+		helpButtons = new[] { Button(prev, "Help_OkButton", help, "OnButton"), Button(next, "Help_BackButton", help, "OnButton"),
+			Button(panel, "Help_CloseButton", help, "OnButton") };
 	}
 
 	static void Open(PopUP.PopUPData data)
@@ -54,16 +34,16 @@ public class DialogTest : GameTest
 	[Fact]
 	public void ConfirmDialogRunsTheCallersCallbackAndCloses()
 	{
-		BootToMain(Scene);
+		BootToMain(s.Build);
 		int ok = 0, ng = 0;
 		Open(new PopUP.PopUPData { TypeFlg = 0, title = "確認", text = "買いますか？", Ok = () => ok++, Ng = () => ng++ });
 
-		Assert.Equal("買いますか？", popup.i_label[1].text);
+		Assert.Equal("買いますか？", s.popupText.text);
 		Assert.NotNull(GameObject.Find("DialogBackgroundN_UI Root"));
-		Assert.False(buttons[1].gameObject.activeSelf);
-		Assert.True(buttons[2].gameObject.activeSelf);
+		Assert.False(s.popupButtons[1].gameObject.activeSelf);
+		Assert.True(s.popupButtons[2].gameObject.activeSelf);
 
-		buttons[0].OnClick();
+		s.popupButtons[0].OnClick();
 		Engine.Step(1);
 
 		Assert.Equal((1, 0), (ok, ng));
@@ -76,12 +56,12 @@ public class DialogTest : GameTest
 	[Fact]
 	public void MessagePopupHidesButtonsDropsTheCoverAndClosesAfterItsCount()
 	{
-		BootToMain(Scene);
+		BootToMain(s.Build);
 		Open(new PopUP.PopUPData { TypeFlg = 1, text = "完了", DeleteCount = 3, notBackCover = true });
 
-		Assert.False(buttons[0].gameObject.activeSelf);
-		Assert.True(buttons[1].gameObject.activeSelf);
-		Assert.False(buttons[2].gameObject.activeSelf);
+		Assert.False(s.popupButtons[0].gameObject.activeSelf);
+		Assert.True(s.popupButtons[1].gameObject.activeSelf);
+		Assert.False(s.popupButtons[2].gameObject.activeSelf);
 		Assert.Null(GameObject.Find("DialogBackgroundN_UI Root"));
 		Engine.Step(1);
 		Assert.NotNull(GameObject.Find("PopUP_UI_Root"));
@@ -92,7 +72,7 @@ public class DialogTest : GameTest
 	[Fact]
 	public void HelpPagesStopAtTheEndsAndClosingEndsTheTutorial()
 	{
-		BootToMain(Scene);
+		BootToMain(s.Build);
 		Assert.True(Singleton<GameDataManagerN>.Instance.TUTORIAL_FLG);
 		Singleton<DialogN>.Instance.SetDialogWindow("Help", "Help_UI_Root", "Help_Panel");
 		Engine.Step(2);
@@ -118,7 +98,7 @@ public class DialogTest : GameTest
 	[Fact]
 	public void FlashPopupShowsTheGameOverNoticeAndClosesOnOk()
 	{
-		BootToMain(Scene);
+		BootToMain(s.Build);
 		Singleton<GameDataManagerN>.Instance.SetData<PopUP.PopUPData>(new PopUP.PopUPData { title = "レベルが1に下がりました", TypeFlg = 2 },
 			GameDataManagerN.GAME_DATA_TAG.POPUPDATA);
 		Singleton<DialogN>.Instance.SetDialogWindow("FlashPopUp", "FlashPopUp_UI_Root", "FlashPopUp_Panel");
@@ -126,7 +106,7 @@ public class DialogTest : GameTest
 
 		Assert.Equal("レベルが1に下がりました", GameObject.Find("Title").GetComponent<UILabel>().text);
 		Assert.Null(GameObject.Find("DialogBackgroundN_UI Root"));
-		buttons[0].OnClick();
+		s.flashOk.OnClick();
 		Engine.Step(1);
 		Assert.Null(GameObject.Find("FlashPopUp_UI_Root"));
 		Assert.Empty(Engine.Errors);

@@ -39,8 +39,6 @@ public class FriendTest : GameTest
 
 	static CharacterMaster Characters() { return Singleton<GameDataManagerN>.Instance.GetData<CharacterMaster>(GameDataManagerN.GAME_DATA_TAG.CHARACTER_MASTER); }
 
-	static PlayerData Saved() { return Singleton<SaveDataN>.Instance.LoadData<PlayerData>(SaveDataN.DATA_TAG.PLAYER_DATA); }
-
 	[Fact]
 	public void CompanionIsLevelledUpWithASpareCopyAndShowsItsNewStats()
 	{

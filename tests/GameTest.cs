@@ -33,6 +33,21 @@ public abstract class GameTest : IDisposable
 		Engine.Step(40);
 	}
 
+	/// <summary>The app goes to the background, stays closed for <paramref name="away"/> when given,
+	/// and starts again on the same save.</summary>
+	protected void Restart(System.Action<string> scene = null, TimeSpan? away = null)
+	{
+		Engine.ApplicationPause(true);
+		if (away.HasValue)
+		{
+			PlayerPrefs.SetString("DATE_TIME", "{\"old_date\":\"" + (DateTime.Now - away.Value).ToString() + "\"}");
+			PlayerPrefs.Save();
+		}
+		Engine.Reset();
+		PlayerPrefs.Folder = prefsFolder;
+		BootToMain(scene);
+	}
+
 	/// <summary>Frames for t seconds of play.</summary>
 	protected static void Seconds(float t) { Engine.Step((int)(t * 30) + 1); }
 
@@ -54,5 +69,15 @@ public abstract class GameTest : IDisposable
 	protected static PlayerData Player()
 	{
 		return Singleton<GameDataManagerN>.Instance.GetData<PlayerData>(GameDataManagerN.GAME_DATA_TAG.PLAYER_DATA);
+	}
+
+	/// <summary>The player as it is saved.</summary>
+	protected static PlayerData Saved() { return Singleton<SaveDataN>.Instance.LoadData<PlayerData>(SaveDataN.DATA_TAG.PLAYER_DATA); }
+
+	protected static BattleData Battle() { return Singleton<GameDataManagerN>.Instance.GetData<BattleData>(GameDataManagerN.GAME_DATA_TAG.BATTLE_DATA); }
+
+	protected static WorldMaster.WorldData World(int id)
+	{
+		return Singleton<GameDataManagerN>.Instance.GetData<WorldMaster>(GameDataManagerN.GAME_DATA_TAG.WORLD_MASTER).world_data[id - 1];
 	}
 }

@@ -89,7 +89,7 @@ public class HeaderTest : GameTest
 		s.footer[4].OnClick();
 		Seconds(2.2f);
 		Engine.ApplicationPause(true);
-		var saved = Singleton<SaveDataN>.Instance.LoadData<PlayerData>(SaveDataN.DATA_TAG.PLAYER_DATA);
+		var saved = Saved();
 		if (s.found != null)
 			Assert.Equal(friends + 1, saved.friendInvate.Sum() + saved.friend.Count(f => f > 0));
 		else if (s.popupText.text.StartsWith("コイン"))

@@ -12,16 +12,7 @@ public class MainTest : GameTest
 		BootToMain(s.Build);
 		foreach (Transform t in s.items) Object.Destroy(t.gameObject);
 		Engine.Step(1);
-		Reboot();
-	}
-
-	/// <summary>A second start of the game on the same save.</summary>
-	void Reboot()
-	{
-		Engine.ApplicationPause(true);
-		Engine.Reset();
-		PlayerPrefs.Folder = prefsFolder;
-		BootToMain(s.Build);
+		Restart(s.Build);
 	}
 
 	static string Uid(GueastController g) { return LitJson.JsonMapper.ToObject(g.GetDataObject())["uid"].ToString(); }
@@ -75,7 +66,7 @@ public class MainTest : GameTest
 			Assert.True(Vector3.Distance(t.localPosition, places[CommonN.GetIntFromString(t.name) - 1]) < 8f);
 		var names = s.items.Cast<Transform>().Select(t => t.name).ToList();
 
-		Reboot();
+		Restart(s.Build);
 		Assert.Subset(s.items.Cast<Transform>().Select(t => t.name).ToHashSet(), names.ToHashSet());
 
 		var item = s.items.GetChild(0).GetComponent<Item>();

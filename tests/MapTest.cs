@@ -105,9 +105,7 @@ public class MapTest : GameTest
 		{
 			var root = new GameObject("PopUpSetMil_UI_Root");
 			var panel = Child(root, "PopUpSetMil_Panel");
-			var popup = panel.AddComponent<PopUP>();
-			popup.i_label = new[] { Child(panel, "Title").AddComponent<UILabel>(), Child(panel, "Text").AddComponent<UILabel>() };
-			popup.i_ButtonObj = new[] { "PopUP_OkButton", "PopUP_OkButton2", "PopUP_BackButton" }.Select(n => Button(panel, n, popup, "OnButton").gameObject).ToArray();
+			s.PopUPOn(panel);
 			setMil = panel.AddComponent<PopUpSetMil>();
 			setMil.useMilLabel = Digits(panel, "Use");
 			setMil.maxMilLabel = Digits(panel, "Max");
@@ -125,13 +123,6 @@ public class MapTest : GameTest
 	{
 		Singleton<SeenSelectSysN>.Instance.SelectSeen(7);
 		Engine.Step(60);
-	}
-
-	static BattleData Battle() { return Singleton<GameDataManagerN>.Instance.GetData<BattleData>(GameDataManagerN.GAME_DATA_TAG.BATTLE_DATA); }
-
-	static WorldMaster.WorldData World(int id)
-	{
-		return Singleton<GameDataManagerN>.Instance.GetData<WorldMaster>(GameDataManagerN.GAME_DATA_TAG.WORLD_MASTER).world_data[id - 1];
 	}
 
 	[Fact]
@@ -253,7 +244,7 @@ public class MapTest : GameTest
 		int attack = Singleton<GameDataManagerN>.Instance.GetData<CharacterMaster>(GameDataManagerN.GAME_DATA_TAG.CHARACTER_MASTER).GetBattleAttack(3, 1);
 		Assert.Equal(attack + attack / 10, battle.players[0].attack);
 		Assert.Equal(World(1).enemy1_id, battle.enemys[0].id);
-		Assert.Equal(120, Singleton<SaveDataN>.Instance.LoadData<PlayerData>(SaveDataN.DATA_TAG.PLAYER_DATA).Mil);
+		Assert.Equal(120, Saved().Mil);
 		Assert.Contains("BattleTest (additive)", Engine.LoadedLevels);
 	}
 }

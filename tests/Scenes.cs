@@ -19,6 +19,7 @@ public class Scenes
 	public PopUP popup;
 	public UIButton[] popupButtons;
 	public UILabel popupTitle, popupText;
+	public UIButton flashOk;
 	public LWFAnimation flash;
 	public PopUPSearchStart searchStart;
 	public UIButton[] searchButtons;
@@ -33,7 +34,8 @@ public class Scenes
 			case "Header_Footer": HeaderFooter(); break;
 			case "GameMain": GameMainScene(); break;
 			case "DialogBackgroundN": new GameObject("DialogBackgroundN_UI Root"); break;
-			case "PopUP": PopUPScene(); break;
+			case "PopUP": PopUPOn(Child(new GameObject("PopUP_UI_Root"), "PopUP_Panel")); break;
+			case "FlashPopUp": FlashPopUpScene(); break;
 			case "PopUPSearchStart": SearchStartScene(); break;
 			case "PopUPSearch": SearchScene(); break;
 		}
@@ -245,6 +247,14 @@ public class Scenes
 		}
 	}
 
+	void FlashPopUpScene()
+	{
+		var panel = Child(new GameObject("FlashPopUp_UI_Root"), "FlashPopUp_Panel");
+		var flash = panel.AddComponent<FlashPopUp>();
+		flash.i_label = new[] { Child(panel, "Title").AddComponent<UILabel>() };
+		flashOk = Button(panel, "PopUP_OkButton", flash, "OnButton");
+	}
+
 	void SearchStartScene()
 	{
 		var panel = Child(new GameObject("PopUPSearchStart_UI_Root"), "PopUPSearchStart_Panel");
@@ -266,9 +276,9 @@ public class Scenes
 			Button(panel, "PopUP_OkButton2", found, "OnButton").gameObject, Button(panel, "PopUP_BackButton", found, "OnButton").gameObject };
 	}
 
-	void PopUPScene()
+	/// <summary>A PopUP on a dialog's panel, with NGUI's button names.</summary>
+	public void PopUPOn(GameObject panel)
 	{
-		var panel = Child(new GameObject("PopUP_UI_Root"), "PopUP_Panel");
 		popup = panel.AddComponent<PopUP>();
 		popupTitle = Child(panel, "Title").AddComponent<UILabel>();
 		popupText = Child(panel, "Text").AddComponent<UILabel>();

@@ -73,8 +73,6 @@ public class ShopTest : GameTest
 		return b;
 	}
 
-	static PlayerData Saved() { return Singleton<SaveDataN>.Instance.LoadData<PlayerData>(SaveDataN.DATA_TAG.PLAYER_DATA); }
-
 	[Fact]
 	public void MenuLeadsToTheCapacityShopWhereTheNextStepIsBought()
 	{

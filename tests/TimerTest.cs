@@ -15,14 +15,9 @@ public class TimerTest : GameTest
 		Engine.Step(20);
 		Assert.Equal(1, timers.GetTimerFinishCount(TimeMan.TIMER_KEY.GENERATER));
 		Assert.Equal(0, timers.GetTimerFinishCount(TimeMan.TIMER_KEY.GENERATER));
-		Engine.ApplicationPause(true);
 
 		// Closed for two days and ninety seconds.
-		PlayerPrefs.SetString("DATE_TIME", "{\"old_date\":\"" + (DateTime.Now - new TimeSpan(2, 0, 1, 30)).ToString() + "\"}");
-		PlayerPrefs.Save();
-		Engine.Reset();
-		PlayerPrefs.Folder = prefsFolder;
-		BootToMain();
+		Restart(away: new TimeSpan(2, 0, 1, 30));
 
 		timers = Singleton<TimeMan>.Instance;
 		Assert.InRange(timers.GetTimerFinishCount(TimeMan.TIMER_KEY.GENERATER), 2 * 24 * 3600 + 89, 2 * 24 * 3600 + 92);
