@@ -110,7 +110,8 @@ public class MainTest : GameTest
 		BootToMain(s.Build);
 		Player().lv = 2;
 		Visitor(1, "{\"uid\":91,\"friend_id\":30,\"step\":0,\"tap\":20,\"type\":4}");
-		Seconds(130);
+		// The stay lasts up to 119 s, then the last walk and the two exit walks take up to about 15 s.
+		Seconds(150);
 
 		Assert.Contains("GameOver (additive)", Engine.LoadedLevels);
 		Assert.Equal(1, Player().lv);
