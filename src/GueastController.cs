@@ -512,6 +512,7 @@ public class GueastController : CharacterContoller,IEventObject,IGenerateObject 
             nextState = STATE.FADEIN;
         }
         else {
+            GueastUID = Mathf.Max(GueastUID, gueastData.uid);
             nextState = STATE.WAIT;
         }
 

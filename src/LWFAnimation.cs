@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// フラッシュ演出。FlashAnimationRootの子に付けて、名前で指定した演出を再生する
-/// 再生の途中でコールバックに1、終わりに-1を渡す
+/// btnがtrueなら再生の途中でコールバックに1、終わりに-1を渡す。falseなら終わりの-1だけ渡す
 /// </summary>
 public class LWFAnimation : MonoBehaviour
 {
@@ -29,7 +29,7 @@ public class LWFAnimation : MonoBehaviour
 		playName = name;
 		callBack = call;
 		playTime = 0;
-		halfCall = false;
+		halfCall = !btn;
 		return true;
 	}
 

@@ -55,14 +55,15 @@ public class FriendTest : GameTest
 		Engine.Step(2);
 		Assert.Equal("92コインでレベルを上げますか？", s.popupText.text);
 		s.popupButtons[0].OnClick();
-		Seconds(2.2f);
+		while (levelUp == null) Engine.Step(1);
+		Engine.Step(1);
 		Assert.Equal((908, 2, 0), (Saved().coin, Saved().friend[0], Saved().friendInvate[0]));
 		Assert.Equal("劉備 Lv.2", Label(Row("1"), "name_Label"));
 		var c = Characters();
 		Assert.Equal(new[] { "" + c.GetBattleMilitary(1, 1), "" + c.GetBattleMilitary(1, 2), "" + c.GetBattleAttack(1, 1), "" + c.GetBattleAttack(1, 2),
 			"" + c.GetBattleSpeed(1, 1), "" + c.GetBattleSpeed(1, 2) }, levelUp.labels.Take(6).Select(l => l.text));
 		GameObject.Find("CloseButton").GetComponent<UIButton>().OnClick();
-		Engine.Step(1);
+		Seconds(2);
 		Assert.Null(GameObject.Find("PopUP_UI_Root"));
 
 		Row("2").Find("2").GetComponent<UIButton>().OnClick();

@@ -82,6 +82,25 @@ public class MainTest : GameTest
 	}
 
 	[Fact]
+	public void ItemsAndCoinsStayInPlaceAcrossTheShop()
+	{
+		SecondStart();
+		Seconds(40);
+		System.Func<string> places = () => string.Join(";", new[] { s.items, s.coins }.SelectMany(p => p.Cast<Transform>()).Select(t => t.name + t.localPosition));
+		string before = places();
+		Assert.True(s.items.childCount > 1 && s.coins.childCount > 0);
+
+		s.more["ShopItem"] = () => new GameObject("ShopItem_UI_Root");
+		Singleton<SeenSelectSysN>.Instance.SelectSeen(1);
+		Engine.Step(60);
+		Assert.Null(GameObject.Find("GameMainUIRoot"));
+		Singleton<SeenSelectSysN>.Instance.SelectSeen(0);
+		Engine.Step(60);
+		Assert.Equal(before, places());
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void VisitorsKeepTheirOwnTimersAndAFriendPaysCoins()
 	{
 		BootToMain(s.Build);
@@ -94,7 +113,15 @@ public class MainTest : GameTest
 		Assert.False(timers.IsKeyActive(TimeMan.TIMER_KEY.GUEST_TIMER, uidA));
 		Assert.True(timers.IsKeyActive(TimeMan.TIMER_KEY.GUEST_TIMER, uidB));
 
-		var friend = Visitor(3, "{\"uid\":90,\"friend_id\":2,\"step\":0,\"tap\":0,\"type\":2}");
+		// A visitor restored with the uid that the next new one would take, and a new one after it.
+		string next = "" + (int.Parse(uidB) + 1);
+		var restored = Visitor(3, "{\"uid\":" + next + ",\"friend_id\":2,\"step\":0,\"tap\":0,\"type\":1}");
+		var fresh = Visitor(4);
+		Assert.NotEqual(Uid(restored), Uid(fresh));
+		Assert.True(timers.IsKeyActive(TimeMan.TIMER_KEY.GUEST_TIMER, next));
+		Assert.True(timers.IsKeyActive(TimeMan.TIMER_KEY.GUEST_TIMER, Uid(fresh)));
+
+		var friend = Visitor(5, "{\"uid\":90,\"friend_id\":2,\"step\":0,\"tap\":0,\"type\":2}");
 		int coin = Player().coin;
 		friend.GetComponentInChildren<UIButton>().OnClick();
 		Engine.Step(2);

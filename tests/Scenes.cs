@@ -136,6 +136,8 @@ public class Scenes
 		var player = Body(Child(root, "Player"));
 		player.SetActive(false);
 		header.playerControler = player.AddComponent<PlayerController>();
+		// The header's character is moved by PlayAnim alone, not by its own walks.
+		header.playerControler.autoControll = false;
 		flash = Child(new GameObject("FlashAnimationRoot"), "LWF").AddComponent<LWFAnimation>();
 	}
 

@@ -8,14 +8,14 @@ public class ShopTest : GameTest
 	GameObject grid, message;
 
 	/// <summary>A shop list screen: its script, the grid and the row it clones.</summary>
-	T List<T>(string root) where T : MonoBehaviour
+	T List<T>(string root, string rowName = "ShopItemList_Button") where T : MonoBehaviour
 	{
 		var go = new GameObject(root);
 		grid = Child(go, "Grid");
 		var layout = grid.AddComponent<UIGrid>();
 		layout.arrangement = UIGrid.Arrangement.Vertical;
 		layout.cellHeight = 120;
-		var row = Scenes.ShopRow(grid, "ShopItemList_Button");
+		var row = Scenes.ShopRow(grid, rowName);
 		var list = go.AddComponent<T>();
 		Set(list, "I_PrefButton", row);
 		Set(list, "I_GridObj", grid);
@@ -33,7 +33,7 @@ public class ShopTest : GameTest
 			foreach (var n in new[] { "ItemSuuButton", "ItemTypeButton", "CoinButton", "MilitaryforcesButton", "BackButton" }) Button(go, n, shop, "OnButton");
 		};
 		s.more["ShopItemListDiarog"] = () => List<ShopItemList>("ShopItemList_UI_Root");
-		s.more["ShopTypeList"] = () => List<ShopTypeList>("ShopTypeList_UI_Root");
+		s.more["ShopTypeList"] = () => List<ShopTypeList>("ShopTypeList_UI_Root", "ShopTypeList__Button");
 		s.more["ShopMilitaryforces"] = () =>
 		{
 			var shop = List<ShopMilitaryforces>("ShopMilitaryforces_Root");
@@ -120,7 +120,13 @@ public class ShopTest : GameTest
 		Assert.Equal((700, 1), (Saved().coin, Saved().item[2]));
 		Assert.False(Row("2").isEnabled);
 		Assert.True(Row("2").transform.parent.Find("Limit01Sprite").gameObject.activeSelf);
-		Assert.True(Row("3").isEnabled);
+
+		Tap("3");
+		s.popupButtons[0].OnClick();
+		Engine.Step(1);
+		Assert.Equal((300, 1), (Saved().coin, Saved().item[3]));
+		Assert.Equal(new[] { "4", "5", "6", "7", "8", "9" }, grid.GetComponentsInChildren<UIButton>().Where(b => b.isEnabled).Select(b => b.name).OrderBy(n => n));
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]

@@ -69,8 +69,11 @@ public class TutorialTest : GameTest
 		Boot();
 		tutorial.StartErrorDialogText((int)DialogN.DIALOG_STATE.UPDATE_INFO, "エラー", "メンテナンス中です");
 		Engine.Step(5);
+		PlayerPrefs.DeleteKey("DATE_TIME");
 		ok.OnClick();
 		Engine.Step(1);
+		Assert.Empty(Engine.Errors);
+		Assert.Contains("old_date", PlayerPrefs.GetString("DATE_TIME"));
 		Assert.Equal(Singleton<GameDataManagerN>.Instance.Maintenance, Engine.OpenedUrls[Engine.OpenedUrls.Count - 1]);
 		Assert.Equal("CiN", Application.loadedLevelName);
 		Assert.Null(GameObject.Find("SaveDataN"));
@@ -93,6 +96,10 @@ public class TutorialTest : GameTest
 		Assert.False(tutorial.I_Tutrial2.activeSelf);
 		tutorial.StartTutrial2DialogCall(0, 0, 1, () => called++);
 		Assert.False(tutorial.I_Tutrial2.activeSelf);
+
+		tutorial.StartTutrial2DialogCall(1, 0, 1, () => called++);
+		GameObject.Find("Tutrial2textN_OKButton").GetComponent<UIButton>().OnClick();
+		Assert.Equal(2, called);
 	}
 
 	[Fact]

@@ -62,7 +62,8 @@ public class EventDelegate
         foreach (var d in list.ToList()) d.Execute();
     }
 
-    public static void Add(List<EventDelegate> list, Callback call) { list.Add(new EventDelegate(call)); }
+    // As NGUI: a callback already in the list is not added again.
+    public static void Add(List<EventDelegate> list, Callback call) { if (!list.Any(d => d.callback == call)) list.Add(new EventDelegate(call)); }
     public static void Add(List<EventDelegate> list, EventDelegate del) { list.Add(del); }
     public static void Set(List<EventDelegate> list, Callback call) { list.Clear(); Add(list, call); }
 }

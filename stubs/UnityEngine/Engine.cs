@@ -73,7 +73,7 @@ namespace UnityEngine
             StartPending();
             foreach (var b in Live()) if (b.started) Send(b, "FixedUpdate");
             foreach (var rb in AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Rigidbody2D>())) rb.Simulate(Time.deltaTime);
-            foreach (var b in Live()) if (b.started) Send(b, "Update");
+            foreach (var b in Live()) if (b.started && !b.destroyed) Send(b, "Update");
             foreach (var p in invokes.ToList())
             {
                 if (p.at > Time.time || !invokes.Contains(p)) continue;
@@ -132,13 +132,17 @@ namespace UnityEngine
             if (obj.destroyed || obj.dying) return;
             if (obj is GameObject go)
             {
-                go.dying = true;
-                foreach (var child in go.transform.children.ToList()) DestroyNow(child.gameObject);
-                foreach (var c in go.components.ToList()) DestroyNow(c);
-                go.destroyed = true;
-                var p = go.transform.parent;
-                if (p != null) p.children.Remove(go.transform);
-                objects.Remove(go);
+                // As Unity: OnDisable, then OnDestroy, to the object and its children (the parent
+                // first) while the hierarchy is whole; only then are they marked destroyed and removed.
+                var tree = new List<GameObject>();
+                Tree(go, tree);
+                var parts = tree.SelectMany(g => g.components).ToList();
+                foreach (var c in parts) c.dying = true;
+                foreach (var b in parts.OfType<Behaviour>()) if (b.enabledCalled) { b.enabledCalled = false; Send(b, "OnDisable"); }
+                foreach (var b in parts.OfType<Behaviour>()) if (b.awoken) Send(b, "OnDestroy");
+                foreach (var c in parts) Gone(c);
+                foreach (var g in tree) { g.destroyed = true; objects.Remove(g); }
+                go.transform.parent?.children.Remove(go.transform);
             }
             else if (obj is Transform t) { if (t.gameObject.dying) t.destroyed = true; else DestroyNow(t.gameObject); }
             else if (obj is Component c)
@@ -146,12 +150,25 @@ namespace UnityEngine
                 var b = c as Behaviour;
                 if (b != null && b.enabledCalled) { b.enabledCalled = false; Send(b, "OnDisable"); }
                 if (b != null && b.awoken) Send(b, "OnDestroy");
-                c.destroyed = true;
-                if (!(c.gameObject?.destroyed ?? true)) c.gameObject.components.Remove(c);
-                invokes.RemoveAll(i => i.owner == (object)c);
-                coroutines.RemoveAll(r => r.owner == (object)c);
+                Gone(c);
+                c.gameObject?.components.Remove(c);
             }
             else obj.destroyed = true;
+        }
+
+        static void Tree(GameObject go, List<GameObject> tree)
+        {
+            if (go.destroyed || go.dying) return;
+            go.dying = true;
+            tree.Add(go);
+            foreach (var child in go.transform.children.ToList()) Tree(child.gameObject, tree);
+        }
+
+        static void Gone(Component c)
+        {
+            c.destroyed = true;
+            invokes.RemoveAll(i => i.owner == (object)c);
+            coroutines.RemoveAll(r => r.owner == (object)c);
         }
 
         /// <summary>Calls a message by name on the concrete type or its bases, private ones too;

@@ -45,14 +45,14 @@ namespace UnityEngine
             components.Add(c);
         }
 
-        // Awake (and OnEnable) once the object is active, as Unity does at AddComponent.
+        // Awake (and OnEnable, if Awake left the object active) once it is active, as Unity does at AddComponent.
         internal void Wake(Component c)
         {
             var b = c as Behaviour;
             if (b == null || b.awoken || c.destroyed || !activeInHierarchy) return;
             b.awoken = true;
             Engine.Send(b, "Awake");
-            if (b.enabledField && !b.destroyed) { b.enabledCalled = true; Engine.Send(b, "OnEnable"); }
+            if (b.enabledField && !b.destroyed && activeInHierarchy) { b.enabledCalled = true; Engine.Send(b, "OnEnable"); }
         }
 
         public Component AddComponent(Type type)

@@ -1,9 +1,10 @@
 // Stand-in for iTween (outside code): a small working replacement. Each call adds a tween component
 // to the object that runs over frames with time, delay, islocal, easetype and looptype (keys matched
 // without case), and calls onupdate/oncomplete by name on their target (oncompletetarget or the
-// moved object) with oncompleteparams.
+// moved object) with oncompleteparams. One tween of a kind runs on an object, as in iTween.
 using System;
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 
 public class iTween : MonoBehaviour
@@ -37,11 +38,19 @@ public class iTween : MonoBehaviour
 
     public static void Stop(GameObject target)
     {
-        foreach (var t in target.GetComponents<iTween>()) Destroy(t);
+        foreach (var t in target.GetComponents<iTween>()) DestroyImmediate(t);
     }
 
     static void Launch(GameObject target, Kind kind, Hashtable args)
     {
+        // As iTween: one tween of a kind runs on an object (value tweens aside). The same one asked
+        // again is dropped; another one takes the running one's place.
+        foreach (var old in target.GetComponents<iTween>())
+        {
+            if (kind == Kind.Value || old.kind != kind) continue;
+            if (old.args.Count == args.Count && args.Keys.Cast<object>().All(k => Equals(old.args[k], args[k]))) return;
+            DestroyImmediate(old);
+        }
         var t = target.AddComponent<iTween>();
         t.kind = kind;
         t.args = args;
@@ -126,7 +135,7 @@ public class iTween : MonoBehaviour
         if (p < 1f) return;
         if (loop == LoopType.none)
         {
-            Destroy(this);
+            DestroyImmediate(this);
             Call("oncomplete", "oncompletetarget", Get(args, "oncompleteparams"));
             return;
         }
