@@ -55,7 +55,7 @@ public class FriendTest : GameTest
 		Engine.Step(2);
 		Assert.Equal("92コインでレベルを上げますか？", s.popupText.text);
 		s.popupButtons[0].OnClick();
-		while (levelUp == null) Engine.Step(1);
+		for (int i = 0; i < 90 && levelUp == null; i++) Engine.Step(1);
 		Engine.Step(1);
 		Assert.Equal((908, 2, 0), (Saved().coin, Saved().friend[0], Saved().friendInvate[0]));
 		Assert.Equal("劉備 Lv.2", Label(Row("1"), "name_Label"));

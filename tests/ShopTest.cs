@@ -120,6 +120,7 @@ public class ShopTest : GameTest
 		Assert.Equal((700, 1), (Saved().coin, Saved().item[2]));
 		Assert.False(Row("2").isEnabled);
 		Assert.True(Row("2").transform.parent.Find("Limit01Sprite").gameObject.activeSelf);
+		Assert.True(Row("3").isEnabled);
 
 		Tap("3");
 		s.popupButtons[0].OnClick();

@@ -144,7 +144,7 @@ namespace UnityEngine
                 foreach (var g in tree) { g.destroyed = true; objects.Remove(g); }
                 go.transform.parent?.children.Remove(go.transform);
             }
-            else if (obj is Transform t) { if (t.gameObject.dying) t.destroyed = true; else DestroyNow(t.gameObject); }
+            else if (obj is Transform t) DestroyNow(t.gameObject);
             else if (obj is Component c)
             {
                 var b = c as Behaviour;
