@@ -270,7 +270,8 @@ public class TutrialN : MonoBehaviour {
 		MemoryStream msDecrypt = new MemoryStream(encrypt);
 		CryptoStream csDecrypt = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read);
 		
-		csDecrypt.Read(decrypt, 0, decrypt.Length);
+		int read = 0, n;
+		while ((n = csDecrypt.Read(decrypt, read, decrypt.Length - read)) > 0) read += n;
 		return(System.Text.Encoding.UTF8.GetString(decrypt));
 	}
 

@@ -118,6 +118,26 @@ public class TutorialTest : GameTest
 	}
 
 	[Fact]
+	public void OlderTutorialPanelShowsItsTutorialOnceAndItsTextSurvivesEncryption()
+	{
+		Boot();
+		var panel = Child(new GameObject("TutrialN_UI"), "TutrialN_UI_Panel");
+		var label = Child(panel, "TutrialN_Label").AddComponent<UILabel>();
+		var titleLabel = Child(panel, "TutrialN_TitleLabel").AddComponent<UILabel>();
+		var old = panel.transform.parent.gameObject.AddComponent<TutrialN>();
+		old.StartTutrialDialog(0);
+		Assert.True(panel.activeSelf);
+		Assert.Equal("【チュートリアル】", titleLabel.text);
+		Assert.StartsWith("さっそくパズルに挑戦！", label.text);
+		Assert.True(Singleton<SaveDataN>.Instance.LoadData<TutrialN.TutrialSaveData>(SaveDataN.DATA_TAG.TUTRIAL_DATA).flg[0]);
+		old.OKButtonOn();
+		old.StartTutrialDialog(0);
+		Assert.False(panel.activeSelf);
+
+		Assert.Equal(label.text, old.decrypt(old.encrypt(label.text)).TrimEnd('\0'));
+	}
+
+	[Fact]
 	public void OlderTutorialPanelShowsAnErrorAndSendsToTheTitle()
 	{
 		Boot();
