@@ -117,38 +117,43 @@ public class TutorialTest : GameTest
 		Assert.True(Engine.Quit);
 	}
 
+	GameObject panel;
+	UILabel oldTitle, oldText;
+
+	/// <summary>The start, then the older tutorial panel that TutrialN finds by name.</summary>
+	TutrialN OldPanel()
+	{
+		Boot();
+		panel = Child(new GameObject("TutrialN_UI"), "TutrialN_UI_Panel");
+		oldText = Child(panel, "TutrialN_Label").AddComponent<UILabel>();
+		oldTitle = Child(panel, "TutrialN_TitleLabel").AddComponent<UILabel>();
+		return panel.transform.parent.gameObject.AddComponent<TutrialN>();
+	}
+
 	[Fact]
 	public void OlderTutorialPanelShowsItsTutorialOnceAndItsTextSurvivesEncryption()
 	{
-		Boot();
-		var panel = Child(new GameObject("TutrialN_UI"), "TutrialN_UI_Panel");
-		var label = Child(panel, "TutrialN_Label").AddComponent<UILabel>();
-		var titleLabel = Child(panel, "TutrialN_TitleLabel").AddComponent<UILabel>();
-		var old = panel.transform.parent.gameObject.AddComponent<TutrialN>();
+		var old = OldPanel();
 		old.StartTutrialDialog(0);
 		Assert.True(panel.activeSelf);
-		Assert.Equal("【チュートリアル】", titleLabel.text);
-		Assert.StartsWith("さっそくパズルに挑戦！", label.text);
+		Assert.Equal("【チュートリアル】", oldTitle.text);
+		Assert.StartsWith("さっそくパズルに挑戦！", oldText.text);
 		Assert.True(Singleton<SaveDataN>.Instance.LoadData<TutrialN.TutrialSaveData>(SaveDataN.DATA_TAG.TUTRIAL_DATA).flg[0]);
 		old.OKButtonOn();
 		old.StartTutrialDialog(0);
 		Assert.False(panel.activeSelf);
 
-		Assert.Equal(label.text, old.decrypt(old.encrypt(label.text)).TrimEnd('\0'));
+		Assert.Equal(oldText.text, old.decrypt(old.encrypt(oldText.text)).TrimEnd('\0'));
 	}
 
 	[Fact]
 	public void OlderTutorialPanelShowsAnErrorAndSendsToTheTitle()
 	{
-		Boot();
-		var panel = Child(new GameObject("TutrialN_UI"), "TutrialN_UI_Panel");
-		Child(panel, "TutrialN_Label").AddComponent<UILabel>();
-		Child(panel, "TutrialN_TitleLabel").AddComponent<UILabel>();
-		var old = panel.transform.parent.gameObject.AddComponent<TutrialN>();
+		var old = OldPanel();
 		Assert.False(panel.activeSelf);
 		old.StartErrorDialogText(1, "エラー", "接続が切れました");
 		Assert.True(panel.activeSelf);
-		Assert.Equal("接続が切れました", panel.transform.Find("TutrialN_Label").GetComponent<UILabel>().text);
+		Assert.Equal("接続が切れました", oldText.text);
 		old.OKButtonOn();
 		Engine.Step(40);
 		Assert.False(panel.activeSelf);
