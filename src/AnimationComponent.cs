@@ -43,10 +43,12 @@ public class AnimationComponent : MonoBehaviour
 	void Update()
 	{
 		//Aキーを押したときにアニメーションを再生(デバッグ)
+#if DEBUG
 		if (Input.GetKey(KeyCode.A))
 		{
 			Play(PARTICLE_TYPE.ROTATE);
 		}
+#endif
 
 		UpdateParticle();
 	}
@@ -64,7 +66,8 @@ public class AnimationComponent : MonoBehaviour
 	{
 		if (this.isPlaying)	{Finish();}
 		Set(_type);
-		this.isPlaying = true;
+		//NONのときは再生するデータがないので再生しない
+		this.isPlaying = _type != PARTICLE_TYPE.NON;
 	}
 
 	/// <summary>
@@ -74,6 +77,7 @@ public class AnimationComponent : MonoBehaviour
 	{
 		ParticleData	param1			= new ParticleData();
 		param1.finish		= 2;
+		param1.moveStartVector	= transform.localPosition;
 		param1.rotFlag		= true;
 		param1.rotStartAngle	= transform.localEulerAngles;
 		param1.rotFinishAngle	= new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, transform.localEulerAngles.z+360);

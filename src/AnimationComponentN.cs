@@ -47,6 +47,9 @@ public class AnimationComponentN : MonoBehaviour
 	
 	private const	 int			OFF_NUMM		=	0;
 
+	//Startでデフォルト位置を記録したか
+	private bool	isStarted	=	false;
+
 	void Awake ()
 	{
 	}
@@ -56,6 +59,7 @@ public class AnimationComponentN : MonoBehaviour
 	void Start ()
 	{
 		//Start始めたときのデフォルト位置を設定
+		isStarted	=	true;
 		SetNowIsDefault();
 	}
 	
@@ -88,10 +92,10 @@ public class AnimationComponentN : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 動かすの有効になったらアニメーション起動
+	/// 動かすの有効になったらアニメーション起動(初回はStartでデフォルト位置を記録してから)
 	/// </summary>
 	void OnEnable() {
-		if(defaultStart)
+		if(defaultStart && isStarted)
 		{
 			PlayAnimation();
 		}

@@ -34,8 +34,10 @@ public class AnimationsComponent : MonoBehaviour {
 	
 	private void Update()
 	{
+#if DEBUG
 		if(Input.GetKey(KeyCode.A))
 			Play(PARTICLE_TYPE.POWAPOWA);
+#endif
 		
 		UpdateParticle();
 	}
@@ -62,9 +64,8 @@ public class AnimationsComponent : MonoBehaviour {
 	{
 		particleDatas.Clear();
 
-		// Walks children in reverse, so particleDatas[0] belongs to the last child while
-		// UpdateParticle and Finish read it for child 0.
-		for (int i = transform.childCount - 1; i >= 0; i--)
+		// particleDatas[i] belongs to child i, as UpdateParticle and Finish read it.
+		for (int i = 0; i < transform.childCount; i++)
 		{
 			Transform child = transform.GetChild(i);
 			
@@ -94,8 +95,8 @@ public class AnimationsComponent : MonoBehaviour {
 			particleData.moveStartVector = child.localPosition;
 
 			particleData.moveFinishVector = particleData.moveStartVector + new Vector3(
-				Mathf.Cos(0f-particleData.moveDistance*particleData.moveAngle),
-				Mathf.Sin(0f-particleData.moveDistance*particleData.moveAngle),
+				Mathf.Cos(0f-particleData.moveAngle*Mathf.Deg2Rad)*particleData.moveDistance,
+				Mathf.Sin(0f-particleData.moveAngle*Mathf.Deg2Rad)*particleData.moveDistance,
 				0);
 			
 			particleDatas.Add(particleData);

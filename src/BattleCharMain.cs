@@ -99,9 +99,9 @@ public class BattleCharMain : MonoBehaviour
 			//消えていく
 			Color tmp;
 			tmp = gameObject.gameObject.GetComponent<SpriteRenderer>().color;
-			// Alpha drops 0.005 per frame, not per second, so the fade speed depends on frame
-			// rate; at 60 fps the 1.5 s timer ends near alpha 0.55.
-			Color delCol = new Color(1, 1, 1, tmp.a - 0.005f);
+			// Alpha drops over the 1.5 s timer whatever the frame rate, so the unit is gone when
+			// the timer ends.
+			Color delCol = new Color(1, 1, 1, tmp.a - Time.deltaTime / 1.5f);
 			gameObject.gameObject.GetComponent<SpriteRenderer>().color = delCol;
 
 			((SpriteRenderer)gameObject.gameObject.transform.FindChild("Icon Sprite").GetComponent<SpriteRenderer> ()).color = delCol;
@@ -262,7 +262,7 @@ public class BattleCharMain : MonoBehaviour
 		//敵が撃つときはレーザーの方向をあわせる
 		if(mPlayerFlg == false){
 			// Enemies fire the other way, so the laser is turned 180 degrees about Z.
-			tmp.transform.localRotation = Quaternion.Euler(0, tmp.transform.localRotation.y, tmp.transform.localRotation.z - 180);
+			tmp.transform.localRotation = Quaternion.Euler(0, tmp.transform.localEulerAngles.y, tmp.transform.localEulerAngles.z - 180);
 		}
 		
 		//レーザーの属性変更

@@ -32,7 +32,7 @@ public class BattleMain : MonoBehaviour {
 
 		SetResult(result_type);
 
-		if(result_type == -1)
+		if(result_type == (int)STATE.FINISH)
 		{
 			//EndGameOver 
 			CommonN.StartGameOver();
@@ -95,8 +95,7 @@ public class BattleMain : MonoBehaviour {
 		else if(battle_data.clear_flg == 2 
 		      || battle_data.clear_flg == 3)
 		{
-			if(battle_data.clear_flg == 1
-			 && battle_data.clear_flg == 2)
+			if(battle_data.clear_flg == 2)
 			{
 				var master = world_master.world_data[battle_data.world_data.id];
 

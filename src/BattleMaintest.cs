@@ -562,6 +562,8 @@
         SetplayerTypeImage();
         break;
       case 10:
+        // The result is recorded only once a running fade has ended.
+        if(Singleton<FadeMan>.Instance.isFading) break;
         Debug.Log("a10aa1::");
         // 999 has no case, so the state machine stays idle after the result is sent.
         MoveFlg = 999;

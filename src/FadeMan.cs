@@ -124,6 +124,7 @@ using System.Collections;
 		IEnumerator TransThis(float interval){
 			Debug.Log("TransThis");
 			fadeAlpha = 1f;
+			fadeSprite.enabled=true;
 			
 
 			isLoading=false;

@@ -158,6 +158,8 @@ public class FireController : MonoBehaviour ,IGenerateObject
     {
         Logger.Log("OnDragOut");
         isDraging = false;
+        // The next drag starts without a sample, so the jump to it adds no distance.
+        oldPosition = Vector3.zero;
     }
 
     void SetFireEventStartDialog()
@@ -203,11 +205,14 @@ public class FireController : MonoBehaviour ,IGenerateObject
     /// <param name="obj">Object.</param>
     public void SetDataObject(string obj)
     {
-        // A null result from JsonMapper keeps the current data.
+        // A null result from JsonMapper keeps the current data. The flame prefabs and the range
+        // sprite are scene objects, not saved, so they stay those of this object.
         FireData fireData = JsonMapper.ToObject<FireData>(obj);
 
         if(fireData != null)
         {
+            fireData.fireEffectObject = this.fireData.fireEffectObject;
+            fireData.fireEffectRange = this.fireData.fireEffectRange;
             this.fireData = fireData;
         }
     }
@@ -218,7 +223,8 @@ public class FireController : MonoBehaviour ,IGenerateObject
     /// <returns>The data object.</returns>
     public string GetDataObject()
     {
-        string json = JsonMapper.ToJson(this.fireData);
+        // Only the fire's state is saved; scene objects are left out.
+        string json = JsonMapper.ToJson(new FireData(){ firePower = fireData.firePower, point = fireData.point, time = fireData.time });
         return json;
     }
 

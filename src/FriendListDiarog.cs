@@ -227,8 +227,10 @@ public class FriendListDiarog : MonoBehaviour
        		}
         
 			// Children destroyed this frame remain until its end; detaching them keeps the grid
-			// from laying them out beside the new rows.
+			// from laying them out beside the new rows. The kept row goes back into the grid.
+			Transform keep = I_GridObj.transform.FindChild("ShopItemList_Button");
 			I_GridObj.transform.DetachChildren();
+			if(keep != null) keep.parent = I_GridObj.transform;
 			SetList();
 			Logger.Log("OK");
 		}

@@ -122,8 +122,10 @@ public class FriendListSet : MonoBehaviour
         }
 
         // Destroy only takes effect at the end of the frame, so children are detached now;
-        // otherwise UIGrid.Reposition would still lay out the old rows.
+        // otherwise UIGrid.Reposition would still lay out the old rows. The kept row goes back.
+        Transform keep = I_GridObj.transform.FindChild("ShopItemList_Button");
         I_GridObj.transform.DetachChildren();
+        if(keep != null) keep.parent = I_GridObj.transform;
 
         SetList();
 	}

@@ -163,9 +163,9 @@ public class GameDataManagerN : Singleton<GameDataManagerN>
     /// <param name='data'>格納したい文字列</param>
     public void SetData(Dictionary<string, string> data)
     {
-        // Empties the previously held dictionary, then keeps the passed one by reference. Later
-        // changes made by the caller are visible here.
-        holdDatas.Clear();
+        // Empties the previously held dictionary unless it is the one passed back, then keeps the
+        // passed one by reference. Later changes made by the caller are visible here.
+        if (holdDatas != data) holdDatas.Clear();
         holdDatas = data;
     }
 

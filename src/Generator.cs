@@ -352,7 +352,7 @@ public class Generator : MonoBehaviour
         if (_parent.childCount >= _max_value)
             return -1;
 
-        if (_positions.Length == _parent.childCount)
+        if (_positions.Length <= _parent.childCount)
             return -1;
 
         int[] list = GetSettingList(_parent);

@@ -131,11 +131,11 @@ public class Header_Footre : MonoBehaviour
 		
 			int nextExp = lvs[i] * Singleton<GameDataManagerN>.Instance.EXP_LV_RATE;
 			
-			if(nextExp <= exps[i]){
+			// At level 99 nothing rises, so EXP is kept and no level-up plays.
+			if(nextExp <= exps[i] && lvs[i] < 99){
 				exps[i] -= nextExp;
 				lvs[i] ++;
-				// Levels stay within 1 to 99; at 99 the EXP cost is still subtracted each time it
-				// is met.
+				// Levels stay within 1 to 99.
 				lvs[i] = Mathf.Clamp(lvs[i], 1, 99);
 				
 				paramUpTriger = true;
@@ -406,8 +406,8 @@ public class Header_Footre : MonoBehaviour
 
 	private void Save(){
 		
-		// playerData is set only once Update has run, so Save relies on that having happened.
-		if(Singleton<SaveDataN>.Instance != null){
+		// playerData is set only once Update has run; before that there is nothing to save.
+		if(Singleton<SaveDataN>.Instance != null && playerData != null){
 			playerData.Save();
 		}
 	}

@@ -64,8 +64,9 @@ public class MapMain : MonoBehaviour
 		playerData = Singleton<GameDataManagerN>.Instance.GetData<PlayerData> (GameDataManagerN.GAME_DATA_TAG.PLAYER_DATA);		
 		
 		if (playerData != null) {
-			// Uses <=, so MapLevel may reach count+1 before the map advances.
-			if (playerData.MapLevel <= MapCuntSuu [playerData.MapNo]) {
+			// MapLevel stays below the map's count, as SetMapMapLevelInit gives it; the next call
+			// advances the map.
+			if (playerData.MapLevel < MapCuntSuu [playerData.MapNo] - 1) {
 				
 				playerData.MapLevel ++;
 							

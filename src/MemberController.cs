@@ -26,7 +26,7 @@ public class MemberController : MonoBehaviour, IGenerateObject {
 	int id;
 	int timer_num;
 	int[] counter;
-	readonly int SKILL_MAX = 2;
+	readonly int SKILL_MAX = 3;
 	PlayerData playerData;
 	SkillMaster master;
 	GameObject objMaps;
@@ -427,7 +427,8 @@ public class MemberController : MonoBehaviour, IGenerateObject {
 	/// </summary>
 	public int GetSkillEffectClamp(CharacterMaster.CharacterSkillData _skill, int _count) {
 		// Example: count 5, skill_time 60, MEMBER_TIME 180 clamps 300 to 180 and returns 3. A
-		// skill_time of zero would divide by zero.
+		// skill with zero time gets no timer, so it has no charges.
+		if (_skill.skill_time == 0) return 0;
 		int effect_time = Mathf.Clamp (_count * _skill.skill_time, 0, Singleton<GameDataManagerN>.Instance.MEMBER_TIME );
 		int time = effect_time / _skill.skill_time;
 		return time;

@@ -42,6 +42,7 @@ public class ParticleData
 
     /// <summary>
     /// Advances the shared clock by Time.deltaTime. The target must carry a SpriteRenderer.
+    /// Returns true once every phase has passed its finish time.
     /// </summary>
     public bool UpdateParticle(Transform _target)
     {
@@ -74,6 +75,7 @@ public class ParticleData
         {
             this.AlphaUpdate(_target);
         }
+        isEnd = moveGState == 2 && rotState == 2 && scaleState == 2 && alphaState == 2;
         return isEnd;
     }
 

@@ -152,6 +152,7 @@ public class PlayerData
         {
             GameDataManagerN.Instance.SetData(this, GameDataManagerN.GAME_DATA_TAG.PLAYER_DATA);
             SaveDataN.Instance.SaveData(this, SaveDataN.DATA_TAG.PLAYER_DATA);
+            return true;
         }
         return false;
     }
@@ -607,7 +608,7 @@ public class PlayerData
         this.mil = 0;
 
         //マリアの初期値
-        var maria = 4;
+        var maria = 2;
         this.startChara = true;
         this.MapNo = 0;
         this.MapLevel = 0;

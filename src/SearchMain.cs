@@ -45,6 +45,10 @@ public class SearchMain : MonoBehaviour {
         bool active = Singleton<TimeMan>.Instance.IsKeyActive(TimeMan.TIMER_KEY.SEARCH_TIMER,"0");
         LayoutParent.gameObject.SetActive(active);
         searching = active;
+        if(active){//再開時は保存した探索内容を使う
+            search_type = (SEARCH_TYPE)Singleton<SaveDataN>.Instance.LoadDataInt("SEARCH_KIND");
+            use_coin = Singleton<SaveDataN>.Instance.LoadDataInt("SEARCH_COIN");
+        }
     }
     
     // Update is called once per frame
@@ -160,6 +164,8 @@ public class SearchMain : MonoBehaviour {
             Singleton<TimeMan>.Instance.SaveKeys();
 
             Singleton<SaveDataN>.Instance.SaveDataInt("SEARCH_TYPE",(int)chara_rality);//探索結果以外に終了した時にリジューム用の識別データ
+            Singleton<SaveDataN>.Instance.SaveDataInt("SEARCH_KIND",(int)search_type);
+            Singleton<SaveDataN>.Instance.SaveDataInt("SEARCH_COIN",use_coin);
         }else{
             PopUP.PopUPData data = new PopUP.PopUPData();
             data.TypeFlg = 1;
@@ -188,7 +194,7 @@ public class SearchMain : MonoBehaviour {
     public int SelectType(int _rand,int[] _rates){
         int ret = 0;
         for(int i = 0;i<_rates.Length;i++){
-            if(_rand <= _rates[i]){
+            if(_rand < _rates[i]){
                 ret = i;
                 break;
             }else{

@@ -102,10 +102,10 @@ public class SeenSelectSysN : Singleton<SeenSelectSysN>
 
 	/// <summary>
 	/// This skips both guards of SelectSeen, so it can reload the current scene or override a
-	/// pending switch.
+	/// pending switch; the scene shown before a pending switch stays the one to drop.
 	/// </summary>
 	public void ForcingSelectSeen(int SeenNo){
-		OldSelectSeenNo = SelectSeenNo;
+		if(!Select) OldSelectSeenNo = SelectSeenNo;
 		SelectSeenNo = SeenNo;
 		Select = true;
 

@@ -230,7 +230,7 @@ public class ShopTypeList : MonoBehaviour {
 			itemName += Item.itemDetails [pot].ItemNameList;
 		} else {
 			int numberRand = UnityEngine.Random.Range (0, itemSpriteCount) + 1;
-			itemName += Item.itemDetails [pot].ItemNameList.Replace ("_01", string.Empty);
+			itemName += Item.itemDetails [pot].ItemNameList.Replace ("_01", "_0" + numberRand);
 		}
 		
 		Sprite itemSprite;

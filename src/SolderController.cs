@@ -20,8 +20,8 @@ public class SolderController : CharacterContoller, IGenerateObject{
 		state = STATE.FADEIN;
 		if (randPosFlag) {
 			int id = Random.Range(0, startPosition.Length);
-			// The picked height is written to y, and the old y is moved into z.
-			transform.localPosition = new Vector3(transform.localPosition.x, startPosition[id], transform.localPosition.y);
+			// The picked height is written to y; x and z stay.
+			transform.localPosition = new Vector3(transform.localPosition.x, startPosition[id], transform.localPosition.z);
 		}
 	}
 

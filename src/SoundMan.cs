@@ -28,7 +28,7 @@ public class SoundMan : Singleton<SoundMan> {
 	/// Each row is a key, a Resources path and a volume. The row count must match the first
 	/// dimension.
 	/// </summary>
-	string[,] resources = new string[17,3] 
+	string[,] resources = new string[19,3] 
 	{
 		{ "BGM_MAIN","Sound/bgm_main","0.1"},
 		{ "BGM_BATTLE","Sound/00rpg_15_loop","0.1"},
@@ -55,6 +55,10 @@ public class SoundMan : Singleton<SoundMan> {
 		{"ATTACK2","Sound/00se_maoudamashii_battle03",	"0.3"	},
 
 		{"ATTACK3","Sound/00BLASTER Simple Model A Long (mono)",	"0.3"	},
+
+		//BUTTON
+		{"se001","Sound/se001",	"0.3"	},
+		{"se002","Sound/se002",	"0.3"	},
     };
 
 	//オーディオ一覧用ノンキー
@@ -134,7 +138,7 @@ public class SoundMan : Singleton<SoundMan> {
 		}
 
 		audioSourceSE.loop = true;
-		audioSourceSE.volume = 0.05f;
+		audioSourceSE.volume = info.Valume * volume;
 
 		audioSourceSE.PlayOneShot(info.clip);
 		return true;

@@ -27,9 +27,9 @@ public class SpriteMan : Singleton<SpriteMan>
 		
 		if(_spr == null){
 			if(!_atlas_flg){
-				// A failed load adds null to the cache, and that null is returned.
+				// A failed load is not cached, and null is returned.
 				_spr = Resources.Load<Sprite>(_path + _name);
-				spriteList.Add(_spr);
+				if(_spr != null) spriteList.Add(_spr);
 			}else{
 				// For atlases, every sprite at the path is cached at once, so later lookups by
 				// name are served from the cache.

@@ -122,7 +122,7 @@ public class TimeMan : Singleton<TimeMan> {
 		}
 		
 		return new TimeDetale(){
-			hour = (hour_sum) / 60 / 60 % 60,
+			hour = (hour_sum) / 60 / 60,
 			min = (hour_sum) /60 % 60,
 			sec = (hour_sum) %60,
        };

@@ -272,7 +272,7 @@ public class TutrialN : MonoBehaviour {
 		
 		int read = 0, n;
 		while ((n = csDecrypt.Read(decrypt, read, decrypt.Length - read)) > 0) read += n;
-		return(System.Text.Encoding.UTF8.GetString(decrypt));
+		return(System.Text.Encoding.UTF8.GetString(decrypt, 0, read));
 	}
 
 

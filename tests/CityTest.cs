@@ -93,6 +93,9 @@ public class CityTest : GameTest
 	{
 		var controller = BurningCity();
 		Player().lv = 2;
+		// Saved and restored as a generator does; the flames still come from the scene's prefabs.
+		IGenerateObject saved = controller;
+		saved.SetDataObject(saved.GetDataObject());
 		Seconds(50);
 		Assert.InRange(controller.fireData.firePower, 100, 106);
 		Assert.NotEmpty(flames.transform.Cast<Transform>());
@@ -115,6 +118,17 @@ public class CityTest : GameTest
 		Assert.Equal(62, controller.fireData.firePower);
 		controller.UpdateFireEffect(0, 3000);
 		Assert.Equal((-2100.0, 53), (controller.fireData.point, controller.fireData.firePower));
+
+		// A new drag elsewhere does not count the jump from where the last one ended.
+		controller.OnDragOver();
+		Input.mousePosition = new Vector3(100, 300, 0);
+		Engine.Step(2);
+		controller.OnDragOut();
+		Input.mousePosition = new Vector3(900, 300, 0);
+		double point = controller.fireData.point;
+		controller.OnDragOver();
+		Engine.Step(1);
+		Assert.True(controller.fireData.point >= point);
 	}
 
 	[Fact]

@@ -56,6 +56,7 @@ public class HeaderTest : GameTest
 		var p = Player();
 		for (int i = 0; i < p.world.Length; i++) p.world[i] = 1;
 		p.coin = 777;
+		p.member[0] = 5;
 		Singleton<FadeMan>.Instance.LoadLevel("GameMain");
 		Engine.Step(40);
 		Assert.True(s.resetObject.activeSelf);
@@ -69,7 +70,7 @@ public class HeaderTest : GameTest
 		Engine.Step(60);
 
 		Assert.Equal(3, Engine.LoadedLevels.Count(l => l == "GameMain"));
-		Assert.Equal((2, 0, 777), (Player().gameClearCount, Player().world.Sum(), Player().coin));
+		Assert.Equal((2, 0, 777, 2), (Player().gameClearCount, Player().world.Sum(), Player().coin, Player().member[0]));
 		Assert.False(s.resetObject.activeSelf);
 	}
 
@@ -100,6 +101,24 @@ public class HeaderTest : GameTest
 			Assert.StartsWith("何も見つかりませんでした", s.popupText.text);
 		Assert.False(s.search.LayoutParent.gameObject.activeSelf);
 		Assert.False(Singleton<TimeMan>.Instance.IsKeyActive(TimeMan.TIMER_KEY.SEARCH_TIMER));
+	}
+
+	[Fact]
+	public void SearchResumedAfterARestartGivesItsOwnKind()
+	{
+		BootToMain(s.Build);
+		s.footer[4].OnClick();
+		Engine.Step(2);
+		// A seed whose first draw picks a coin search.
+		Random.InitState(15);
+		s.searchButtons[0].OnClick();
+		Assert.Equal(900, Player().coin);
+
+		Restart(s.Build, System.TimeSpan.FromMinutes(4));
+		s.footer[4].OnClick();
+		Seconds(2.2f);
+		Assert.StartsWith("コインを発見してきました。", s.popupText.text);
+		Assert.InRange(Saved().coin, 900 + 100, 900 + 209);
 	}
 
 	[Fact]
@@ -159,7 +178,8 @@ public class HeaderTest : GameTest
 		Assert.Equal((4, 45.0), (Player().lv, Player().exp));
 		Engine.Step(1);
 		Assert.Equal((5, 5.0), (Player().lv, Player().exp));
-		Assert.Equal((99, 5000 - 2 * 990.0), (Player().pp_lv, Player().pp));
+		// At 99 the EXP is kept and no level-up plays.
+		Assert.Equal((99, 5000.0), (Player().pp_lv, Player().pp));
 	}
 
 	[Fact]

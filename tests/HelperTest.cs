@@ -26,6 +26,39 @@ public class HelperTest : GameTest
 	}
 
 	[Fact]
+	public void ParticleAnimationsMoveTheirObjectsAndEndWhereTheyStarted()
+	{
+		var burst = new GameObject("Burst");
+		var starts = new[] { Vector3.zero, new Vector3(100, 0, 0) };
+		var kids = starts.Select((p, i) => { var c = Child(burst, "P" + i); c.AddComponent<SpriteRenderer>(); c.transform.localPosition = p; return c.transform; }).ToArray();
+		var anim = burst.AddComponent<AnimationsComponent>();
+		anim.animationCurve = AnimationCurve.Linear(0, 1, 1, 1);
+		anim.moveCurve = new[] { AnimationCurve.Linear(0, 0, 1, 0) };
+		Engine.Step(2);
+		// Each child flies 50 from its own start along its own angle, in degrees.
+		for (int i = 0; i < kids.Length; i++)
+		{
+			float a = -anim.particleDatas[i].moveAngle * Mathf.Deg2Rad;
+			Assert.Equal(starts[i].x + 50 * Mathf.Cos(a), kids[i].localPosition.x, 3);
+			Assert.Equal(starts[i].y + 50 * Mathf.Sin(a), kids[i].localPosition.y, 3);
+		}
+		Seconds(1.7f);
+		Assert.False(anim.isPlaying);
+		Assert.Equal(starts, kids.Select(k => k.localPosition));
+
+		var spin = new GameObject("Spin");
+		spin.AddComponent<SpriteRenderer>();
+		spin.transform.localPosition = new Vector3(10, 20, 0);
+		var rotate = spin.AddComponent<AnimationComponent>();
+		rotate.particleType = AnimationComponent.PARTICLE_TYPE.ROTATE;
+		Seconds(1);
+		Assert.InRange(spin.transform.localEulerAngles.z, 170, 200);
+		Seconds(1.2f);
+		Assert.False(rotate.isPlaying);
+		Assert.Equal(new Vector3(10, 20, 0), spin.transform.localPosition);
+	}
+
+	[Fact]
 	public void SpritesCountIconsInTheOrderOfTheirNames()
 	{
 		var root = new GameObject("Stars");

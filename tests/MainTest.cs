@@ -181,14 +181,17 @@ public class MainTest : GameTest
 	{
 		BootToMain(s.Build);
 		Player().member[0] = 1;
+		// At level 10 all three of its skills run on their own timers.
+		Player().friend[0] = 10;
 		Player().MapLevel = 4;
 		Singleton<FadeMan>.Instance.LoadLevel("GameMain");
 		Engine.Step(40);
+		Assert.True(Singleton<TimeMan>.Instance.IsKeyActive(TimeMan.TIMER_KEY.MEMBER_TIMER, "1_2"));
 		Seconds(91);
 		int coin = Player().coin;
 		s.member[0].GetComponent<UIButton>().OnClick();
 		Seconds(1);
-		Assert.Equal(coin + 12, Player().coin);
+		Assert.Equal(coin + 22, Player().coin);
 
 		s.member[1].GetComponent<UIButton>().OnClick();
 		Engine.Step(60);
@@ -208,6 +211,12 @@ public class MainTest : GameTest
 		Assert.Equal(-1, s.generator.SerchItemSpace(2, parent, places));
 		Scenes.Child(parent.gameObject, "Item2");
 		Assert.Equal(-1, s.generator.SerchItemSpace(5, parent, places));
+
+		// More children than places, as restored items can be, finds no place (and does not loop).
+		Scenes.Child(parent.gameObject, "Item4");
+		var search = System.Threading.Tasks.Task.Run(() => s.generator.SerchItemSpace(5, parent, places));
+		Assert.True(search.Wait(2000));
+		Assert.Equal(-1, search.Result);
 	}
 
 	[Fact]
@@ -226,5 +235,7 @@ public class MainTest : GameTest
 		var skill = new CharacterMaster.CharacterSkillData(1, 11, 60);
 		Assert.Equal(2, s.member[0].GetSkillEffectClamp(skill, 2));
 		Assert.Equal(3, s.member[0].GetSkillEffectClamp(skill, 5));
+		// A skill with no time has no timer and no charges.
+		Assert.Equal(0, s.member[0].GetSkillEffectClamp(new CharacterMaster.CharacterSkillData(8, 6, 0), 3));
 	}
 }

@@ -27,6 +27,14 @@ public class ScreenTest : GameTest
 		Assert.False(Singleton<FadeMan>.Instance.isFading);
 		Assert.Equal(10, Singleton<SeenSelectSysN>.Instance.GetNowSeenNum());
 		Assert.Empty(Engine.Errors);
+
+		// A screen that never shows its root is overridden; the screen shown before it is dropped.
+		Singleton<SeenSelectSysN>.Instance.SelectSeen((int)SeenSelectSysN.SEEN_DATA.SHOP_ITEM);
+		Engine.Step(40);
+		Singleton<SeenSelectSysN>.Instance.ForcingSelectSeen((int)SeenSelectSysN.SEEN_DATA.MAINPAGE);
+		Engine.Step(40);
+		Assert.NotNull(GameObject.Find("GameMainUIRoot"));
+		Assert.Null(GameObject.Find("History_UI_Root"));
 	}
 
 	[Fact]
@@ -43,5 +51,15 @@ public class ScreenTest : GameTest
 		Assert.NotNull(GameObject.Find("GameMainUIRoot"));
 		Assert.NotNull(Singleton<SaveDataN>.Instance);
 		Assert.Equal("GameMain", Application.loadedLevelName);
+
+		// A fade over the screen already loaded shows the sprite again, opaque, then fades it out.
+		var sprite = GameObject.Find("fadeSprite").GetComponent<UI2DSprite>();
+		Assert.False(sprite.enabled);
+		Singleton<FadeMan>.Instance.StartFade();
+		Engine.Step(1);
+		Assert.True(sprite.enabled);
+		Assert.True(sprite.color.a > 0.9f);
+		Engine.Step(20);
+		Assert.False(Singleton<FadeMan>.Instance.isFading);
 	}
 }

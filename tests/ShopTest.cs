@@ -114,6 +114,8 @@ public class ShopTest : GameTest
 	{
 		Open(5);
 		Assert.Equal(new[] { "2", "3", "4", "5", "6", "7", "8", "9" }, grid.GetComponentsInChildren<UIButton>().Select(b => b.name).OrderBy(n => n));
+		// An item with several icons shows one of them.
+		Assert.Matches("^icon_item_03_0[1-5]$", Row("2").transform.parent.Find("Image2_2DSprite").GetComponent<UI2DSprite>().sprite2D.name);
 		Tap("2");
 		s.popupButtons[0].OnClick();
 		Engine.Step(1);

@@ -18,7 +18,9 @@ public class SoundSpriteTest : GameTest
 
 		Assert.True(sound.PlaySE("OK", 1f));
 		Assert.Equal("ok", sources[0].oneShots[0].name);
-		Assert.False(sound.PlaySE("se001"));
+		sound.PlayButtonSE(true);
+		sound.PlayButtonSE(false);
+		Assert.Equal(new[] { "ok", "se001", "se002" }, sources[0].oneShots.ConvertAll(c => c.name));
 
 		sound.StopBGM();
 		Assert.False(bgm.isPlaying);

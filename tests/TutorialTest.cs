@@ -143,7 +143,7 @@ public class TutorialTest : GameTest
 		old.StartTutrialDialog(0);
 		Assert.False(panel.activeSelf);
 
-		Assert.Equal(oldText.text, old.decrypt(old.encrypt(oldText.text)).TrimEnd('\0'));
+		Assert.Equal(oldText.text, old.decrypt(old.encrypt(oldText.text)));
 	}
 
 	[Fact]
