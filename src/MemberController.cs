@@ -73,7 +73,7 @@ public class MemberController : MonoBehaviour, IGenerateObject {
 			ChangeMember(id, member_id);
 		}
 		else {
-			// An empty slot drops both possible timer keys so stale timers do not make it look
+			// An empty slot drops every possible timer key so stale timers do not make it look
 			// active.
 			for (int i = 0; i < SKILL_MAX; i++) {
 				Singleton<TimeMan>.Instance.DeleteKey(TimeMan.TIMER_KEY.MEMBER_TIMER, GetTimerKey(i));
