@@ -101,10 +101,7 @@ public class AnimationComponent : MonoBehaviour
 	{
 		if (this.isPlaying)
 		{
-			ParticleData param = this.particleData;
-			
-			bool bl = param.UpdateParticle(this.transform);
-			if(bl)
+			if(this.particleData.UpdateParticle(this.transform))
 			{
 				Finish();
 			}

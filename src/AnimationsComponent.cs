@@ -115,9 +115,7 @@ public class AnimationsComponent : MonoBehaviour {
 				
 				ParticleData particleData = particleDatas[i];
 
-				bool ret = particleData.UpdateParticle(child);
-				
-				if (ret) count++;
+				if (particleData.UpdateParticle(child)) count++;
 			}
 
 			// Ends the burst only when every entry reports done; with zero children this is true

@@ -77,24 +77,19 @@ public class CommunicationN : Singleton<CommunicationN> {
 
 	}
 	
-	private IEnumerator CallAPI(string URL, Dictionary<string, object> paramaters, CommunicationDelegate callback)
+	private IEnumerator CallAPI(string url, Dictionary<string, object> paramaters, CommunicationDelegate callback)
 	{
 		isComm = true;
-		string url = URL;
 		string json = JsonMapper.ToJson(paramaters);
 		string md5text = calcMd5(json);
         int type = 0;
-        string hash = md5text;
         string sid = "XXXXXXXXXXXXXXXXXXXXXXXXXXXXXXXX";
-        string key = type + hash + sid;
+        string key = type + md5text + sid;
 		
 		WWWForm form = new WWWForm();
 		
-		//バリュアブル
-		WWW web = null;
-		
 		form.AddField ( key, json);
-		web = new WWW(url, form);
+		WWW web = new WWW(url, form);
 		
 		yield return web;
 

@@ -15,11 +15,9 @@ public class EffectForward : MonoBehaviour
 		// affect other users of the shared material.
 		GetComponent<Renderer>().material.renderQueue = rQueue;
 		
-		var child = this.transform;
-
-		for (int i = 0; i < child.childCount; i++)
+		for (int i = 0; i < transform.childCount; i++)
 		{
-			child.GetChild (i).gameObject.GetComponent<Renderer>().material.renderQueue = rQueue;
+			transform.GetChild (i).gameObject.GetComponent<Renderer>().material.renderQueue = rQueue;
 		}
 	}
 	

@@ -86,35 +86,16 @@ public class GameDataManagerN : Singleton<GameDataManagerN>
     {
         var saveData = Singleton<SaveDataN>.Instance;
         //-----------------------SHOP
-        var loadeddata = saveData.LoadData<ItemMaster>(SaveDataN.DATA_TAG.ITEM_MASTER, false);
-        SetData<ItemMaster>(loadeddata, GameDataManagerN.GAME_DATA_TAG.ITEM_MASTER);
-
-        var loadeddata2 = saveData.LoadData<ShopMaster>(SaveDataN.DATA_TAG.SHOP_MASTER, false);
-        SetData<ShopMaster>(loadeddata2, GameDataManagerN.GAME_DATA_TAG.SHOP_MASTER);
-
-        var loadeddata3 = saveData.LoadData<CharacterMaster>(SaveDataN.DATA_TAG.CHARACTER_MASTER, false);
-        SetData<CharacterMaster>(loadeddata3, GameDataManagerN.GAME_DATA_TAG.CHARACTER_MASTER);
-
-        var loadeddata4 = saveData.LoadData<MapMaster>(SaveDataN.DATA_TAG.MAP_MASTER, false);
-        SetData<MapMaster>(loadeddata4, GameDataManagerN.GAME_DATA_TAG.MAP_MASTER);
-
-        var loadeddata5 = saveData.LoadData<SkillMaster>(SaveDataN.DATA_TAG.SKILL_MASTER, false);
-        SetData<SkillMaster>(loadeddata5, GameDataManagerN.GAME_DATA_TAG.SKILL_MASTER);
-
-        var loadeddata6 = saveData.LoadData<WorldMaster>(SaveDataN.DATA_TAG.WORLD_MASTER, false);
-        SetData<WorldMaster>(loadeddata6, GameDataManagerN.GAME_DATA_TAG.WORLD_MASTER);
-
-        var loadeddata7 = saveData.LoadData<GameOverData>(SaveDataN.DATA_TAG.GAME_OVER, false);
-        SetData<GameOverData>(loadeddata7, GameDataManagerN.GAME_DATA_TAG.GAME_OVER);
-
-        var loadeddata8 = saveData.LoadData<ShopMilMaster>(SaveDataN.DATA_TAG.SHOP_MIL_MASTER, false);
-        SetData<ShopMilMaster>(loadeddata8, GameDataManagerN.GAME_DATA_TAG.SHOP_MIL_MASTER);
-
-        var loadeddata9 = saveData.LoadData<ComboMaster>(SaveDataN.DATA_TAG.COMBO_MASTER, false);
-        SetData<ComboMaster>(loadeddata9, GameDataManagerN.GAME_DATA_TAG.COMBO_MASTER);
-
-        var loadeddata10 = saveData.LoadData<EnemyPlaceMaster>(SaveDataN.DATA_TAG.ENEMY_PLACE_MASTER, false);
-        SetData<EnemyPlaceMaster>(loadeddata10, GameDataManagerN.GAME_DATA_TAG.ENEMY_PLACE_MASTER);
+        SetData<ItemMaster>(saveData.LoadData<ItemMaster>(SaveDataN.DATA_TAG.ITEM_MASTER, false), GameDataManagerN.GAME_DATA_TAG.ITEM_MASTER);
+        SetData<ShopMaster>(saveData.LoadData<ShopMaster>(SaveDataN.DATA_TAG.SHOP_MASTER, false), GameDataManagerN.GAME_DATA_TAG.SHOP_MASTER);
+        SetData<CharacterMaster>(saveData.LoadData<CharacterMaster>(SaveDataN.DATA_TAG.CHARACTER_MASTER, false), GameDataManagerN.GAME_DATA_TAG.CHARACTER_MASTER);
+        SetData<MapMaster>(saveData.LoadData<MapMaster>(SaveDataN.DATA_TAG.MAP_MASTER, false), GameDataManagerN.GAME_DATA_TAG.MAP_MASTER);
+        SetData<SkillMaster>(saveData.LoadData<SkillMaster>(SaveDataN.DATA_TAG.SKILL_MASTER, false), GameDataManagerN.GAME_DATA_TAG.SKILL_MASTER);
+        SetData<WorldMaster>(saveData.LoadData<WorldMaster>(SaveDataN.DATA_TAG.WORLD_MASTER, false), GameDataManagerN.GAME_DATA_TAG.WORLD_MASTER);
+        SetData<GameOverData>(saveData.LoadData<GameOverData>(SaveDataN.DATA_TAG.GAME_OVER, false), GameDataManagerN.GAME_DATA_TAG.GAME_OVER);
+        SetData<ShopMilMaster>(saveData.LoadData<ShopMilMaster>(SaveDataN.DATA_TAG.SHOP_MIL_MASTER, false), GameDataManagerN.GAME_DATA_TAG.SHOP_MIL_MASTER);
+        SetData<ComboMaster>(saveData.LoadData<ComboMaster>(SaveDataN.DATA_TAG.COMBO_MASTER, false), GameDataManagerN.GAME_DATA_TAG.COMBO_MASTER);
+        SetData<EnemyPlaceMaster>(saveData.LoadData<EnemyPlaceMaster>(SaveDataN.DATA_TAG.ENEMY_PLACE_MASTER, false), GameDataManagerN.GAME_DATA_TAG.ENEMY_PLACE_MASTER);
 
         var playerData = saveData.LoadData<PlayerData>(SaveDataN.DATA_TAG.PLAYER_DATA);
         // A read with state 2 or above counts as a usable save. After three reads at 1 or below, a
@@ -128,10 +109,9 @@ public class GameDataManagerN : Singleton<GameDataManagerN>
                 playerData = saveData.LoadData<PlayerData>(SaveDataN.DATA_TAG.PLAYER_DATA);
                 if (playerData.state <= 1)
                 {
-                    var m_this = GameDataManagerN.Instance;
-                    var max = m_this.GetData<CharacterMaster>(GameDataManagerN.GAME_DATA_TAG.CHARACTER_MASTER).character_data.Count;
-                    var world = m_this.GetData<WorldMaster>(GameDataManagerN.GAME_DATA_TAG.WORLD_MASTER).world_data.Count;
-                    var item = m_this.GetData<ItemMaster>(GameDataManagerN.GAME_DATA_TAG.ITEM_MASTER).item_data.Count;
+                    var max = GetData<CharacterMaster>(GameDataManagerN.GAME_DATA_TAG.CHARACTER_MASTER).character_data.Count;
+                    var world = GetData<WorldMaster>(GameDataManagerN.GAME_DATA_TAG.WORLD_MASTER).world_data.Count;
+                    var item = GetData<ItemMaster>(GameDataManagerN.GAME_DATA_TAG.ITEM_MASTER).item_data.Count;
                     var member = 8;
                     playerData = new PlayerData(max, world, item, member);
                     // The state is raised to 2 here so that the Save call below persists the new
@@ -145,15 +125,15 @@ public class GameDataManagerN : Singleton<GameDataManagerN>
         // branch produced it.
         playerData.Save();
         //-----アイコンスプライト
-        var tmp = new List<Sprite>();
+        var iconSprites = new List<Sprite>();
         var atlas = Resources.LoadAll<Sprite>("Character/CharacterIconAtlas");
         // One sprite per name in CHARACTER_ICON_NAMES, in the same order, so a list index matches
         // an index in that array.
-        foreach (var item in CharacterMaster.CHARACTER_ICON_NAMES)
+        foreach (var iconName in CharacterMaster.CHARACTER_ICON_NAMES)
         {
-            tmp.Add(CommonN.SerchSpriteByName(atlas, item));
+            iconSprites.Add(CommonN.SerchSpriteByName(atlas, iconName));
         }
-        SetData<List<Sprite>>(tmp, GameDataManagerN.GAME_DATA_TAG.ICON_SPRITE);
+        SetData<List<Sprite>>(iconSprites, GameDataManagerN.GAME_DATA_TAG.ICON_SPRITE);
         Logger.Log("Complete LoadMasterData");
     }
 

@@ -9,8 +9,7 @@ public class MessageDialog : MonoBehaviour
   // Use this for initialization
   void Start ()
   {
-    int type = 0;
-	  type = Singleton<GameDataManagerN>.Instance.GetData<int>(GameDataManagerN.GAME_DATA_TAG.MESSAGE_TEXT);
+    int type = Singleton<GameDataManagerN>.Instance.GetData<int>(GameDataManagerN.GAME_DATA_TAG.MESSAGE_TEXT);
 
 	// Pauses game time while open; Finish must restore it, or the game stays frozen.
 	Time.timeScale = 0;

@@ -12,11 +12,9 @@ public class RenderFrontThanNGUI : MonoBehaviour
 	{
 		GetComponent<Renderer>().material.renderQueue = rQueue;
 		
-		var child = this.transform;
-
-		for (int i = 0; i < child.childCount; i++)
+		for (int i = 0; i < transform.childCount; i++)
 		{
-			child.GetChild (i).gameObject.GetComponent<Renderer>().material.renderQueue = rQueue;
+			transform.GetChild (i).gameObject.GetComponent<Renderer>().material.renderQueue = rQueue;
 		}
 	}
 	

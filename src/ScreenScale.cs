@@ -10,8 +10,8 @@ public class ScreenScale : MonoBehaviour
 		{
 			scale = 1.0f;
 		}
-		int nWidth = (int)((float)Screen.width * scale);
-		int nHeight = (int)((float)Screen.height * scale);
+		int nWidth = (int)(Screen.width * scale);
+		int nHeight = (int)(Screen.height * scale);
 		if(Screen.height != nHeight)
 		{
 			Screen.SetResolution(nWidth, nHeight, true, 15);
