@@ -2,9 +2,9 @@ using UnityEngine;
 
 public class AdImobileBanner : Singleton<AdImobileBanner> {
 	
-	public static readonly string IMOBILE_INTERSTITIAL_PID = "YOUR_IMOBILE_PUBLISHER_ID";
-	public static readonly string IMOBILE_INTERSTITIAL_MID = "YOUR_IMOBILE_MEDIA_ID";
-	public static readonly string IMOBILE_INTERSTITIAL_SID = "YOUR_IMOBILE_BANNER_SPOT_ID";
+	public static readonly string IMOBILE_BANNER_PID = "YOUR_IMOBILE_PUBLISHER_ID";
+	public static readonly string IMOBILE_BANNER_MID = "YOUR_IMOBILE_MEDIA_ID";
+	public static readonly string IMOBILE_BANNER_SID = "YOUR_IMOBILE_BANNER_SPOT_ID";
 	
 	
 	void Awake()
@@ -26,19 +26,19 @@ public class AdImobileBanner : Singleton<AdImobileBanner> {
 	// Use this for initialization
 	void Start () {
 		
-		if (IMOBILE_INTERSTITIAL_PID != string.Empty) {
+		if (IMOBILE_BANNER_PID != string.Empty) {
 			
 			IMobileSdkAdsUnityPlugin.registerInline(
-				IMOBILE_INTERSTITIAL_PID, 
-				IMOBILE_INTERSTITIAL_MID,
-				IMOBILE_INTERSTITIAL_SID
+				IMOBILE_BANNER_PID, 
+				IMOBILE_BANNER_MID,
+				IMOBILE_BANNER_SID
 			);
 			
 			IMobileSdkAdsUnityPlugin.start(
-				IMOBILE_INTERSTITIAL_SID
+				IMOBILE_BANNER_SID
 			);
 			IMobileSdkAdsUnityPlugin.show(
-				IMOBILE_INTERSTITIAL_SID,
+				IMOBILE_BANNER_SID,
 				IMobileSdkAdsUnityPlugin.AdType.Banner,
 				IMobileSdkAdsUnityPlugin.AdAlignPosition.Center, IMobileSdkAdsUnityPlugin.AdValignPosition.Top);
 			

@@ -16,16 +16,15 @@ public static class CommonN
 	public static string GetString(string text)
 	{
 		System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(@"[^A-Z]", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-		string ret = regex.Replace(text, "");
-		return ret;
+		return regex.Replace(text, "");
 	}
 	
 	public static float GetAngle(Vector2 _p1, Vector2 _p2)
 	{
-		float dy = _p2.x - _p1.x;
-		float dx = _p2.y - _p1.y;
+		float dx = _p2.x - _p1.x;
+		float dy = _p2.y - _p1.y;
 		
-		float rad = Mathf.Atan2(dx,dy);
+		float rad = Mathf.Atan2(dy,dx);
 		
 		float angle = rad * Mathf.Rad2Deg;
 		
@@ -161,18 +160,18 @@ public static class CommonN
 	
 	public static int RandomRangeCostum(int[] _id)
 	{
-		int[] arrey = new int[_id.Length];
+		int[] indexes = new int[_id.Length];
 		int j = 0;
 		for(int i=0;i<_id.Length;++i)
 		{
 			if(_id[i] != 0)
 			{
-				arrey[j] = i;
+				indexes[j] = i;
 				j++;
 			}
 		}
-		int num = UnityEngine.Random.Range(0, j);
-		return arrey[num] +1;
+		int rand = UnityEngine.Random.Range(0, j);
+		return indexes[rand] +1;
 	}
 	
 	
@@ -238,16 +237,16 @@ public static class CommonN
 	{
 		if(_start == -1)return -1;
 		
-		int num = -1;
+		int id = -1;
 		for(int i=_start; i<_flags.Length; ++i)
 		{
 			if(_flags[i] == 1)
 			{
-				num = i+1;
+				id = i+1;
 				break;
 			}
 		}
-		return num;
+		return id;
 	}
 	
 	public static void SetButtonSprite(Transform _transform, Sprite _sprite)
@@ -262,15 +261,15 @@ public static class CommonN
 	
 	public static bool PlayFlash(string _fileName, LWFAnimation.CallBackFlashAnimation _call, bool _add = true, bool _btn = true)
 	{
-		GameObject par = GameObject.Find("FlashAnimationRoot");
-		if(par	==	null){Logger.Log("フラッシュルートオブジェクトがありません");}
-		if(par.transform.childCount == 0){Logger.Log("フラッシュオブジェクトがありません");}
+		GameObject root = GameObject.Find("FlashAnimationRoot");
+		if(root	==	null){Logger.Log("フラッシュルートオブジェクトがありません");}
+		if(root.transform.childCount == 0){Logger.Log("フラッシュオブジェクトがありません");}
 		
-		var f = par.transform.GetChild(0).GetComponent<LWFAnimation>();
+		var flash = root.transform.GetChild(0).GetComponent<LWFAnimation>();
 		
-		if(f == null){Logger.Log("LWFAnimationがいません");}
+		if(flash == null){Logger.Log("LWFAnimationがいません");}
 		
-		return f.PlayFlashAnimation(_fileName, _call, _add, _btn);
+		return flash.PlayFlashAnimation(_fileName, _call, _add, _btn);
 	}
 	
 	public static bool PlayITween(PlayerController _controll, Vector3 _vec, int _x, int _y, float _time, string _call, GameObject _obj, int _param)
@@ -294,9 +293,9 @@ public static class CommonN
 		return true;
 	}
 	
-	public static void ShowDialog(PopUP.PopUPData _setdfata)
+	public static void ShowDialog(PopUP.PopUPData _setdata)
 	{
-		Singleton<GameDataManagerN>.Instance.SetData<PopUP.PopUPData>( _setdfata , GameDataManagerN.GAME_DATA_TAG.POPUPDATA);
+		Singleton<GameDataManagerN>.Instance.SetData<PopUP.PopUPData>( _setdata , GameDataManagerN.GAME_DATA_TAG.POPUPDATA);
 		Singleton<DialogN>.Instance.SetDialogWindow(
 			"PopUP",
 			"PopUP_UI_Root",
@@ -310,12 +309,12 @@ public static class CommonN
 		//ゲームオーバーデータを設定
 		Singleton<GameDataManagerN>.Instance.SetData<GameOverData>( new GameOverData(_type, -1) , GameDataManagerN.GAME_DATA_TAG.GAME_OVER);
 		//シーン切り替えしまっせ
-		Singleton<SeenSelectSysN>.Instance.SelectSeen(9);
+		Singleton<SeenSelectSysN>.Instance.SelectSeen((int)SeenSelectSysN.SEEN_DATA.GAMEOVER);
 	}
 	
 	public static void StartGameOver()
 	{
-		Singleton<SeenSelectSysN>.Instance.SelectSeen(9);
+		Singleton<SeenSelectSysN>.Instance.SelectSeen((int)SeenSelectSysN.SEEN_DATA.GAMEOVER);
 	}
 	
 	public static void SetGameOver(GameOverData _data)

@@ -15,7 +15,7 @@ public class DialogN : Singleton<DialogN>
 
     private string backrootname = "DialogBackgroundN_UI Root";
     private string rootname = string.Empty;
-    private string attchname = string.Empty;
+    private string attachname = string.Empty;
     public bool DiarogShoweFlgf = true;
 
     #region M
@@ -57,13 +57,13 @@ public class DialogN : Singleton<DialogN>
             Destroy(GameObject.Find(rootname));
         }
         DiarogShoweFlgf = false;
-        attchname = attch;
+        attachname = attch;
         rootname = root;
         if (GameObject.Find(backrootname) == null)
         {
             Application.LoadLevelAdditive("DialogBackgroundN");
         }
-        Application.LoadLevelAdditive(string.Empty + seen);
+        Application.LoadLevelAdditive(seen);
     }
     void CompleteHandler()
     {

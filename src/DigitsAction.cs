@@ -54,18 +54,18 @@ public class DigitsAction : MonoBehaviour
 			// 値をスプライトに当てはめる
 			for (int i = 0; i < ui2dSprites.Length; i++)
 			{
-				int num = GetValue(strVal, i);
-				ui2dSprites[i].sprite2D = digitSprites[num];
+				int digit = GetValue(strVal, i);
+				ui2dSprites[i].sprite2D = digitSprites[digit];
 				ui2dSprites[i].enabled = true;
 			}
 
 			// 上位の桁を表示しないようにする処理
 			for (int j = 0; j < ui2dSprites.Length; j++)
 			{
-				int num = GetValue(strVal, j);
+				int digit = GetValue(strVal, j);
 				// Hides a slot only when it lies beyond the value's length and its digit is zero,
 				// so leading zeros vanish unless TYPE_ZERO is set.
-				if (zeroType != ZERO_TYPE.TYPE_ZERO && j >= strVal.Length && num == 0)
+				if (zeroType != ZERO_TYPE.TYPE_ZERO && j >= strVal.Length && digit == 0)
 				{
 					ui2dSprites[j].enabled = false;
 				}
@@ -88,16 +88,16 @@ public class DigitsAction : MonoBehaviour
 			// 値をスプライトに当てはめる
 			for (int i = 0; i < spriteRenderers.Length; i++)
 			{
-				int num = GetValue(strVal, i);
-				spriteRenderers[i].sprite = digitSprites[num];
+				int digit = GetValue(strVal, i);
+				spriteRenderers[i].sprite = digitSprites[digit];
 				spriteRenderers[i].enabled = true;
 			}
 
 			// 上位の桁を表示しないようにする処理
 			for (int j = 0; j < spriteRenderers.Length; j++)
 			{
-				int num = GetValue(strVal, j);
-				if (zeroType != ZERO_TYPE.TYPE_ZERO && j >= strVal.Length && num == 0)
+				int digit = GetValue(strVal, j);
+				if (zeroType != ZERO_TYPE.TYPE_ZERO && j >= strVal.Length && digit == 0)
 				{
 					spriteRenderers[j].enabled = false;
 				}
@@ -106,13 +106,12 @@ public class DigitsAction : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Example: for "345", _num 1 gives 345 % 100 = 45, then 45 / 10 = 4.
+	/// Example: for "345", _place 1 gives 345 % 100 = 45, then 45 / 10 = 4.
 	/// </summary>
-	private int GetValue(string _val, int _num)
+	private int GetValue(string _val, int _place)
 	{
 		int val = int.Parse(_val);
-		int valCut = val % (int)Mathf.Pow(10.0f, (_num + 1));
-		int valSub = valCut / (int)Mathf.Pow(10.0f, _num);
-		return valSub;
+		int valCut = val % (int)Mathf.Pow(10.0f, (_place + 1));
+		return valCut / (int)Mathf.Pow(10.0f, _place);
 	}
 }

@@ -13,15 +13,15 @@ public class HistoryDialog : MonoBehaviour
   public Sprite[] I_Sdata;
 
   //直近２１戦
-  const int maxint = 21;
+  const int HISTORY_MAX = 21;
 
   //---------------------------------------------------------------
   void Start ()
   {
-	GameObject g = GameObject.Find("Header_Footre_UIRoot");
-	g.GetComponent<Header_Footre>().SetHeaderBackGround(0);
+	GameObject header = GameObject.Find("Header_Footre_UIRoot");
+	header.GetComponent<Header_Footre>().SetHeaderBackGround(0);
 	//大陸表示削除
-	g.GetComponent<Header_Footre>().DeleteBelt();
+	header.GetComponent<Header_Footre>().DeleteBelt();
 	
     SetList ();
     I_Grid.Reposition ();
@@ -40,13 +40,13 @@ public class HistoryDialog : MonoBehaviour
 	PlayerData playerData = Singleton<GameDataManagerN>.Instance.GetData<PlayerData>(GameDataManagerN.GAME_DATA_TAG.PLAYER_DATA);
 
 	//死亡データの数
-	int num = playerData.playerHistoryData.Count;
+	int historyCount = playerData.playerHistoryData.Count;
 	
 	// Example: with 30 entries, count is 21 and indexes 29 down to 9 are shown; with none, the
 	// loop does not run.
-	int count = Mathf.Clamp(num, 0, maxint);
+	int count = Mathf.Clamp(historyCount, 0, HISTORY_MAX);
 
-	for(int i=num-1; i>=num-count; i--){
+	for(int i=historyCount-1; i>=historyCount-count; i--){
 	  // 取得した仲間情報をセットする
 	  SetListFriend(playerData.playerHistoryData[i]);
 	}
@@ -115,7 +115,7 @@ public class HistoryDialog : MonoBehaviour
 
     if(Singleton<FadeMan>.Instance.isFading) return;
     Singleton<SoundMan>.Instance.PlaySE("OK", 1.0f);
-    Singleton<SeenSelectSysN>.Instance.SelectSeen(0);
+    Singleton<SeenSelectSysN>.Instance.SelectSeen((int)SeenSelectSysN.SEEN_DATA.MAINPAGE);
   }
 
 }

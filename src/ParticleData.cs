@@ -46,10 +46,9 @@ public class ParticleData
     /// </summary>
     public bool UpdateParticle(Transform _target)
     {
-        var isEnd = false;
         time += Time.deltaTime;
-        var moveGState = this.GetState(moveDelay, moveFlag);
-        if (moveGState == 1)
+        var moveState = this.GetState(moveDelay, moveFlag);
+        if (moveState == 1)
         {
             this.MoveUpdate(_target);
         }
@@ -75,8 +74,7 @@ public class ParticleData
         {
             this.AlphaUpdate(_target);
         }
-        isEnd = moveGState == 2 && rotState == 2 && scaleState == 2 && alphaState == 2;
-        return isEnd;
+        return moveState == 2 && rotState == 2 && scaleState == 2 && alphaState == 2;
     }
 
     /// <summary>
@@ -105,11 +103,11 @@ public class ParticleData
             var dirpercentage = this.moveDirEasing.Evaluate(percentage);
             _target.localPosition = Vector3.Lerp(moveStartVector, moveFinishVector, dirpercentage);
             workVec = _target.localPosition;
-            var parpcentage = this.moveEasing.Evaluate(percentage);
+            var rangePercentage = this.moveEasing.Evaluate(percentage);
             // Pushes the point further from the origin on each axis, using that axis's sign. The
             // moveEasing output is used as an angle in radians.
-            workVec.x += Mathf.Sign(workVec.x) * (Mathf.Cos(parpcentage) * moveRange);
-            workVec.y += Mathf.Sign(workVec.y) * (Mathf.Sin(parpcentage) * moveRange);
+            workVec.x += Mathf.Sign(workVec.x) * (Mathf.Cos(rangePercentage) * moveRange);
+            workVec.y += Mathf.Sign(workVec.y) * (Mathf.Sin(rangePercentage) * moveRange);
             _target.localPosition = workVec;
         }
     }
@@ -141,12 +139,12 @@ public class ParticleData
         // With alphaFadeIn 0.2 the factor is 20, so alpha reaches 1 at 5% of finish. With
         // alphaFadeOut 0.8 alpha falls from 1 at 0.8 to 0 at 1.0. For example, at 0.9 it is (0.2 -
         // 0.1) / 0.2 = 0.5.
-        float fadeInAridPercentage = (alphaFadeIn * 100);
-        float fadeOutAridPercentage = (1 - alphaFadeOut);
+        float fadeInRate = (alphaFadeIn * 100);
+        float fadeOutRange = (1 - alphaFadeOut);
 
-        float fadeInPercentage = Mathf.Clamp(percentage * fadeInAridPercentage, 0, 1);
+        float fadeInPercentage = Mathf.Clamp(percentage * fadeInRate, 0, 1);
 
-        float fadeOutPercentage = Mathf.Clamp((fadeOutAridPercentage - (percentage - alphaFadeOut)) / fadeOutAridPercentage, 0, 1);
+        float fadeOutPercentage = Mathf.Clamp((fadeOutRange - (percentage - alphaFadeOut)) / fadeOutRange, 0, 1);
 
         var c = _target.GetComponent<SpriteRenderer>().color;
         if (percentage >= alphaFadeOut)

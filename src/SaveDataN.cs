@@ -155,13 +155,13 @@ public class SaveDataN : Singleton<SaveDataN>
 		//+セーブデータ
 		List<VectorSave> vector_data = Singleton<SaveDataN>.Instance.LoadData<List<VectorSave>>( _tag,false, _id);
 
-		List<UnityEngine.Vector3> obj = new List<UnityEngine.Vector3>();
+		List<UnityEngine.Vector3> positions = new List<UnityEngine.Vector3>();
 
 		foreach(VectorSave vec in vector_data){
-			obj.Add( VectorSave.ToVector3(vec));
+			positions.Add( VectorSave.ToVector3(vec));
 		}
 
-		return obj.ToArray();
+		return positions.ToArray();
 	}
 
 	/***

@@ -9,14 +9,14 @@ public class SoundMan : Singleton<SoundMan> {
 	//オーディオ読み込み用
 	class AudioClipInfo {
 		public AudioClip clip;//再生する音
-		public float Valume;
+		public float volume;
 		public string resourceName = string.Empty;
 		string name = string.Empty;
 
-		public AudioClipInfo(string name, string resourceName, float val){
+		public AudioClipInfo(string name, string resourceName, float volume){
 			this.resourceName = resourceName;
 			this.name =	name;
-			this.Valume = val;
+			this.volume = volume;
 		}
 	}
 
@@ -106,12 +106,12 @@ public class SoundMan : Singleton<SoundMan> {
 		audioSourceBGM = gameObject.AddComponent<AudioSource>();
 		
 		// 配列数取得
-		int num = resources.Length /(resources.Rank + 1);
+		int count = resources.Length /(resources.Rank + 1);
 		
 		Logger.Log(""+resources.Length + "::" + resources.Rank);
 
-		for( int cnt = 0;cnt < num;cnt++){
-			Logger.Log(""+resources[cnt,0] + "::" + resources[cnt,1] + "::" + resources[cnt,2] + "::" + num);
+		for( int cnt = 0;cnt < count;cnt++){
+			Logger.Log(""+resources[cnt,0] + "::" + resources[cnt,1] + "::" + resources[cnt,2] + "::" + count);
 			//辞書に格納
 			audioClips[resources[cnt,0]] = new AudioClipInfo( resources[cnt,0], "" + resources[cnt,1] , float.Parse(resources[cnt,2]));
 		}
@@ -138,7 +138,7 @@ public class SoundMan : Singleton<SoundMan> {
 		}
 
 		audioSourceSE.loop = true;
-		audioSourceSE.volume = info.Valume * volume;
+		audioSourceSE.volume = info.volume * volume;
 
 		audioSourceSE.PlayOneShot(info.clip);
 		return true;
@@ -193,7 +193,7 @@ public class SoundMan : Singleton<SoundMan> {
 	public bool PlayBGM(string bgmName, float volume = 1) {
 		Logger.Log ("PlayBGM : " + bgmName);
 		
-		// The name is recorded before the key check, so IsPlayingGBMName reports it even when the
+		// The name is recorded before the key check, so IsPlayingBGMName reports it even when the
 		// key is unknown.
 		playingBGMName = bgmName;
 		if(!audioClips.ContainsKey(bgmName)){
@@ -239,7 +239,7 @@ public class SoundMan : Singleton<SoundMan> {
 	/***
 	 * 現在流れているBGM
 	 */ 
-	public bool IsPlayingGBMName (string name) {
+	public bool IsPlayingBGMName (string name) {
 		
 		if (playingBGMName == name){
 			return true;

@@ -23,23 +23,23 @@ public class SpriteMan : Singleton<SpriteMan>
 
 		// The cache is searched by sprite name only, so sprites with the same name from different
 		// paths collide.
-		Sprite _spr = CommonN.SerchSpriteByName(spriteList.ToArray(),_name);
+		Sprite sprite = CommonN.SerchSpriteByName(spriteList.ToArray(),_name);
 		
-		if(_spr == null){
+		if(sprite == null){
 			if(!_atlas_flg){
 				// A failed load is not cached, and null is returned.
-				_spr = Resources.Load<Sprite>(_path + _name);
-				if(_spr != null) spriteList.Add(_spr);
+				sprite = Resources.Load<Sprite>(_path + _name);
+				if(sprite != null) spriteList.Add(sprite);
 			}else{
 				// For atlases, every sprite at the path is cached at once, so later lookups by
 				// name are served from the cache.
-				Sprite[] aaa = Resources.LoadAll<Sprite>(_path);
-				spriteList.AddRange(aaa);
-				_spr = CommonN.SerchSpriteByName(aaa,_name);
+				Sprite[] atlasSprites = Resources.LoadAll<Sprite>(_path);
+				spriteList.AddRange(atlasSprites);
+				sprite = CommonN.SerchSpriteByName(atlasSprites,_name);
 			}	
 		}
 
-		return _spr;
+		return sprite;
 	}
 
 }

@@ -74,21 +74,21 @@ public class TimeMan : Singleton<TimeMan> {
 	 */ 
 	public int GetTimerFinishCount(TIMER_KEY _key,string _id = "0",bool erase = true)
 	{
-		string _timer_key = _key.ToString() + _id;
+		string timer_key = _key.ToString() + _id;
 		
-		if(!timerDic.ContainsKey(_timer_key)){
+		if(!timerDic.ContainsKey(timer_key)){
 			// -1 means no such timer, which is distinct from 0 finishes.
 			return -1;
 		}
 
-		int counter = timerDic[_timer_key].counter;
+		int counter = timerDic[timer_key].counter;
 
 		if(erase){
-			timerDic[_timer_key].counter = 0;
+			timerDic[timer_key].counter = 0;
 			// A one-shot timer is removed only once a finish has actually been reported and
 			// cleared.
-			if(counter != 0 && timerDic[_timer_key].once){
-				timerDic.Remove(_timer_key);
+			if(counter != 0 && timerDic[timer_key].once){
+				timerDic.Remove(timer_key);
 			}
 		}
 
@@ -98,33 +98,33 @@ public class TimeMan : Singleton<TimeMan> {
 	//残り時間取得
 	public int GetTimerRemaining (TIMER_KEY _key,string _id = "0")
 	{
-		string _timer_key = _key.ToString() + _id;
+		string timer_key = _key.ToString() + _id;
 
 		// This throws if the key is missing, so check IsKeyActive first. Reading a one-shot timer
 		// also removes it.
-		int hour_sum = (int)(timerDic[_timer_key].time);
+		int sec_sum = (int)(timerDic[timer_key].time);
 		
-		if(timerDic[_timer_key].once){
-			timerDic.Remove(_timer_key);
+		if(timerDic[timer_key].once){
+			timerDic.Remove(timer_key);
 		}
 
-		return hour_sum;
+		return sec_sum;
 	}
 
 	public TimeDetale GetTimerRemainingDetale (TIMER_KEY _key,string _id = "0")
 	{
-		string _timer_key = _key.ToString() + _id;
+		string timer_key = _key.ToString() + _id;
 		
-		int hour_sum = (int)(timerDic[_timer_key].time);
+		int sec_sum = (int)(timerDic[timer_key].time);
 		
-		if(timerDic[_timer_key].once){
-			timerDic.Remove(_timer_key);
+		if(timerDic[timer_key].once){
+			timerDic.Remove(timer_key);
 		}
 		
 		return new TimeDetale(){
-			hour = (hour_sum) / 60 / 60,
-			min = (hour_sum) /60 % 60,
-			sec = (hour_sum) %60,
+			hour = (sec_sum) / 60 / 60,
+			min = (sec_sum) /60 % 60,
+			sec = (sec_sum) %60,
        };
 	}
 	

@@ -30,7 +30,7 @@ public class Tutrial2N : Singleton<Tutrial2N> {
     public GameObject I_Tutrial3;
 
 
-    private TutrialSaveData Turrialflgdata;	//アプリ起動の一回もののメッセージ用
+    private TutrialSaveData tutrialFlgData;	//アプリ起動の一回もののメッセージ用
 
     private UILabel TextData;
     private UILabel TitleTextData;
@@ -86,20 +86,20 @@ public class Tutrial2N : Singleton<Tutrial2N> {
     void Start() {
         // A new blank record is created and saved when nothing is stored yet, so every tutorial
         // starts unseen.
-        Turrialflgdata =  Singleton<SaveDataN>.Instance.LoadData<TutrialSaveData>(SaveDataN.DATA_TAG.TUTRIAL_DATA, true, string.Empty);
+        tutrialFlgData =  Singleton<SaveDataN>.Instance.LoadData<TutrialSaveData>(SaveDataN.DATA_TAG.TUTRIAL_DATA, true, string.Empty);
         
-        if ((Turrialflgdata == null))
+        if ((tutrialFlgData == null))
         {
-            Turrialflgdata = new TutrialSaveData();
+            tutrialFlgData = new TutrialSaveData();
             //最初に読まないとする場合
-            Singleton<SaveDataN>.Instance.SaveData<TutrialSaveData>(Turrialflgdata, SaveDataN.DATA_TAG.TUTRIAL_DATA, true, string.Empty);
+            Singleton<SaveDataN>.Instance.SaveData<TutrialSaveData>(tutrialFlgData, SaveDataN.DATA_TAG.TUTRIAL_DATA, true, string.Empty);
         }
     }
 	
 	// Update is called once per frame
 	void Update () {
        
-        test();
+        ScaleUpDialog();
 	}
 
 
@@ -109,9 +109,9 @@ public class Tutrial2N : Singleton<Tutrial2N> {
         // shown early.
         bool ret = true;
         
-        if(Turrialflgdata!=null)
+        if(tutrialFlgData!=null)
         {
-            ret = Turrialflgdata.flg[id];
+            ret = tutrialFlgData.flg[id];
             
         }
         return ret;
@@ -119,11 +119,11 @@ public class Tutrial2N : Singleton<Tutrial2N> {
 
     public void AllSetTutrialFlg()
     {
-        for (int cnt = 0; cnt < Turrialflgdata.flg.Length; cnt++)
+        for (int cnt = 0; cnt < tutrialFlgData.flg.Length; cnt++)
         {
-            Turrialflgdata.flg[cnt] = true;
+            tutrialFlgData.flg[cnt] = true;
         }
-        Singleton<SaveDataN>.Instance.SaveData<TutrialSaveData>(Turrialflgdata, SaveDataN.DATA_TAG.TUTRIAL_DATA, true, string.Empty);
+        Singleton<SaveDataN>.Instance.SaveData<TutrialSaveData>(tutrialFlgData, SaveDataN.DATA_TAG.TUTRIAL_DATA, true, string.Empty);
     }
 
 
@@ -139,7 +139,7 @@ public class Tutrial2N : Singleton<Tutrial2N> {
     //--------------------
     private void SetMessege2(int id, int start, int end)
     {
-        if(!Turrialflgdata.flg[id])
+        if(!tutrialFlgData.flg[id])
         {
             MStart = start;
             // end is a count, not an index: start 0 with end 1 gives messages 0 to 0.
@@ -158,21 +158,21 @@ public class Tutrial2N : Singleton<Tutrial2N> {
             GameObject obj;
             if (DialogType == -1) obj = GameObject.Find("Tutrial2textN_Panel");
             else obj = GameObject.Find("Tutrial3ImageN_Panel");
-            // Scaling to exactly 0.1 is the signal that test() watches every frame to start the
-            // grow-in tween.
+            // Scaling to exactly 0.1 is the signal that ScaleUpDialog() watches every frame to start
+            // the grow-in tween.
             obj.transform.localScale = new Vector3(0.1f, 0.1f, 1.0f);
             // The flag is saved as soon as the dialog opens, so a tutorial closed early never
             // appears again.
-            Turrialflgdata.flg[DialogID] = true;
+            tutrialFlgData.flg[DialogID] = true;
             
-            Singleton<SaveDataN>.Instance.SaveData<TutrialSaveData>(Turrialflgdata, SaveDataN.DATA_TAG.TUTRIAL_DATA, true, string.Empty);
+            Singleton<SaveDataN>.Instance.SaveData<TutrialSaveData>(tutrialFlgData, SaveDataN.DATA_TAG.TUTRIAL_DATA, true, string.Empty);
         }
         
     }
     
   
     //スケール大きくする
-    void test()
+    void ScaleUpDialog()
     {
         GameObject obj;
         if (DialogType == -1) obj = GameObject.Find("Tutrial2textN_Panel");

@@ -23,7 +23,7 @@ public class TutrialN : MonoBehaviour {
 
 	}
 
-	TutrialSaveData Turrialflgdata;
+	TutrialSaveData tutrialFlgData;
 
 	public enum TUTRIAL_ID{
 
@@ -76,10 +76,10 @@ public class TutrialN : MonoBehaviour {
 
 		// With no saved record, a fresh all-false record is saved at once so later saves always
 		// have one to replace.
-		Turrialflgdata = Singleton<SaveDataN>.Instance.LoadData<TutrialN.TutrialSaveData>(SaveDataN.DATA_TAG.TUTRIAL_DATA);
-		if (Turrialflgdata == null){
-			Turrialflgdata=new TutrialSaveData();
-			Singleton<SaveDataN>.Instance.SaveData(Turrialflgdata, SaveDataN.DATA_TAG.TUTRIAL_DATA);
+		tutrialFlgData = Singleton<SaveDataN>.Instance.LoadData<TutrialN.TutrialSaveData>(SaveDataN.DATA_TAG.TUTRIAL_DATA);
+		if (tutrialFlgData == null){
+			tutrialFlgData=new TutrialSaveData();
+			Singleton<SaveDataN>.Instance.SaveData(tutrialFlgData, SaveDataN.DATA_TAG.TUTRIAL_DATA);
 		}
 
 		TextData=GameObject.Find("TutrialN_Label").GetComponent<UILabel>();
@@ -106,19 +106,19 @@ public class TutrialN : MonoBehaviour {
 
 
 		// An id already marked seen does nothing, so repeat calls are harmless.
-		if(!Turrialflgdata.flg[id]){
+		if(!tutrialFlgData.flg[id]){
 
 		TutrialRoot.SetActive(true);
 
 
-		Turrialflgdata.flg[id]=true;
+		tutrialFlgData.flg[id]=true;
 
 		TitleTextData.text="【チュートリアル】";
 		TextData.text=message[id];
 
 
-		string test=encrypt(message[id]);
-		string test01=decrypt(test);
+		string encrypted=encrypt(message[id]);
+		string decrypted=decrypt(encrypted);
 
 
 		DialogID=id;
@@ -129,7 +129,7 @@ public class TutrialN : MonoBehaviour {
 
 		// Saved as the dialog opens, not on OK, so the dialog is not shown again even if the app
 		// quits while it is open.
-		Singleton<SaveDataN>.Instance.SaveData(Turrialflgdata, SaveDataN.DATA_TAG.TUTRIAL_DATA);
+		Singleton<SaveDataN>.Instance.SaveData(tutrialFlgData, SaveDataN.DATA_TAG.TUTRIAL_DATA);
 		}
 
 
@@ -231,8 +231,8 @@ public class TutrialN : MonoBehaviour {
 		MemoryStream msEncrypt = new MemoryStream();
 		CryptoStream csEncrypt = new CryptoStream(msEncrypt, encryptor, CryptoStreamMode.Write);
 
-		byte[] encrypt = System.Text.Encoding.UTF8.GetBytes(clearText);
-		csEncrypt.Write(encrypt, 0, encrypt.Length);
+		byte[] clearBytes = System.Text.Encoding.UTF8.GetBytes(clearText);
+		csEncrypt.Write(clearBytes, 0, clearBytes.Length);
 		csEncrypt.FlushFinalBlock();
 		
 		byte[] encryptBytes = msEncrypt.ToArray();
@@ -258,21 +258,21 @@ public class TutrialN : MonoBehaviour {
 		byte[] vec = System.Text.Encoding.UTF8.GetBytes(piv);
 		ICryptoTransform decryptor = rijndael.CreateDecryptor(key, vec);
 		
-		byte[] encrypt = System.Convert.FromBase64String(encryptedText);
+		byte[] encryptBytes = System.Convert.FromBase64String(encryptedText);
 
 
 		
 		// PKCS7 padding only adds bytes, so the ciphertext length is never less than the plaintext
 		// length.
-		byte[] decrypt = new byte[encrypt.Length];
+		byte[] decryptBytes = new byte[encryptBytes.Length];
 
 
-		MemoryStream msDecrypt = new MemoryStream(encrypt);
+		MemoryStream msDecrypt = new MemoryStream(encryptBytes);
 		CryptoStream csDecrypt = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read);
 		
 		int read = 0, n;
-		while ((n = csDecrypt.Read(decrypt, read, decrypt.Length - read)) > 0) read += n;
-		return(System.Text.Encoding.UTF8.GetString(decrypt, 0, read));
+		while ((n = csDecrypt.Read(decryptBytes, read, decryptBytes.Length - read)) > 0) read += n;
+		return(System.Text.Encoding.UTF8.GetString(decryptBytes, 0, read));
 	}
 
 

@@ -20,15 +20,15 @@ public class UserDebug
 	/// </summary>
 	public static void MaxFriends()
 	{
-		var _playerData = Singleton<GameDataManagerN>.Instance.GetData<PlayerData> (GameDataManagerN.GAME_DATA_TAG.PLAYER_DATA);
-		for(int i =0 ;i < _playerData.friend.Length ; i++)
+		var playerData = Singleton<GameDataManagerN>.Instance.GetData<PlayerData> (GameDataManagerN.GAME_DATA_TAG.PLAYER_DATA);
+		for(int i =0 ;i < playerData.friend.Length ; i++)
 		{
-			_playerData.friend[i] = 1;
+			playerData.friend[i] = 1;
 		}
-		_playerData.friend[0] = 0;
-		_playerData.friend[1] = 0;
-		_playerData.friend[2] = 0;
-		_playerData.Save();
+		playerData.friend[0] = 0;
+		playerData.friend[1] = 0;
+		playerData.friend[2] = 0;
+		playerData.Save();
 
 
 	}

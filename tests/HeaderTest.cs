@@ -30,7 +30,7 @@ public class HeaderTest : GameTest
 		Assert.True(ButtonsOn());
 		Seconds(3);
 		Assert.False(s.header.playerControler.gameObject.activeSelf);
-		Assert.True(Singleton<SoundMan>.Instance.IsPlayingGBMName("BGM_MAIN"));
+		Assert.True(Singleton<SoundMan>.Instance.IsPlayingBGMName("BGM_MAIN"));
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -34,7 +34,7 @@ public class MainTest : GameTest
 		Assert.Empty(Engine.Errors);
 		Assert.Contains("Help (additive)", Engine.LoadedLevels);
 		Assert.Equal(25, s.items.childCount);
-		Assert.True(Singleton<SoundMan>.Instance.IsPlayingGBMName("BGM_MAIN"));
+		Assert.True(Singleton<SoundMan>.Instance.IsPlayingBGMName("BGM_MAIN"));
 		Assert.Equal(new[] { false, false, false, false, false }, s.weapons.Select(w => w.activeSelf));
 		Assert.Equal("1", s.header.LevelLabel.text);
 	}

@@ -107,7 +107,7 @@ public class ServiceTest : GameTest
 	{
 		BootToMain();
 		var ad = GameObject.Find("IMobileInterStitial").GetComponent<AdImobileInterstitial>();
-		Assert.Contains(AdImobileBanner.IMOBILE_INTERSTITIAL_SID, IMobileSdkAdsUnityPlugin.Shown);
+		Assert.Contains(AdImobileBanner.IMOBILE_BANNER_SID, IMobileSdkAdsUnityPlugin.Shown);
 
 		// A new process: the spot has not reported yet.
 		typeof(AdImobileInterstitial).GetField("isloaded", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);

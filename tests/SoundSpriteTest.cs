@@ -14,7 +14,7 @@ public class SoundSpriteTest : GameTest
 		var bgm = sources[1];
 		Assert.Equal("bgm_main", bgm.clip.name);
 		Assert.True(bgm.isPlaying);
-		Assert.True(sound.IsPlayingGBMName("BGM_MAIN"));
+		Assert.True(sound.IsPlayingBGMName("BGM_MAIN"));
 
 		Assert.True(sound.PlaySE("OK", 1f));
 		Assert.Equal("ok", sources[0].oneShots[0].name);
