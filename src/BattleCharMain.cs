@@ -42,12 +42,12 @@ public class BattleCharMain : MonoBehaviour
 
 	
 	//レーザー当たる敵の名前
-	private string EnemyTmpP = "Player";
+	private string PlayerSideName = "Player";
 	/// <summary>
 	/// These two strings are matched by IndexOf against object names, so any unit whose name
 	/// contains "Player" or "Enemy" counts as that side.
 	/// </summary>
-	private string EnemyTmpE = "Enemy";
+	private string EnemySideName = "Enemy";
 	
 	/// <summary>
 	/// Set only in SetPlayerInit; while empty, IndexOf(EnemyType) returns 0 for every name, so
@@ -97,14 +97,13 @@ public class BattleCharMain : MonoBehaviour
 			timer -= Time.deltaTime;
 
 			//消えていく
-			Color tmp;
-			tmp = gameObject.gameObject.GetComponent<SpriteRenderer>().color;
+			Color color = gameObject.GetComponent<SpriteRenderer>().color;
 			// Alpha drops over the 1.5 s timer whatever the frame rate, so the unit is gone when
 			// the timer ends.
-			Color delCol = new Color(1, 1, 1, tmp.a - Time.deltaTime / 1.5f);
-			gameObject.gameObject.GetComponent<SpriteRenderer>().color = delCol;
+			Color delCol = new Color(1, 1, 1, color.a - Time.deltaTime / 1.5f);
+			gameObject.GetComponent<SpriteRenderer>().color = delCol;
 
-			((SpriteRenderer)gameObject.gameObject.transform.FindChild("Icon Sprite").GetComponent<SpriteRenderer> ()).color = delCol;
+			gameObject.transform.FindChild("Icon Sprite").GetComponent<SpriteRenderer> ().color = delCol;
 
 			// Once the timer passes zero this fires again on every later frame until
 			// SetDellCharctre removes the object.
@@ -147,11 +146,11 @@ public class BattleCharMain : MonoBehaviour
 		
 		//プレイヤーと敵の切り分け
 		if(mPlayerFlg == false){
-			EnemyType = EnemyTmpP;
-			PlayerType = EnemyTmpE;
+			EnemyType = PlayerSideName;
+			PlayerType = EnemySideName;
 		}else{
-			EnemyType = EnemyTmpE;
-			PlayerType = EnemyTmpP;
+			EnemyType = EnemySideName;
+			PlayerType = PlayerSideName;
 		}
 	}
 
@@ -162,40 +161,39 @@ public class BattleCharMain : MonoBehaviour
 
 	//ダメージメソッド
 	public void SetDamage(float dam, GameObject dellffect, GameObject dmgffect, BattleMaintest main){
-		// tmp becomes the overkill amount, so only the damage the unit could actually absorb is
-		// reported.
-		int tmp = 0;
+		// overkill is the damage beyond the unit's HP, so only the damage the unit could actually
+		// absorb is reported.
+		int overkill = 0;
 		// Damage is rounded up, so any hit above zero removes at least 1 HP.
-		float tmp2 = Mathf.Ceil(dam);
+		float damage = Mathf.Ceil(dam);
 
-		mdamageHp = mdamageHp - (int)tmp2;
+		mdamageHp = mdamageHp - (int)damage;
 		mHp = mdamageHp;
 		timer2 = 1.0f;
 
 		Logger.Log("mdamageHp" + mdamageHp);
-		Logger.Log("tmp" + tmp + ":ret1:" + tmp2);
+		Logger.Log("overkill" + overkill + ":ret1:" + damage);
 
 		if(mdamageHp <0){
-			tmp = Mathf.Abs(mdamageHp);
+			overkill = Mathf.Abs(mdamageHp);
 		}
 
 
-		Logger.Log("tmp" + tmp);
-		// Example: 30 damage against 20 HP leaves -10, tmp is 10, and 20 is reported.
-		main.DamageAggregate(mPlayerFlg, tmp2 - tmp);
+		Logger.Log("overkill" + overkill);
+		// Example: 30 damage against 20 HP leaves -10, overkill is 10, and 20 is reported.
+		main.DamageAggregate(mPlayerFlg, damage - overkill);
 
 		SuuObject.SetActive(true);
 		// The popup shows the full rounded damage, overkill included.
-		SuuObject.GetComponent<DigitsAction>().ChangeDigits((int)tmp2);
+		SuuObject.GetComponent<DigitsAction>().ChangeDigits((int)damage);
 
 		//キャラが死んだとき
 		if(mdamageHp <= 0){		
-			Logger.Log("SetDamage::" + dam + "::"	+ tmp2 + "::" + mdamageHp);
+			Logger.Log("SetDamage::" + dam + "::"	+ damage + "::" + mdamageHp);
 			// Clamping to 0 is what makes Update treat the unit as dead, since it checks for
 			// exactly 0.
 			mdamageHp = 0;
-			Rigidbody2D rtmp = gameObject.GetComponent<Rigidbody2D>();
-			rtmp.velocity = Vector3.zero;
+			gameObject.GetComponent<Rigidbody2D>().velocity = Vector3.zero;
 
 			iTween.ShakePosition(gameObject, iTween.Hash("x", 0.1f, "y", 0.1f, "time", 1.5f));
 
@@ -226,10 +224,10 @@ public class BattleCharMain : MonoBehaviour
 		// Returns true only for a living unit that has nearly stopped.
 		bool ret = false;
 
-		Rigidbody2D tmp = gameObject.GetComponent<Rigidbody2D>();
+		Rigidbody2D body = gameObject.GetComponent<Rigidbody2D>();
 
 		//ある程度停止してるとき
-		if(tmp.velocity.magnitude < 0.01f){
+		if(body.velocity.magnitude < 0.01f){
 			ret = true;
 		}
 
@@ -244,8 +242,8 @@ public class BattleCharMain : MonoBehaviour
 
 	public float GetMoveSpped(){
 		//自分の速度取得
-		Rigidbody2D tmp = gameObject.GetComponent<Rigidbody2D>();		
-		return tmp.velocity.magnitude;
+		Rigidbody2D body = gameObject.GetComponent<Rigidbody2D>();		
+		return body.velocity.magnitude;
 	}
 	
 
@@ -255,35 +253,35 @@ public class BattleCharMain : MonoBehaviour
 	//レーザー生成
 	//引数アニメーションオブジェクト、ラザー画像
 	public void SetComboSkill(GameObject Obj, Sprite[] laserImage){		
-		GameObject tmp = GameObject.Instantiate(Obj) as GameObject;
-		tmp.name = "Effent" + gameObject.name;
-		tmp.transform.parent = GameObject.Find("EffentSP").transform;
-		tmp.transform.localPosition = gameObject.transform.localPosition;
+		GameObject laser = GameObject.Instantiate(Obj) as GameObject;
+		laser.name = "Effent" + gameObject.name;
+		laser.transform.parent = GameObject.Find("EffentSP").transform;
+		laser.transform.localPosition = gameObject.transform.localPosition;
 		//敵が撃つときはレーザーの方向をあわせる
 		if(mPlayerFlg == false){
 			// Enemies fire the other way, so the laser is turned 180 degrees about Z.
-			tmp.transform.localRotation = Quaternion.Euler(0, tmp.transform.localEulerAngles.y, tmp.transform.localEulerAngles.z - 180);
+			laser.transform.localRotation = Quaternion.Euler(0, laser.transform.localEulerAngles.y, laser.transform.localEulerAngles.z - 180);
 		}
 		
 		//レーザーの属性変更
-		foreach(Transform test in tmp.transform){
-			if(test.name == "Circle Sprite 01"){
+		foreach(Transform child in laser.transform){
+			if(child.name == "Circle Sprite 01"){
 				// laserImage holds three sprites per element in the order line, circle, particle,
 				// so mtype starts at 1; mtype 2 uses indices 3, 4 and 5.
-				test.GetComponent<SpriteRenderer>().sprite = laserImage[((mtype - 1) * 3 + (1))];
-			}else if(test.name.IndexOf("Line Sprite 0") != -1){
-				test.GetComponent<SpriteRenderer>().sprite = laserImage[((mtype - 1) * 3)];
+				child.GetComponent<SpriteRenderer>().sprite = laserImage[((mtype - 1) * 3 + (1))];
+			}else if(child.name.IndexOf("Line Sprite 0") != -1){
+				child.GetComponent<SpriteRenderer>().sprite = laserImage[((mtype - 1) * 3)];
 			}
 		}		
 
 		// The laser prefab must have this child, or FindChild returns null and this throws.
-		GameObject tmp2 = tmp.transform.FindChild("Particle Parent 01").gameObject;
-		foreach(Transform test in tmp2.transform){
-			test.GetComponent<SpriteRenderer>().sprite = laserImage[((mtype - 1) * 3 + (2))];
+		GameObject particleParent = laser.transform.FindChild("Particle Parent 01").gameObject;
+		foreach(Transform child in particleParent.transform){
+			child.GetComponent<SpriteRenderer>().sprite = laserImage[((mtype - 1) * 3 + (2))];
 		}
 				
 		//アニメーションの方にタイプを送信
-		tmp.GetComponent<BattleLineMain> ().SetType(EnemyType, mSkillSIZ);
+		laser.GetComponent<BattleLineMain> ().SetType(EnemyType, mSkillSIZ);
 	}
 
 	//敵との当たり判定
@@ -295,17 +293,17 @@ public class BattleCharMain : MonoBehaviour
 		if (coll.gameObject.transform.parent.gameObject.name.IndexOf(EnemyType) >= 0) {
 			GameObject uiRoot = GameObject.Find("Battle_UI_Root");
 			if(uiRoot != null){
-				BattleCharMainColisionData tmp = new BattleCharMainColisionData();
+				BattleCharMainColisionData data = new BattleCharMainColisionData();
 				//-------------------------------------------
 				//Trriger用情報
-				tmp.name = coll.gameObject.transform.parent.gameObject.name;
-				tmp.Type = tmp.type_laserdam;
-				tmp.EnemyType = EnemyType;
-				tmp.skillid = -1;
-				tmp.colld = coll;
-				tmp.Speed = 0;
+				data.name = coll.gameObject.transform.parent.gameObject.name;
+				data.Type = data.type_laserdam;
+				data.EnemyType = EnemyType;
+				data.skillid = -1;
+				data.colld = coll;
+				data.Speed = 0;
 				//-------------------------------------------
-				uiRoot.GetComponent<BattleMaintest>().AddColisionEvent(gameObject.name, tmp);
+				uiRoot.GetComponent<BattleMaintest>().AddColisionEvent(gameObject.name, data);
 			}
 		}
 
@@ -319,18 +317,17 @@ public class BattleCharMain : MonoBehaviour
 		if (coll.gameObject.name.IndexOf(EnemyType) >= 0) {
 			GameObject uiRoot = GameObject.Find("Battle_UI_Root");
 			if(uiRoot != null){
-				BattleCharMainColisionData tmp = new BattleCharMainColisionData();
+				BattleCharMainColisionData data = new BattleCharMainColisionData();
 				//-------------------------------------------
 				//collision用情報
-				tmp.name = coll.gameObject.name;
-				tmp.Type = tmp.type_col;
-				tmp.EnemyType = EnemyType;
-				tmp.skillid = mSkillId;
-				tmp.coll = coll;
-				Rigidbody2D rtmp = gameObject.GetComponent<Rigidbody2D>();				
-				tmp.Speed = coll.rigidbody.velocity.magnitude;				
+				data.name = coll.gameObject.name;
+				data.Type = data.type_col;
+				data.EnemyType = EnemyType;
+				data.skillid = mSkillId;
+				data.coll = coll;
+				data.Speed = coll.rigidbody.velocity.magnitude;				
 				//-------------------------------------------
-				uiRoot.GetComponent<BattleMaintest>().AddColisionEvent(gameObject.name, tmp);
+				uiRoot.GetComponent<BattleMaintest>().AddColisionEvent(gameObject.name, data);
 			}
 		}
 	}
@@ -345,21 +342,19 @@ public class BattleCharMain : MonoBehaviour
 			{				
 				GameObject uiRoot = GameObject.Find("Battle_UI_Root");
 				if(uiRoot != null){
-					BattleCharMainColisionData tmp = new BattleCharMainColisionData();
+					BattleCharMainColisionData data = new BattleCharMainColisionData();
 					//-------------------------------------------
 					//collision用情報
-					tmp.name = coll.gameObject.name;
-					tmp.Type = tmp.type_combo;
-					tmp.EnemyType = EnemyType;
-					tmp.skillid = mSkillId;
-					tmp.coll = coll;
+					data.name = coll.gameObject.name;
+					data.Type = data.type_combo;
+					data.EnemyType = EnemyType;
+					data.skillid = mSkillId;
+					data.coll = coll;
 
-					Rigidbody2D rtmp = gameObject.GetComponent<Rigidbody2D>();
-				
-					tmp.Speed = coll.rigidbody.velocity.magnitude;
+					data.Speed = coll.rigidbody.velocity.magnitude;
 
 					//-------------------------------------------
-					uiRoot.GetComponent<BattleMaintest>().AddColisionEvent(gameObject.name, tmp);
+					uiRoot.GetComponent<BattleMaintest>().AddColisionEvent(gameObject.name, data);
 				}
 			}
 		}

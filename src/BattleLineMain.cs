@@ -30,13 +30,13 @@ public class BattleLineMain : MonoBehaviour
 				// siz indexes lasersiz, so it must be 0 to 3; 1 and 0 both give width 1.
 				lasertype = siz;
 		
-				foreach (Transform test in gameObject.transform) {
-						if (test.gameObject.name.IndexOf ("Line Sprite") != -1) {
-								test.gameObject.GetComponent<BattleLine> ().root = gameObject;
+				foreach (Transform child in gameObject.transform) {
+						if (child.gameObject.name.IndexOf ("Line Sprite") != -1) {
+								child.gameObject.GetComponent<BattleLine> ().root = gameObject;
 
 								//大きさ
-								test.gameObject.transform.localScale = new Vector3 (0, test.gameObject.transform.localScale.y, test.gameObject.transform.localScale.z);
-								iTween.ScaleTo (test.gameObject, iTween.Hash ("x", lasersiz [lasertype], "time", 1.0f));
+								child.gameObject.transform.localScale = new Vector3 (0, child.gameObject.transform.localScale.y, child.gameObject.transform.localScale.z);
+								iTween.ScaleTo (child.gameObject, iTween.Hash ("x", lasersiz [lasertype], "time", 1.0f));
 						}
 				}
 				
@@ -52,17 +52,17 @@ public class BattleLineMain : MonoBehaviour
 				if (ret >= 0) {
 						GameObject uiRoot = GameObject.Find ("Battle_UI_Root");
 						if (uiRoot != null) {
-								BattleCharMainColisionData tmp = new BattleCharMainColisionData ();
+								BattleCharMainColisionData data = new BattleCharMainColisionData ();
 								//-------------------------------------------
 								//Trriger用情報
-								tmp.name = coll.gameObject.name;
-								tmp.Type = tmp.type_laserdam;
-								tmp.EnemyType = EnemyType;
-								tmp.skillid = -1;
-								tmp.colld = coll;
-								tmp.Speed = 0;
+								data.name = coll.gameObject.name;
+								data.Type = data.type_laserdam;
+								data.EnemyType = EnemyType;
+								data.skillid = -1;
+								data.colld = coll;
+								data.Speed = 0;
 								//-------------------------------------------
-								uiRoot.GetComponent<BattleMaintest> ().AddColisionEvent (gameObject.name, tmp);
+								uiRoot.GetComponent<BattleMaintest> ().AddColisionEvent (gameObject.name, data);
 						}
 				}
 		}

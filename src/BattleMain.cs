@@ -26,9 +26,7 @@ public class BattleMain : MonoBehaviour {
 
 		Logger.Log("EndBattle");
 
-		var battle_data = Singleton<GameDataManagerN>.Instance.GetData<BattleData>(GameDataManagerN.GAME_DATA_TAG.BATTLE_DATA);
-
-		int result_type = 1;
+		int result_type = (int)STATE.WIN;
 
 		SetResult(result_type);
 
@@ -40,7 +38,7 @@ public class BattleMain : MonoBehaviour {
 		else
 		{
 			//seenselect victory
-			Singleton<SeenSelectSysN>.Instance.SelectSeen(7);
+			Singleton<SeenSelectSysN>.Instance.SelectSeen((int)SeenSelectSysN.SEEN_DATA.WORLDMAP_DIALOG);
 
 		}
 	}
@@ -86,16 +84,16 @@ public class BattleMain : MonoBehaviour {
 		player_data.mil += got_mil;
 		battle_data.get_mil = got_mil;
 
-		if(battle_data.clear_flg == 0 
-		 || battle_data.clear_flg == 1)
+		if(battle_data.clear_flg == (int)STATE.LOSE 
+		 || battle_data.clear_flg == (int)STATE.WIN)
 		{
 			//no concquest and no rand_count
 		}
 		
-		else if(battle_data.clear_flg == 2 
-		      || battle_data.clear_flg == 3)
+		else if(battle_data.clear_flg == (int)STATE.CLEAR 
+		      || battle_data.clear_flg == (int)STATE.GAME_CLEAR)
 		{
-			if(battle_data.clear_flg == 2)
+			if(battle_data.clear_flg == (int)STATE.CLEAR)
 			{
 				var master = world_master.world_data[battle_data.world_data.id];
 
@@ -105,7 +103,7 @@ public class BattleMain : MonoBehaviour {
 					Logger.Log("エリア開放");
 				}
 			}
-			else if(battle_data.clear_flg == 3)
+			else if(battle_data.clear_flg == (int)STATE.GAME_CLEAR)
 			{
 				Logger.Log("中国統一");
 
@@ -116,7 +114,7 @@ public class BattleMain : MonoBehaviour {
 
 		}
 
-		else if(battle_data.clear_flg == 4)
+		else if(battle_data.clear_flg == (int)STATE.FINISH)
 		{
 			var game_over_data = new GameOverData();
 

@@ -28,8 +28,8 @@
     public Sprite mEnemyspritetmp;
     public Sprite mPlayerspritetmp;
     public string CharcterMoveName = "";
-    private string  EnemyTmpP = "Player";
-    private string  EnemyTmpE = "Enemy";
+    private string  PlayerSideName = "Player";
+    private string  EnemySideName = "Enemy";
     private string  EnemyType = "";
     private string  PlayerType = "";
     private int MaxPlayerSuu = 0;
@@ -348,9 +348,8 @@
         // pvec3d has three slots, so at most three players can be placed.
         SetCharData("Player" + i, pvec3d[i], mMainCharObject);
         MaxPlayerSuu++;
-        GameObject Genarateobj = CharcterData ["Player" + i];
-        CharacterData c = character_data.GetByID(battle_data.players[i].id);
-        Genarateobj.GetComponent<BattleCharMain> ().SetPlayerInit(
+        GameObject unit = CharcterData ["Player" + i];
+        unit.GetComponent<BattleCharMain> ().SetPlayerInit(
           "プレイヤー" + battle_data.players[i].id,
           battle_data.players[i].id,
           battle_data.players[i].mil,
@@ -360,26 +359,23 @@
           battle_data.players[i].attack,
           battle_data.players[i].element,true);      
         AllObjectHP += battle_data.players[i].mil;
-        Genarateobj.transform.FindChild("Icon Sprite").GetComponent<SpriteRenderer>().sprite = mSspritetmp[battle_data.players[i].id];
-        Genarateobj.GetComponent<SpriteRenderer> ().sprite = mPlayerspritetmp;
+        unit.transform.FindChild("Icon Sprite").GetComponent<SpriteRenderer>().sprite = mSspritetmp[battle_data.players[i].id];
+        unit.GetComponent<SpriteRenderer> ().sprite = mPlayerspritetmp;
 
       }
 
         
     }
     void InitSetCharEnemy(){
-      int NullDataSuu = 6;//小さい配列数
-      int maxdatasuu = 0;
       //配列数で取得するキャラクター数を変える
-      maxdatasuu = battle_data.enemys.Length;
+      int maxdatasuu = battle_data.enemys.Length;
       Debug.Log("battle_data.world_data.enemy_place:"+battle_data.world_data.enemy_place + " maxdatasuu : " + maxdatasuu);
       for (int i = 0; i < maxdatasuu; i++) {
         // enemy_place chooses the row of the layout. Each row has six slots, so at most six
         // enemies.
         SetCharData ("Enemy" + i, evec3d [battle_data.world_data.enemy_place, i], mEnemyCharObject);
-        GameObject Genarateobj = CharcterData ["Enemy" + i];
-        CharacterData c = character_data.GetByID(battle_data.enemys[i].id);
-        Genarateobj.GetComponent<BattleCharMain> ().SetPlayerInit(
+        GameObject unit = CharcterData ["Enemy" + i];
+        unit.GetComponent<BattleCharMain> ().SetPlayerInit(
           "敵" + battle_data.enemys[i].id,
           battle_data.enemys[i].id,
           battle_data.enemys[i].mil,
@@ -391,19 +387,19 @@
         AllObjectHP += battle_data.enemys[i].mil;
         BuustHPCnt += battle_data.enemys[i].mil;
         //動かさないエネミー配置
-        Genarateobj.GetComponent<Rigidbody2D>().isKinematic = true;
+        unit.GetComponent<Rigidbody2D>().isKinematic = true;
                          
-        Genarateobj.transform.FindChild("Icon Sprite").GetComponent<SpriteRenderer>().sprite = mSspritetmp[battle_data.enemys[i].id];
-        Genarateobj.GetComponent<SpriteRenderer> ().sprite = mEnemyspritetmp;
+        unit.transform.FindChild("Icon Sprite").GetComponent<SpriteRenderer>().sprite = mSspritetmp[battle_data.enemys[i].id];
+        unit.GetComponent<SpriteRenderer> ().sprite = mEnemyspritetmp;
 
         // This is the enemy's own laserbase child. It is separate from the EffentSP field used for
         // the wait checks.
-        GameObject LaserBase = Genarateobj.transform.FindChild ("laserbase").gameObject;
-        LaserBase.SetActive (true);
+        GameObject laserBase = unit.transform.FindChild ("laserbase").gameObject;
+        laserBase.SetActive (true);
 
         // lazer and element are 1-based indexes into the sprite arrays.
-        LaserBase.transform.FindChild ("Siz").GetComponent<SpriteRenderer> ().sprite = playerlasersize [battle_data.enemys[i].lazer - 1];
-        LaserBase.transform.FindChild ("Type").GetComponent<SpriteRenderer> ().sprite = playerType [battle_data.enemys[i].element - 1];
+        laserBase.transform.FindChild ("Siz").GetComponent<SpriteRenderer> ().sprite = playerlasersize [battle_data.enemys[i].lazer - 1];
+        laserBase.transform.FindChild ("Type").GetComponent<SpriteRenderer> ().sprite = playerType [battle_data.enemys[i].element - 1];
 
         ComboMaster combo_master = Singleton<GameDataManagerN>.Instance.GetData<ComboMaster>(GameDataManagerN.GAME_DATA_TAG.COMBO_MASTER);
         // Combo ids are 1-based. Slot 4 stays visible even when its entry is 0.
@@ -411,7 +407,7 @@
 
         for (int j = 0; j < combo_data.Count; j++) {
           if(combo_data[j] == 0 && j != 4) {
-            GameObject icon = LaserBase.transform.FindChild ("icon" + j).gameObject;
+            GameObject icon = laserBase.transform.FindChild ("icon" + j).gameObject;
             icon.SetActive (false);
           }
         }
@@ -424,11 +420,11 @@
     
     void SetCharData(string name, Vector3 v3,GameObject gobj){
       Debug.Log(v3);
-      GameObject work = GameObject.Instantiate (gobj);
-      work.name = name;
-      work.transform.parent = mSetCharFolder.transform;
-      work.transform.localPosition = v3;
-      CharcterData [name] = work;
+      GameObject unit = GameObject.Instantiate (gobj);
+      unit.name = name;
+      unit.transform.parent = mSetCharFolder.transform;
+      unit.transform.localPosition = v3;
+      CharcterData [name] = unit;
 
     }
     void SetSelectMoveCharctreName(){
@@ -449,8 +445,8 @@
       //出現しているキャラ保存
       foreach (KeyValuePair<string,GameObject> pair in CharcterData) {
         // Sides are told apart by the substring "Player" or "Enemy" in the object name.
-        int res1 = pair.Key.IndexOf (EnemyTmpP);
-        int res2 = pair.Key.IndexOf (EnemyTmpE);
+        int res1 = pair.Key.IndexOf (PlayerSideName);
+        int res2 = pair.Key.IndexOf (EnemySideName);
         if (res1 != -1) {
           PlayerName [MaxPlayerSuu] = pair.Key;
           MaxPlayerSuu++;
@@ -477,14 +473,14 @@
       case 0: 
         ShowStartEffect();
         SetSelectMoveCharctreName();
-        EnemyType = EnemyTmpE;
-        PlayerType = EnemyTmpP;
+        EnemyType = EnemySideName;
+        PlayerType = PlayerSideName;
         MoveFlg++;
         break;
       //移動させるもの待機状態へ
       case 1: 
-        EnemyType = EnemyTmpE;
-        PlayerType = EnemyTmpP;
+        EnemyType = EnemySideName;
+        PlayerType = PlayerSideName;
         //プレイヤーの操作
         TuchFlic (CharcterData [CharcterMoveName]);
         break;
@@ -524,8 +520,8 @@
       //エネミーの移動
       case 3:     
         ShowBoostButton(false,0);
-        EnemyType = EnemyTmpP;
-        PlayerType = EnemyTmpE;
+        EnemyType = PlayerSideName;
+        PlayerType = EnemySideName;
         Singleton<SoundMan>.Instance.PlaySE("ATTACK3", 1.0f);
         BattleCharMain MoveChar = CharcterData [EnemyName [EnemyMoveCnt]].GetComponent<BattleCharMain>();
         MoveChar.SetComboSkill(mComboObject[MoveChar.mSkillId-1],laserImage);
@@ -573,10 +569,8 @@
        // Both rates are shares of all damage dealt, out of 100. The enemy's is rounded up and the
        // player's rounded down, so they add to 100 when the shares have fractions. Example: enemy
        // 70.4 and player 29.6 give 71 and 29.
-       float EnemyRate_ = (100.0f /alldamage) * this.EnemyDamage;
-       float PlayerRate_ = (100.0f /alldamage) * this.PlayerDamage;
-       int EnemyRate = (int)Mathf.Ceil(EnemyRate_);
-       int PlayerRate = (int)Mathf.Floor(PlayerRate_);
+       int EnemyRate = (int)Mathf.Ceil((100.0f /alldamage) * this.EnemyDamage);
+       int PlayerRate = (int)Mathf.Floor((100.0f /alldamage) * this.PlayerDamage);
        
        int enemyDam = (int)this.EnemyDamage;
        int result = this.EndFlg;
@@ -590,13 +584,13 @@
     
    bool CheckMove(){
    
-     bool chackflg = true;
+     bool allStopped = true;
      foreach (string key in CharcterData.Keys) {
         if(CharcterData[key].GetComponent<BattleCharMain>().ChackMoveSpped()==false){
-          chackflg = false;
+          allStopped = false;
         }
      }
-     return chackflg;
+     return allStopped;
    }
    
    void ChackEndGame(){
@@ -607,13 +601,13 @@
        // A wipe-out is checked first: a player loss wins over an enemy wipe-out, which wins over
        // running out of turns.
        if(MaxPlayerSuu == 0){
-         EndFlg = 4; //プレイヤー負け
+         EndFlg = (int)BattleMain.STATE.FINISH; //プレイヤー負け
        }else if(MaxEnemySuu == 0){
-         EndFlg = 2; //プレイヤー勝ち
+         EndFlg = (int)BattleMain.STATE.CLEAR; //プレイヤー勝ち
        }else if(MaxTurnSuu == 0){
-         EndFlg = 0; //引き分け
+         EndFlg = (int)BattleMain.STATE.LOSE; //引き分け
        }else{
-         EndFlg = 0; //引き分け
+         EndFlg = (int)BattleMain.STATE.LOSE; //引き分け
        }
        MoveFlg = 10;
      }
@@ -711,15 +705,15 @@
      float dy = p2.y - p1.y;
      // 強制型変換しているのは、Piが小数のため、処理速度を速め
      // るため。
-     float rad = (180 / (float)System.Math.PI) * Mathf.Atan2(dy, dx);
-     return rad;
+     float deg = (180 / (float)System.Math.PI) * Mathf.Atan2(dy, dx);
+     return deg;
    }
    
    public float DamageCount (int playAt, int playhp, int objhp,int playType, int objType) {
      if(BoostFLG){
        Debug.Log("BoostFLGType::" + BoostFLGType); 
        // The boosted attack is cut to an int, so small attack values lose the fraction.
-       playAt = (int)((float)playAt * BoostAddDamage[BoostFLGType]);
+       playAt = (int)(playAt * BoostAddDamage[BoostFLGType]);
      }
      // Base damage is 20% of the attacker's HP plus attack. It is scaled by type and added to a
      // second term scaled by the HP ratio. Example: attack 50, HP 200, target HP 100, type 1
@@ -728,7 +722,7 @@
      float type = Damage_TypeCount(playType,objType);
      // The HP-ratio factor is 0.9 at ratio 0. It hits the 2.0 cap once the attacker has 11 times
      // the target's HP.
-     float hiryoku = ((float)playhp /(float)objhp) * 0.1f + 0.9f;
+     float hiryoku = ((float)playhp / objhp) * 0.1f + 0.9f;
      if(hiryoku >= 2.0f) hiryoku = 2.0f;
      float hidam = dam * hiryoku;
      Debug.Log("------------------------------------------------------------------------------" + 
@@ -738,7 +732,7 @@
      return (dam * type) + hidam;
    }
    public float LDamageCount (int playAt, int playType, int objType) {
-     float dam =  (float)playAt;
+     float dam =  playAt;
      float type = Damage_TypeCount(playType,objType);
      return dam * type;
    }
@@ -814,8 +808,7 @@
             
 
             //一回だけ通す
-            BattleCharMain Speaker = GameObject.Find(nameKey[playerCount]).gameObject.GetComponent<BattleCharMain>();
-            string colObjName = CollisionData[key].coll.gameObject.name.Replace(EnemyTmpP,string.Empty);
+            BattleCharMain Speaker = GameObject.Find(nameKey[playerCount]).GetComponent<BattleCharMain>();
             Singleton<SoundMan>.Instance.PlaySE("ATTACK3",1.0f);
             CollisionData[key].flg = CollisionData[key].flg_end;
             
@@ -839,20 +832,20 @@
          
         //一回だけ通す
 
-        BattleCharMain Speaker = GameObject.Find(nameKey[playerCount]).gameObject.GetComponent<BattleCharMain>();
+        BattleCharMain Speaker = GameObject.Find(nameKey[playerCount]).GetComponent<BattleCharMain>();
         GameObject Guard = GameObject.Find(nameKey[enemyCount]);  
 
         if(Guard != null) {
-        BattleCharMain Receiver = GameObject.Find(nameKey[enemyCount]).gameObject.GetComponent<BattleCharMain>();
-        int namePA = Speaker.mAttack;
+        BattleCharMain Receiver = Guard.GetComponent<BattleCharMain>();
+        int attack = Speaker.mAttack;
         int SpeakerType = Speaker.mtype;
-        int namehp = Speaker.mdamageHp;
-        int namehpobj = Receiver.mdamageHp;
+        int hp = Speaker.mdamageHp;
+        int receiverHp = Receiver.mdamageHp;
         int ReceiverType = Receiver.mtype;
         
-        Debug.Log("通常攻撃" + namePA + "::" + namehp + "::" + namehpobj + "::" + SpeakerType + "::" + ReceiverType );
+        Debug.Log("通常攻撃" + attack + "::" + hp + "::" + receiverHp + "::" + SpeakerType + "::" + ReceiverType );
        
-        float blDamage = DamageCount (namePA, namehp, namehpobj, SpeakerType , ReceiverType );
+        float blDamage = DamageCount (attack, hp, receiverHp, SpeakerType , ReceiverType );
 
         // Hits made while boosted do not refill the gauge.
         if(BoostFLG == false){
@@ -881,13 +874,13 @@
           }
          
          //一回だけ通す
-         BattleCharMain Speaker = GameObject.Find(nameKey[playerCount]).gameObject.GetComponent<BattleCharMain>();
-         BattleCharMain Receiver = GameObject.Find(nameKey[enemyCount]).gameObject.GetComponent<BattleCharMain>();
-         int LZtmp =Speaker.mAttack ;
-         int LZtmptype = Speaker.mtype;
-         int nameLZtype = Receiver.mtype;
+         BattleCharMain Speaker = GameObject.Find(nameKey[playerCount]).GetComponent<BattleCharMain>();
+         BattleCharMain Receiver = GameObject.Find(nameKey[enemyCount]).GetComponent<BattleCharMain>();
+         int attack =Speaker.mAttack ;
+         int attackType = Speaker.mtype;
+         int receiverType = Receiver.mtype;
          
-         float LZDam = LDamageCount (LZtmp, LZtmptype, nameLZtype );
+         float LZDam = LDamageCount (attack, attackType, receiverType );
          
          CollisionData[key].flg = CollisionData[key].flg_end;
          Receiver.SetDamage (LZDam, mEffectObject [1], mEffectObject [2], this);
@@ -909,7 +902,7 @@
     }
   }
   void ShowNextTurnEffect(){
-    GameObject obj = GameObject.Find("NEXTTURN").gameObject;
+    GameObject obj = GameObject.Find("NEXTTURN");
     obj.transform.localPosition = new Vector3(600,272,0);
     iTween.ShakePosition(obj, iTween.Hash("x", 0.2f, "y", 0.2f));
     iTween.MoveTo(obj, iTween.Hash("x", 0.0f, "y", 272f, "time", 1.0f,"islocal",true));
@@ -917,7 +910,7 @@
 
   }
   void ShowEnemyTurnEffect(){
-    GameObject obj = GameObject.Find("ENEMYTURN").gameObject;
+    GameObject obj = GameObject.Find("ENEMYTURN");
     obj.transform.localPosition = new Vector3(600,272,0);
     iTween.ShakePosition(obj, iTween.Hash("x", 0.2f, "y", 0.2f));
     iTween.MoveTo(obj, iTween.Hash("x", 0.0f, "y", 272f, "time", 1.0f,"islocal",true));
@@ -925,7 +918,7 @@
 
   }
   void ShowStartEffect(){
-    GameObject obj = GameObject.Find("GAMESTART").gameObject;
+    GameObject obj = GameObject.Find("GAMESTART");
     obj.transform.localPosition = new Vector3(600,272,0);
     iTween.ShakePosition(obj, iTween.Hash("x", 0.2f, "y", 0.2f));
     iTween.MoveTo(obj, iTween.Hash("x", 0.0f, "y", 272f, "time", 1.0f,"islocal",true));
@@ -958,8 +951,8 @@
     if(dam >= 25)
     {
       // Percent 25–100 picks sprite index 0–3.
-      int tmp = (int)(dam / 25.0f) - 1;
-      BoostImage.GetComponent<UI2DSprite>().sprite2D = Boostsp[tmp];
+      int index = (int)(dam / 25.0f) - 1;
+      BoostImage.GetComponent<UI2DSprite>().sprite2D = Boostsp[index];
     }
   }
 
@@ -974,8 +967,7 @@
 		} else {
 		  ShowBoostButton(false,per);
 		}
-    float Hpzensyu = 0 + 16.8f;
-    float tmp = 0 + 23.8f;
+    float Hpzensyu = 16.8f;
     for(int i=0;i<3;i++){
       // A slot still named "characterbase" has no player assigned. Setcharacterinformation renames
       // slots with the player id, which int.Parse reads below.
@@ -1065,12 +1057,12 @@
         Singleton<GameDataManagerN>.Instance.GetData<PlayerData>(GameDataManagerN.GAME_DATA_TAG.PLAYER_DATA);
 
     // A draw in which the player dealt at least half the damage becomes result 1.
-    if(result == 0 && playerRate >= 50){
-        result = 1;
+    if(result == (int)BattleMain.STATE.LOSE && playerRate >= 50){
+        result = (int)BattleMain.STATE.WIN;
     }
     // World ids are 1-based. Winning the last world becomes result 3.
-    if(result == 2 && world_data.id >= world_master.world_data.Count){
-        result = 3;
+    if(result == (int)BattleMain.STATE.CLEAR && world_data.id >= world_master.world_data.Count){
+        result = (int)BattleMain.STATE.GAME_CLEAR;
     }
     battle_data.set_flg = true;
     battle_data.clear_flg = result;
@@ -1086,11 +1078,11 @@
    }
 
     // A loss goes to scene 9, and every other result to scene 7.
-    if(battle_data.clear_flg != 4) {
-      Singleton<SeenSelectSysN>.Instance.SelectSeen(7);
+    if(battle_data.clear_flg != (int)BattleMain.STATE.FINISH) {
+      Singleton<SeenSelectSysN>.Instance.SelectSeen((int)SeenSelectSysN.SEEN_DATA.WORLDMAP_DIALOG);
     }
     else {
-      Singleton<SeenSelectSysN>.Instance.SelectSeen(9);
+      Singleton<SeenSelectSysN>.Instance.SelectSeen((int)SeenSelectSysN.SEEN_DATA.GAMEOVER);
      
      }
     int new_coin = player_data.UpBattleCoin(battle_data.clear_flg,world_data.coin);
@@ -1099,16 +1091,16 @@
       player_data.coin += new_coin;
       battle_data.get_coin = new_coin;
     } else {
-      int new_coin2 = new_coin / 10;
-      player_data.coin += new_coin2;
-      battle_data.get_coin = new_coin2;
+      int repeat_coin = new_coin / 10;
+      player_data.coin += repeat_coin;
+      battle_data.get_coin = repeat_coin;
     }
     int new_mil = player_data.UpBattleMil(battle_data.clear_flg,battle_data.player_rem);
     player_data.Mil += new_mil;
     battle_data.get_mil = new_mil;
     
-    if(battle_data.clear_flg == 0 || battle_data.clear_flg == 1) {
-    }else if(battle_data.clear_flg == 2 || battle_data.clear_flg == 3) {
+    if(battle_data.clear_flg == (int)BattleMain.STATE.LOSE || battle_data.clear_flg == (int)BattleMain.STATE.WIN) {
+    }else if(battle_data.clear_flg == (int)BattleMain.STATE.CLEAR || battle_data.clear_flg == (int)BattleMain.STATE.GAME_CLEAR) {
       player_data.worldRemMilitary[world_data.id-1] = 0;
       player_data.world[world_data.id-1]++;
 
@@ -1122,7 +1114,7 @@
         }
         
       }
-      if(battle_data.clear_flg == 1 || battle_data.clear_flg == 2) {
+      if(battle_data.clear_flg == (int)BattleMain.STATE.WIN || battle_data.clear_flg == (int)BattleMain.STATE.CLEAR) {
         // Because ids are 1-based, indexing by id gives the next world. Result 3 skips this, as
         // there is no next world.
         WorldMaster.WorldData next = world_master.world_data[battle_data.world_data.id];
@@ -1131,11 +1123,11 @@
           player_data.drop_coin ++;
           Logger.Log("エリア開放");
         }
-      }else if(battle_data.clear_flg == 3) {
+      }else if(battle_data.clear_flg == (int)BattleMain.STATE.GAME_CLEAR) {
         Logger.Log("中国統一");
         player_data.AddHistory("TOITSU");
       }
-    }else if(battle_data.clear_flg == 4) {
+    }else if(battle_data.clear_flg == (int)BattleMain.STATE.FINISH) {
       CommonN.SetGameOver(new GameOverData{ type = "HAIBOKU" });
       // A loss marks the world with -1 and resets the player and battle data.
       player_data.worldRemMilitary[world_data.id-1] = -1;
