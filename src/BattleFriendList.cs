@@ -116,7 +116,7 @@ public class BattleFriendList : MonoBehaviour
 		// with their numeric id in SetListFriend.
 		if(UIButton.current.name == "BackButton") {
 			//城返る
-			Singleton<SeenSelectSysN>.Instance.SelectSeen (7);
+			Singleton<SeenSelectSysN>.Instance.SelectSeen ((int)SeenSelectSysN.SEEN_DATA.WORLDMAP_DIALOG);
 		} else {		
 			Logger.Log ("OnButton_Back");
 			// ユニットNoを取得
@@ -140,13 +140,13 @@ public class BattleFriendList : MonoBehaviour
 				// キャラの配置に必要なミル
 				CharacterMaster cMaster = Singleton<GameDataManagerN>.Instance.GetData< CharacterMaster >( GameDataManagerN.GAME_DATA_TAG.CHARACTER_MASTER );
 
-				int mi = playerData.Mil - useMil; // 残りのミルの量
+				int restMil = playerData.Mil - useMil; // 残りのミルの量
 				// playerData.friend is indexed by id - 1 here, so character ids start at 1 and
 				// match the list order.
-				int mil = Mathf.Clamp(mi, 0, cMaster.GetBattleMilitary(id, playerData.friend[id-1])); // 選択できるミルの上限 
+				int mil = Mathf.Clamp(restMil, 0, cMaster.GetBattleMilitary(id, playerData.friend[id-1])); // 選択できるミルの上限 
 
 				Debug.Log("-------------------------------------------------------------");
-				Debug.Log(" mi : " + mi);
+				Debug.Log(" restMil : " + restMil);
 				Debug.Log(" mil : " + mil);
 				Debug.Log(" playerData.friend[id] : " + playerData.friend[id-1]);
 				Debug.Log(" 現在レベルのキャラの最大兵力 : " + cMaster.GetBattleMilitary(id, playerData.friend[id-1]));
@@ -196,9 +196,9 @@ public class BattleFriendList : MonoBehaviour
 	}
 
 	void ResetList(){
-		foreach(Transform test in I_GridObj.transform){
-			if(test.name != "ShopItemList_Button"){
-				Destroy(test.gameObject);
+		foreach(Transform child in I_GridObj.transform){
+			if(child.name != "ShopItemList_Button"){
+				Destroy(child.gameObject);
 			}
 
 		}
@@ -226,36 +226,36 @@ public class BattleFriendList : MonoBehaviour
 	void SetList(){
 
 
-		int[] Skills = Singleton< GameDataManagerN >.Instance.FRIENDS_USE_SKILLS;		
+		int[] skills = Singleton< GameDataManagerN >.Instance.FRIENDS_USE_SKILLS;		
 		SkillMaster skillMaster = Singleton<GameDataManagerN>.Instance.GetData< SkillMaster >(GameDataManagerN.GAME_DATA_TAG.SKILL_MASTER);
 		CharacterMaster charaMaster = Singleton<GameDataManagerN>.Instance.GetData< CharacterMaster >(GameDataManagerN.GAME_DATA_TAG.CHARACTER_MASTER);
 
 
-		int ren = 0;
+		int index = 0;
 		for(int i = 0; i < Cdata.character_data.Count ;i++){
 			//値反転
-			ren = Cdata.character_data.Count -1 -i;
+			index = Cdata.character_data.Count -1 -i;
 			//仮宣言
 
 			bool isLimit = false;
 			string add = "[-][ffffff]";
 
 			// Only characters at or above the first FRIENDS_USE_SKILLS level are listed.
-			if(playerData.friend[ren] >= Skills[0]){
+			if(playerData.friend[index] >= skills[0]){
 				// すでに編成されたキャラかどうか
-				int retFlg = ChUnitData(Cdata.character_data[ren].id);
+				int retFlg = ChUnitData(Cdata.character_data[index].id);
 				if(retFlg != -1){
 					continue;
 				}
 
-				int level = playerData.friend[ren];
+				int level = playerData.friend[index];
 				//変数に情報を格納していく
-				int skilleffect = skillMaster.GetSkillEfffect(Cdata.character_data[ren].skill_type, level, Cdata.character_data[ren].skill_effect);
-				int skilleffect2 = skillMaster.GetSkillEfffect(Cdata.character_data[ren].skill_type2, level, Cdata.character_data[ren].skill_effect2);
+				int skilleffect = skillMaster.GetSkillEfffect(Cdata.character_data[index].skill_type, level, Cdata.character_data[index].skill_effect);
+				int skilleffect2 = skillMaster.GetSkillEfffect(Cdata.character_data[index].skill_type2, level, Cdata.character_data[index].skill_effect2);
 				
 				//表示する特殊文
-				string skill1 = add + "" + skilldata.GetSkillText2(Cdata.character_data[ren].skill_type, skilleffect, Cdata.character_data[ren].skill_time);
-				string skill2 = add + "" + skilldata.GetSkillText2(Cdata.character_data[ren].skill_type2, skilleffect2, Cdata.character_data[ren].skill_time2);
+				string skill1 = add + "" + skilldata.GetSkillText2(Cdata.character_data[index].skill_type, skilleffect, Cdata.character_data[index].skill_time);
+				string skill2 = add + "" + skilldata.GetSkillText2(Cdata.character_data[index].skill_type2, skilleffect2, Cdata.character_data[index].skill_time2);
 
 
 				//被り防止
@@ -263,7 +263,7 @@ public class BattleFriendList : MonoBehaviour
 				bool isNew = true;
 				foreach(var chk in selectList)
 				{
-					if(Cdata.character_data[ren].id == chk.id)
+					if(Cdata.character_data[index].id == chk.id)
 					{
 						isNew = false;
 					}
@@ -291,20 +291,20 @@ public class BattleFriendList : MonoBehaviour
 
 
 				Debug.Log("retflg : " + retFlg);
-				SetListFriend(Cdata.character_data[ren].name,
+				SetListFriend(Cdata.character_data[index].name,
 				              skill1 + "\n" + skill2 + "",
 				              "",
-				              Cdata.character_data[ren].id,
-				              playerData.friend[ren],
-				              "" + (playerData.friendInvate[ren] + Mathf.Clamp(playerData.friend[ren],0,1)),
-				              "" + Cdata.GetBattleMilitary(ren + 1,playerData.friend[ren]),
-				              "" + Cdata.GetBattleAttack(ren + 1, playerData.friend[ren]),
-				              "" + Cdata.GetBattleSpeed(ren + 1, playerData.friend[ren]),
-				              Cdata.character_data[ren].element,
-				              Cdata.character_data[ren].lazer,
-				              comboMaster.combo_data[Cdata.character_data[ren].combo - 1].ToArray(),
+				              Cdata.character_data[index].id,
+				              playerData.friend[index],
+				              "" + (playerData.friendInvate[index] + Mathf.Clamp(playerData.friend[index],0,1)),
+				              "" + Cdata.GetBattleMilitary(index + 1,playerData.friend[index]),
+				              "" + Cdata.GetBattleAttack(index + 1, playerData.friend[index]),
+				              "" + Cdata.GetBattleSpeed(index + 1, playerData.friend[index]),
+				              Cdata.character_data[index].element,
+				              Cdata.character_data[index].lazer,
+				              comboMaster.combo_data[Cdata.character_data[index].combo - 1].ToArray(),
 				              chVal,
-				              Cdata.character_data[ren].rarity
+				              Cdata.character_data[index].rarity
 				              );
 			}
 		}
@@ -370,13 +370,11 @@ public class BattleFriendList : MonoBehaviour
 		string[] lasertxt = {"icon_attack_word_01", "icon_attack_word_02", "icon_attack_word_03"};
 				
 		//属性記号を表示
-		Sprite tmpa;
 		// element and lazer are 1-based and must be 1 to 3 to index these arrays.
-		tmpa = Singleton<SpriteMan>.Instance.GetSprite ("UI/UIAtlas2", attribute [element - 1], true);
-		Sprite tmpa2;
-		tmpa2 = Singleton<SpriteMan>.Instance.GetSprite ("UI/UIAtlas2", lasertxt [lazer - 1], true);
-		case_obj.transform.FindChild ("Element").GetComponent<UI2DSprite>().sprite2D = tmpa;
-		case_obj.transform.FindChild ("BomboParent/Center").GetComponent<UI2DSprite>().sprite2D = tmpa2;
+		Sprite elementSprite = Singleton<SpriteMan>.Instance.GetSprite ("UI/UIAtlas2", attribute [element - 1], true);
+		Sprite laserSprite = Singleton<SpriteMan>.Instance.GetSprite ("UI/UIAtlas2", lasertxt [lazer - 1], true);
+		case_obj.transform.FindChild ("Element").GetComponent<UI2DSprite>().sprite2D = elementSprite;
+		case_obj.transform.FindChild ("BomboParent/Center").GetComponent<UI2DSprite>().sprite2D = laserSprite;
 
 
 		//コンボを表示		
@@ -396,16 +394,16 @@ public class BattleFriendList : MonoBehaviour
 
 
 		//画像		
-		UI2DSprite tmpt = case_obj.transform.FindChild ("Image2_2DSprite").gameObject.GetComponent<UI2DSprite> ();
+		UI2DSprite image = case_obj.transform.FindChild ("Image2_2DSprite").gameObject.GetComponent<UI2DSprite> ();
 		// I_Sdata is indexed by the raw id, so sprite index 0 is never used for a character.
-		tmpt.sprite2D = I_Sdata [id];
+		image.sprite2D = I_Sdata [id];
 
 		//クリックできるやつ		
-		GameObject case_obj2 = case_obj.transform.FindChild ("BattleButton").gameObject;		
-		EventDelegate times2 = new EventDelegate (this, "OnButton_Back");
-		case_obj2.GetComponent<UIButton> ().onClick.Add (times2);
+		GameObject button = case_obj.transform.FindChild ("BattleButton").gameObject;		
+		EventDelegate clickEvent = new EventDelegate (this, "OnButton_Back");
+		button.GetComponent<UIButton> ().onClick.Add (clickEvent);
 		//名前の設定
-		case_obj2.name = "" + id;
+		button.name = "" + id;
 		//---------------------------------------------------------
 
 		if(showflg == 0){
@@ -413,7 +411,7 @@ public class BattleFriendList : MonoBehaviour
 		}else if(showflg == 1){
 			case_obj.transform.FindChild ("Limit03Sprite").gameObject.SetActive (true);
 		}else if(showflg == 3){
-			case_obj2.GetComponent<UIButton> ().isEnabled = false;
+			button.GetComponent<UIButton> ().isEnabled = false;
 			case_obj.transform.FindChild ("Limit02Sprite").gameObject.SetActive (true);
 		}
 
@@ -479,21 +477,21 @@ public class BattleFriendList : MonoBehaviour
 			{
 				CharacterData fData = Cdata.character_data[playerMember.id - 1];
 
-				BattleData.BattlePlayerData tmp = new BattleData.BattlePlayerData();
+				BattleData.BattlePlayerData player = new BattleData.BattlePlayerData();
 				//---------------------------------------
-				tmp.id = fData.id;
-				tmp.name = fData.name;
-				tmp.mil = playerMember.mil;
-				tmp.combo = fData.combo;
-				tmp.lazer = fData.lazer;
-				tmp.speed = Cdata.GetBattleSpeed(tmp.id, playerData.friend[tmp.id - 1]);
-				int attck = Cdata.GetBattleAttack(tmp.id, playerData.friend[tmp.id - 1]);
+				player.id = fData.id;
+				player.name = fData.name;
+				player.mil = playerMember.mil;
+				player.combo = fData.combo;
+				player.lazer = fData.lazer;
+				player.speed = Cdata.GetBattleSpeed(player.id, playerData.friend[player.id - 1]);
+				int attack = Cdata.GetBattleAttack(player.id, playerData.friend[player.id - 1]);
 				// Example: base 100, effect 20, ls_lv 3 gives 100 + 20 + 30 = 150; all integer
 				// math, so fractions are dropped.
-				tmp.attack = attck + (int)(attck * effect * 0.01f) + ((attck * playerData.ls_lv) / 10);
-				dbg += "attack:" + attck + "(int)(attack * effect ):" + (int)((float)attck * effect) + "( attack * playerData.ls_lv / 10 ):" + ((attck * playerData.ls_lv) / 100) +"\n";
-				tmp.element = fData.element;
-				data.Add(tmp);
+				player.attack = attack + (int)(attack * effect * 0.01f) + ((attack * playerData.ls_lv) / 10);
+				dbg += "attack:" + attack + "(int)(attack * effect ):" + (int)(attack * effect) + "( attack * playerData.ls_lv / 10 ):" + ((attack * playerData.ls_lv) / 100) +"\n";
+				player.element = fData.element;
+				data.Add(player);
 				mil += playerMember.mil; // 兵力を増やす
 			}
 			Debug.Log( "dbg:"+effect );
@@ -507,7 +505,7 @@ public class BattleFriendList : MonoBehaviour
 			//敵データ生成
 			List<BattleData.BattlePlayerData > ene = new List<BattleData.BattlePlayerData>();
 			
-			CharacterData Cdata2;
+			CharacterData enemyBase;
 			
 			//-------------------------------------------
 			//敵データ生成
@@ -539,24 +537,24 @@ public class BattleFriendList : MonoBehaviour
 
 			for(int i = 0; i < enemyCount; i++){
 				//値取得
-				Cdata2 = Cdata.character_data[enemy[i] - 1];//敵の基本情報を取ってくる
+				enemyBase = Cdata.character_data[enemy[i] - 1];//敵の基本情報を取ってくる
 				//-------------------------------------------
 				//データ生成
-				BattleData.BattlePlayerData tmp2 = new BattleData.BattlePlayerData();
+				BattleData.BattlePlayerData enemyData = new BattleData.BattlePlayerData();
 				int mil2 = playerData.GetRemMilitaly(wdat.id, wdat.mil);
 
-				tmp2.id = enemy[i];
-				tmp2.name = Cdata2.name;
+				enemyData.id = enemy[i];
+				enemyData.name = enemyBase.name;
 				// Remaining stage troops are split evenly, with the remainder dropped and each
 				// enemy given at least 1; e.g. 100 over 3 gives 33 each.
-				tmp2.mil = Mathf.Clamp(mil2 / enemyCount, 1, 999999);
-				tmp2.combo = enemyC[i];
-				tmp2.lazer = enemyl[i];
+				enemyData.mil = Mathf.Clamp(mil2 / enemyCount, 1, 999999);
+				enemyData.combo = enemyC[i];
+				enemyData.lazer = enemyl[i];
 				// Enemy speed takes the stage attack value, the same as attack.
-				tmp2.speed = enemya[i];
-				tmp2.attack = enemya[i];
-				tmp2.element = Cdata2.element;
-				ene.Add(tmp2);
+				enemyData.speed = enemya[i];
+				enemyData.attack = enemya[i];
+				enemyData.element = enemyBase.element;
+				ene.Add(enemyData);
 
 				//-------------------------------------------
 			}	
@@ -567,7 +565,7 @@ public class BattleFriendList : MonoBehaviour
 
 			Singleton<GameDataManagerN>.Instance.SetData<BattleData >(BData, GameDataManagerN.GAME_DATA_TAG.BATTLE_DATA);
 			//戦闘
-			Singleton<SeenSelectSysN>.Instance.SelectSeen (12);
+			Singleton<SeenSelectSysN>.Instance.SelectSeen ((int)SeenSelectSysN.SEEN_DATA.BATTLE_MAIN);
 		}
 	}
 

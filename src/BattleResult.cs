@@ -81,7 +81,7 @@ public class BattleResult : MonoBehaviour {
 			//----------
 			// 負けたら
 			//----------
-			if(data.clear_flg != 4 )
+			if(data.clear_flg != (int)BattleMain.STATE.FINISH )
 			{
 				panel2.okBtn.SetActive(false);
 				panel1.okBtn.SetActive(false);
@@ -90,7 +90,7 @@ public class BattleResult : MonoBehaviour {
 			//--------------
 			// 仲間を入手したら
 			//--------------
-			if(data.clear_flg == 2)
+			if(data.clear_flg == (int)BattleMain.STATE.CLEAR)
 			{
 				panel2.parentObject.SetActive(true);
 				panel1.parentObject.SetActive(false);
@@ -105,12 +105,12 @@ public class BattleResult : MonoBehaviour {
 					panel2.iconSprite.sprite2D = iconSpriteList[getCharaAtlasID];
 
 					panel2.mainLabel.text = chara_data.GetByID(getCharaAtlasID).name+"が仲間になりました。";
-					string src = "";
+					string haveText = "";
 					// The "n ⇒ n+1" owned count is shown only when at least one is already held;
 					// otherwise the label stays empty.
 					if(player_data.friendInvate[getCharaAtlasID-1]>0)
-						src = ""+player_data.friendInvate[getCharaAtlasID-1]+" ⇒ "+(player_data.friendInvate[getCharaAtlasID-1]+1);
-					panel2.haveLabel.text = src;
+						haveText = ""+player_data.friendInvate[getCharaAtlasID-1]+" ⇒ "+(player_data.friendInvate[getCharaAtlasID-1]+1);
+					panel2.haveLabel.text = haveText;
 				}
 				else {
 					panel2.getCharaParent.SetActive(false);
@@ -127,14 +127,14 @@ public class BattleResult : MonoBehaviour {
 				panel1.milLabel.text = ""+data.get_mil;
 
 			
-				gauge = (float)data.player_rate*0.01f;
+				gauge = data.player_rate*0.01f;
 
 				// どっちが勝ったか判定
-				int i = 0;
+				int winner = 0;
 				// Exactly 50 counts as a player win; only below 50 is the enemy's mark chosen.
-				if(data.player_rate < 50) i = 1;
+				if(data.player_rate < 50) winner = 1;
 				UI2DSprite[] winnerArray = new UI2DSprite[]{panel1.playerWin,panel1.enemyWin};
-				winnerCircle = winnerArray[i];
+				winnerCircle = winnerArray[winner];
 				// Clamped to 1..99 so neither side ever shows 0 and the two numbers always add to
 				// 100, e.g. a rate of 100 shows 99 and 1.
 				int player_damage = Mathf.Clamp(	data.player_rate ,1,99);
@@ -181,17 +181,17 @@ public class BattleResult : MonoBehaviour {
 			{
 				time += Time.deltaTime;
 
-				float	ratio = gaugeTime*gaugeFinishRate;
-				float	dow	  = gaugeTime-ratio;
+				float	curveTime = gaugeTime*gaugeFinishRate;
+				float	easeTime  = gaugeTime-curveTime;
 				// The curve is sampled over 0..1 of the first phase and scaled to half width, so
 				// it should end near 1 for the handoff to Lerp from 0.5 to be smooth.
-				float	f = curve.Evaluate(time/(ratio));
+				float	f = curve.Evaluate(time/(curveTime));
 				float	g = 0.5f*f;
-				if(time>ratio)
+				if(time>curveTime)
 				{
 					// Lerp clamps its t, so overshooting gaugeTime in one frame still lands
 					// exactly on gauge.
-					g = Mathf.Lerp(0.5f,gauge,(time-ratio)/dow);
+					g = Mathf.Lerp(0.5f,gauge,(time-curveTime)/easeTime);
 				}
 				
 				SetPlayerGauge(g);

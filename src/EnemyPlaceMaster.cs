@@ -12,7 +12,7 @@ public class EnemyPlaceMaster
 	/// <summary>
 	/// Ids are 1-based; id 0 or one past the end throws.
 	/// </summary>
-	public int[] GetComboDataByID( int _id)
+	public int[] GetEnemyPlaceDataByID( int _id)
 	{
 		return enemy_place_data[_id-1].ToArray();
 	}

@@ -13,11 +13,11 @@ public class GameOverMain : MonoBehaviour
         // ゲームオーバーの処理の前に演出
         CommonN.PlayFlash(WorldMapDialog.FLASH_LOSE,new LWFAnimation.CallBackFlashAnimation(StartGameOver),true,true);
 		
-		GameObject o = GameObject.Find("Header_Footre_UIRoot");
-		o.GetComponent<Header_Footre>().SetHeaderBackGround(0);
-		o.GetComponent<Header_Footre>().DeleteBelt();
+		GameObject header = GameObject.Find("Header_Footre_UIRoot");
+		header.GetComponent<Header_Footre>().SetHeaderBackGround(0);
+		header.GetComponent<Header_Footre>().DeleteBelt();
 
-		o.GetComponent<Header_Footre>().PlayParam();
+		header.GetComponent<Header_Footre>().PlayParam();
         
         Singleton<SoundMan>.Instance.StopBGM();
         Singleton<SoundMan>.Instance.PlaySE("LOSE",1f);
@@ -37,7 +37,6 @@ public class GameOverMain : MonoBehaviour
             BackToGameMain();
         }else
         {
-  		    GameOverData gdata = Singleton<GameDataManagerN>.Instance.GetData<GameOverData>(GameDataManagerN.GAME_DATA_TAG.GAME_OVER);
   		    PlayerData pdata = Singleton<GameDataManagerN>.Instance.GetData<PlayerData>(GameDataManagerN.GAME_DATA_TAG.PLAYER_DATA);
   		    PopUP.PopUPData tData = new PopUP.PopUPData();
   		    tData.notBackCover = true;
@@ -63,7 +62,7 @@ public class GameOverMain : MonoBehaviour
     private void BackToGameMain()
     {               
         Singleton<DialogN>.Instance.DellDialogWindow();
-        Singleton<SeenSelectSysN>.Instance.SelectSeen(0);        
+        Singleton<SeenSelectSysN>.Instance.SelectSeen((int)SeenSelectSysN.SEEN_DATA.MAINPAGE);        
     }
     
 	public class OverBackData

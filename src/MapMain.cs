@@ -8,7 +8,7 @@ public class MapMain : MonoBehaviour
 	/// Number of levels in each of the four maps; this has to stay in step with MapMaxNo and
 	/// I_MapObject.
 	/// </summary>
-	static public readonly int[] MapCuntSuu = { 18, 21, 16, 16 };
+	static public readonly int[] MapCountSuu = { 18, 21, 16, 16 };
 	public GameObject[] I_MapObject;
 	
 	bool ok;
@@ -66,7 +66,7 @@ public class MapMain : MonoBehaviour
 		if (playerData != null) {
 			// MapLevel stays below the map's count, as SetMapMapLevelInit gives it; the next call
 			// advances the map.
-			if (playerData.MapLevel < MapCuntSuu [playerData.MapNo] - 1) {
+			if (playerData.MapLevel < MapCountSuu [playerData.MapNo] - 1) {
 				
 				playerData.MapLevel ++;
 							
@@ -74,9 +74,8 @@ public class MapMain : MonoBehaviour
 					if (tr.name.IndexOf ("OBJ") != - 1) {
 						// Map objects must start with two digits giving the level at which they
 						// appear, or int.Parse throws.
-						string s = tr.name.Substring (0, 2);			
-						int h = int.Parse (s);
-						if (h <= playerData.MapLevel) {
+						int appearLevel = int.Parse (tr.name.Substring (0, 2));			
+						if (appearLevel <= playerData.MapLevel) {
 							tr.transform.gameObject.SetActive (true);										                   
 						} else {
 							tr.transform.gameObject.SetActive (false);										                   
@@ -114,23 +113,23 @@ public class MapMain : MonoBehaviour
 		// Turns the total level into a map and a level within that map. Example: level 20 gives
 		// 19, which leaves 1 left on map 1 after map 0 uses 18.
 		int lv = playerData.lv - 1;
-		int n = 0;
-		int m = 0;
-		for (int i=0; i<MapCuntSuu.Length; i++) {
-			if (MapCuntSuu [i] <= lv) {
-				m ++;
-				lv -= MapCuntSuu [i];
+		int mapLevel = 0;
+		int mapNo = 0;
+		for (int i=0; i<MapCountSuu.Length; i++) {
+			if (MapCountSuu [i] <= lv) {
+				mapNo ++;
+				lv -= MapCountSuu [i];
 			} else {
-				n = lv;
+				mapLevel = lv;
 				break;
 			}
 		}		
-		playerData.MapNo = m;
-		playerData.MapLevel = n;
+		playerData.MapNo = mapNo;
+		playerData.MapLevel = mapLevel;
 		//音楽の都市の数を超えてたら最後の街の設定にする
-		if (MapCuntSuu.Length <= playerData.MapNo) {
-			playerData.MapNo = MapCuntSuu.Length - 1;
-			playerData.MapLevel = MapCuntSuu [playerData.MapNo];
+		if (MapCountSuu.Length <= playerData.MapNo) {
+			playerData.MapNo = MapCountSuu.Length - 1;
+			playerData.MapLevel = MapCountSuu [playerData.MapNo];
 		}
 		playerData.Save ();
 		
@@ -139,9 +138,8 @@ public class MapMain : MonoBehaviour
 			
 		foreach (Transform tr in I_MapObject[tMapNo].transform) {
 			if (tr.name.IndexOf ("OBJ") != - 1) {
-				string s = tr.name.Substring (0, 2);			
-				int h = int.Parse (s);
-				if (h <= tMapLevel) {
+				int appearLevel = int.Parse (tr.name.Substring (0, 2));			
+				if (appearLevel <= tMapLevel) {
 					tr.transform.gameObject.SetActive (true);										                   
 				} else {
 					tr.transform.gameObject.SetActive (false);										                   
@@ -149,10 +147,10 @@ public class MapMain : MonoBehaviour
 			}
 		}
 		//再編成されていない枠を 0に
-		int u = playerData.GetMemberNum ();
+		int memberNum = playerData.GetMemberNum ();
 		// Slots at or beyond the current member count are cleared to 0.
 		for (int i=0; i<playerData.member.Length; i++) {
-			if (u <= i) {
+			if (memberNum <= i) {
 				playerData.member [i] = 0;
 			}
 		}

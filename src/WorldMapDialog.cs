@@ -86,11 +86,11 @@ public class WorldMapDialog : MonoBehaviour {
 
 	private void	Awake()
 	{
-		GameObject	uirooto = GameObject.Find("Header_Footre_UIRoot");
-		uirooto.GetComponent<Header_Footre>().SetHeaderBackGround(1);
-		uirooto.GetComponent<Header_Footre>().DeleteBelt();
-		uirooto.GetComponent<Header_Footre>().SetButtonFlag(true);
-		uirooto.GetComponent<Header_Footre>().PlayParam();
+		GameObject	header = GameObject.Find("Header_Footre_UIRoot");
+		header.GetComponent<Header_Footre>().SetHeaderBackGround(1);
+		header.GetComponent<Header_Footre>().DeleteBelt();
+		header.GetComponent<Header_Footre>().SetButtonFlag(true);
+		header.GetComponent<Header_Footre>().PlayParam();
 	}
 
 	private void	OnEnable() { }
@@ -181,8 +181,8 @@ public class WorldMapDialog : MonoBehaviour {
 			stagePointAnims.Add(stagepoint.GetComponent<AnimationComponentN>());
 
 			UIButton	button = stagepoint.GetComponent<UIButton>();
-			EventDelegate	deligate = new EventDelegate(this, "OnClickButton");
-			button.onClick.Add(deligate);
+			EventDelegate	clickEvent = new EventDelegate(this, "OnClickButton");
+			button.onClick.Add(clickEvent);
 			// The button name carries the 1-based page number that OnClickButton parses back, so
 			// it must stay a bare number.
 			button.name = "" + (cnt + 1);
@@ -199,10 +199,9 @@ public class WorldMapDialog : MonoBehaviour {
 
 		// ページ番号を調整
 		clear_stage = playerData.GetClearStage();
-		int	now_stage = clear_stage;
 		// Only regions up to one past the last cleared are reachable; both bounds are clamped so a
 		// fully cleared game still points at the last region.
-		show_stage = now_stage + 1;
+		show_stage = clear_stage + 1;
 		if (show_stage > world_master.world_data.Count) show_stage = world_master.world_data.Count;
 		int	start_stage = clear_stage + 1;
 		if (start_stage > world_master.world_data.Count) start_stage = world_master.world_data.Count;
@@ -272,11 +271,9 @@ public class WorldMapDialog : MonoBehaviour {
 		Singleton<SoundMan>.Instance.PlaySE("OK", 1.0f);
 
 		// 世界情報を渡す
-		var	temp = nowPage - 1;
-
 		// 戦闘データ
 		BattleData	battle_data = new BattleData();
-		WorldMaster.WorldData	data = world_master.world_data[temp];
+		WorldMaster.WorldData	data = world_master.world_data[nowPage - 1];
 		battle_data.world_data = data;
 		Singleton<GameDataManagerN>.Instance.SetData<BattleData>(battle_data, GameDataManagerN.GAME_DATA_TAG.BATTLE_DATA);
 
@@ -449,7 +446,6 @@ public class WorldMapDialog : MonoBehaviour {
 
 	private void	SetMapSpriteAnimation(int _id, int _clear_stage)
 	{
-        AnimationComponentN[] anims = stageMapAnims.ToArray();
 		for (int cnt = 0; cnt < stageMapAnims.Count; cnt++)
 		{
 			// Regions before the clear count show their conquered frame and the rest show the
@@ -703,10 +699,10 @@ public class WorldMapDialog : MonoBehaviour {
 	/// <summary>
 	/// ダイアログを表示する
 	/// </summary>
-	/// <param name="_setdfata"></param>
-	private void	ShowDialog(PopUP.PopUPData _setdfata)
+	/// <param name="_setdata"></param>
+	private void	ShowDialog(PopUP.PopUPData _setdata)
 	{
-		Singleton<GameDataManagerN>.Instance.SetData<PopUP.PopUPData>(_setdfata, GameDataManagerN.GAME_DATA_TAG.POPUPDATA);
+		Singleton<GameDataManagerN>.Instance.SetData<PopUP.PopUPData>(_setdata, GameDataManagerN.GAME_DATA_TAG.POPUPDATA);
 		Singleton<DialogN>.Instance.SetDialogWindow("PopUPLarge", "PopUP_UI_Root", "PopUP_Panel");
 	}
 
@@ -735,8 +731,8 @@ public class WorldMapDialog : MonoBehaviour {
 		{
 			OnNg();
 
-			GameObject	intertitial = GameObject.Find("IMobileInterStitial");
-			intertitial.GetComponent<AdImobileInterstitial>().ShowInterStitial();
+			GameObject	interstitial = GameObject.Find("IMobileInterStitial");
+			interstitial.GetComponent<AdImobileInterstitial>().ShowInterStitial();
 		}
 	}
 	public void	OnOK(){
