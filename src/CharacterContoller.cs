@@ -178,10 +178,10 @@ public class CharacterContoller : MonoBehaviour
         waitTime = Random.Range(1.0f, waitTime);
         if (activityRect == null)
         {
-            GameObject db_rect = GameObject.Find("ActivityRect");
-            if (db_rect != null)
+            GameObject rectObject = GameObject.Find("ActivityRect");
+            if (rectObject != null)
             {
-                activityRect = db_rect.GetComponent<UI2DSprite>();
+                activityRect = rectObject.GetComponent<UI2DSprite>();
             }
         }
         if (characterSize == null)
@@ -289,11 +289,9 @@ public class CharacterContoller : MonoBehaviour
     /// </summary>
     UI2DSprite SetSprite(Sprite[] _sprites, string _path, string _name)
     {
-        Sprite DMMySprite = null;
         UI2DSprite character = transform.FindChild(_path).GetComponent<UI2DSprite>();
 
-        DMMySprite = CommonN.SerchSpriteByName(_sprites, _name);
-        character.sprite2D = DMMySprite;
+        character.sprite2D = CommonN.SerchSpriteByName(_sprites, _name);
 
         return character;
     }

@@ -142,8 +142,8 @@ public class CharacterMaster {
 			}
 		}
 		// Random.Range with int bounds excludes the maximum, so the index stays within the list.
-		int rt_id = Random.Range(0,list.Count);
-		return list[rt_id];
+		int index = Random.Range(0,list.Count);
+		return list[index];
 	}
 	public int[] GetsFlagListInMeetTheRequired(int[] _list , int _level )
 	{

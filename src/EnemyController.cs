@@ -48,25 +48,25 @@ public class EnemyController : MonoBehaviour,IGenerateObject
     /// </summary>
     void Start()
     {
-        bool b = true;
+        bool eventRunning = true;
 
         //敵のフラグが0なら
         if (enemyFlg == 0)
         {
-            b = false;
+            eventRunning = false;
             enemyFlg = 1;
         }
 
-        if (b)
+        if (eventRunning)
         {
             // マネージャークラスを探す
-            Generator obj = GameObject.Find("GameMainUIRoot").GetComponent<Generator>();
-            Generator.GeneratorData data = obj.GetGeneraterData(Generator.GeneRateType.GUEAST_NORMAL);
+            Generator generator = GameObject.Find("GameMainUIRoot").GetComponent<Generator>();
+            Generator.GeneratorData data = generator.GetGeneraterData(Generator.GeneRateType.GUEAST_NORMAL);
 
             List<Vector3> list = new List<Vector3>();
             // Gives all 100 spawn positions this object's position, so every generated attacker
             // appears where this one stood.
-            for (int ii = 0, index = 100; ii < index; ii++)
+            for (int i = 0, count = 100; i < count; i++)
             {
                 list.Add(new Vector3(this.transform.localPosition.x, this.transform.localPosition.y, this.transform.localPosition.z));
             }
@@ -74,9 +74,9 @@ public class EnemyController : MonoBehaviour,IGenerateObject
             data.positions = list.ToArray();
 
             // The count of attackers comes from the number in this object's name.
-            int nums = CommonN.GetIntFromString(this.gameObject.name);
+            int attackerCount = CommonN.GetIntFromString(this.gameObject.name);
 
-            obj.Generate(data, nums, this.enemysObject);
+            generator.Generate(data, attackerCount, this.enemysObject);
 
             Destroy(this.gameObject);
         }
@@ -89,10 +89,10 @@ public class EnemyController : MonoBehaviour,IGenerateObject
             TimeMan tm = Singleton<TimeMan>.Instance;
             tm.ReCreateTimer(this.key, Singleton<GameDataManagerN>.Instance.EVENE_ENEMY_TIME, 1.0f, "0");
 
-            Generator obj = GameObject.Find("GameMainUIRoot").GetComponent<Generator>();
-            Generator.GeneratorData data = obj.GetGeneraterData(Generator.GeneRateType.GUEAST_NORMAL);
+            Generator generator = GameObject.Find("GameMainUIRoot").GetComponent<Generator>();
+            Generator.GeneratorData data = generator.GetGeneraterData(Generator.GeneRateType.GUEAST_NORMAL);
 
-            obj.ForcedGenerate(data, 7, this.enemysObject);
+            generator.ForcedGenerate(data, 7, this.enemysObject);
         }
     }
 
@@ -117,8 +117,8 @@ public class EnemyController : MonoBehaviour,IGenerateObject
         {
             CommonN.StartGameOver("TEKISYU");
             tm.DeleteKey(this.key, "0");
-            GameObject parent = GameObject.Find("Header_Footre_UIRoot");
-            parent.GetComponent<Header_Footre>().StopParam();
+            GameObject header = GameObject.Find("Header_Footre_UIRoot");
+            header.GetComponent<Header_Footre>().StopParam();
             Singleton<GameDataManagerN>.Instance.GetData<PlayerData>(GameDataManagerN.GAME_DATA_TAG.PLAYER_DATA).Reset();
             FinishEvent();
         }

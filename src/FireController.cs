@@ -45,7 +45,7 @@ public class FireController : MonoBehaviour ,IGenerateObject
 
     float RATE = 3;
 
-    float SITANCE_TO_FIREPOWER = 0.001f;
+    float DISTANCE_TO_FIREPOWER = 0.001f;
     float TIME_TO_DISTANCE_RATE = 100;
 
     int KIJUN = 50;
@@ -61,7 +61,7 @@ public class FireController : MonoBehaviour ,IGenerateObject
     /// </summary>
     void Awake()
     {
-        SITANCE_TO_FIREPOWER *= RATE;
+        DISTANCE_TO_FIREPOWER *= RATE;
         TIME_TO_DISTANCE_RATE *= RATE;
         KIJUN = Mathf.FloorToInt(KIJUN*RATE);
         START_FIRE = Mathf.FloorToInt(START_FIRE*RATE);
@@ -87,28 +87,27 @@ public class FireController : MonoBehaviour ,IGenerateObject
         // Percent of gauge left. With the scaled values, firePower 60 gives 100 - (180/450)*100 =
         // 60, and firePower 150 gives 0.
         int battery = Mathf.FloorToInt( 100 - ((fireData.firePower * 3)/(KIJUN*RATE))*100);
-        int b = (int)(playerGauge.sprite2D.textureRect.width * battery * 0.01f);
-        playerGauge.SetDimensions(b, (int)playerGauge.sprite2D.textureRect.height);
+        int gaugeWidth = (int)(playerGauge.sprite2D.textureRect.width * battery * 0.01f);
+        playerGauge.SetDimensions(gaugeWidth, (int)playerGauge.sprite2D.textureRect.height);
         workVec = center.localPosition;
         // Moves the center marker to the right end of the gauge.
-        workVec.x = b;
+        workVec.x = gaugeWidth;
         center.localPosition = workVec;
 
         if(isDraging)
         {
-            var mouePos = Input.mousePosition;
+            var mousePos = Input.mousePosition;
 
-            float c = 0.0f;
+            float distance = 0.0f;
 
             // A zero coordinate means no sample yet, so the first frame of a drag adds no
             // distance.
             if(oldPosition.x != 0 && oldPosition.y != 0)
-                c += Vector3.Distance(mouePos, oldPosition) * 1.5f;
+                distance += Vector3.Distance(mousePos, oldPosition) * 1.5f;
 
-            oldPosition = mouePos;
+            oldPosition = mousePos;
 
-            UpdateFireEffect(Time.deltaTime,c);
-            c = 0.0f;
+            UpdateFireEffect(Time.deltaTime,distance);
         }else
         {
             PlayerData pd =  Singleton<GameDataManagerN>.Instance.GetData<PlayerData>(GameDataManagerN.GAME_DATA_TAG.PLAYER_DATA);
@@ -124,16 +123,16 @@ public class FireController : MonoBehaviour ,IGenerateObject
 
         // Target number of flame sprites, from 0 at a full gauge to 25 at an empty one. New flames
         // spawn only while fewer children exist.
-        int numb = (100 - battery)/4;
+        int fireCount = (100 - battery)/4;
 
          fireData.time -= Time.deltaTime;
-          if(fireData.time < 0.0f && numb > effectParent.childCount)
+          if(fireData.time < 0.0f && fireCount > effectParent.childCount)
             {
                 // Short random gap so flames appear one by one rather than all in one frame.
                 fireData.time = UnityEngine.Random.Range(0.0f,0.05f);
-                int rand = (int)UnityEngine.Random.Range(0,fireData.fireEffectObject.Length);
-                GameObject prefab =  (GameObject)Instantiate(fireData.fireEffectObject[rand]);
-                Transform tr = prefab.transform;
+                int rand = UnityEngine.Random.Range(0,fireData.fireEffectObject.Length);
+                GameObject fire =  (GameObject)Instantiate(fireData.fireEffectObject[rand]);
+                Transform tr = fire.transform;
                 tr.parent = effectParent;
                 workVec.Set(1,1,1);
                 tr.localScale = workVec;
@@ -144,7 +143,7 @@ public class FireController : MonoBehaviour ,IGenerateObject
                 float ry = UnityEngine.Random.Range(0, -fireData.fireEffectRange.height);
                 workVec.Set (rx,ry,0);
                 tr.localPosition = workVec;
-                rat = numb;
+                rat = fireCount;
             }
     }
 
@@ -237,7 +236,7 @@ public class FireController : MonoBehaviour ,IGenerateObject
 
         // Each point is 0.003 firePower on top of START_FIRE, so 30000 net points raise the power
         // by 90, from 60 to KIJUN 150.
-        fireData.firePower = Mathf.FloorToInt((float)fireData.point * SITANCE_TO_FIREPOWER + START_FIRE);
+        fireData.firePower = Mathf.FloorToInt((float)fireData.point * DISTANCE_TO_FIREPOWER + START_FIRE);
 
         Header_Footre hf = GameObject.Find ("Header_Footre_UIRoot").GetComponent<Header_Footre> ();
 
@@ -246,8 +245,7 @@ public class FireController : MonoBehaviour ,IGenerateObject
         {
             CommonN.StartGameOver("KAZI");
 
-            GameObject go = GameObject.Find("Header_Footre_UIRoot");
-            go.GetComponent<Header_Footre>().StopParam();
+            hf.StopParam();
             Transform parent = GameObject.Find ("SpecialEffect").transform.FindChild ("FireEffect");
             parent.gameObject.SetActive (false);
             Singleton<GameDataManagerN>.Instance.GetData<PlayerData> (GameDataManagerN.GAME_DATA_TAG.PLAYER_DATA).Reset ();
@@ -262,7 +260,6 @@ public class FireController : MonoBehaviour ,IGenerateObject
             CompleteFireEvent();
             Transform parent = GameObject.Find ("SpecialEffect").transform.FindChild ("FireEffect");
             parent.gameObject.SetActive (false);
-            PlayerData data =  Singleton<GameDataManagerN>.Instance.GetData<PlayerData>(GameDataManagerN.GAME_DATA_TAG.PLAYER_DATA);
 
             // Records the fire event as cleared.
             Singleton<GameDataManagerN>.Instance.SetData<bool>(true,GameDataManagerN.GAME_DATA_TAG.FIRE_EVENT);

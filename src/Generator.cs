@@ -174,10 +174,10 @@ public class Generator : MonoBehaviour
 
 			// A cap of 0 gives a float infinity or NaN here rather than an exception, which the
 			// Clamp below does not guard against.
-			float cuttedFactor = (float)Singleton<GameDataManagerN>.Instance.DEFAULT_DUST / (float)_data.maxValue;
+			float cuttedFactor = (float)Singleton<GameDataManagerN>.Instance.DEFAULT_DUST / _data.maxValue;
             int range = _data.range ;
-			float by_skill = (float)range * (float)rate / 100 * cuttedFactor;
-			float by_hero = (float)range / (float)PlayerData.PARAMS_MAX * (pData.pp_lv * 0.5f);
+			float by_skill = (float)range * rate / 100 * cuttedFactor;
+			float by_hero = (float)range / PlayerData.PARAMS_MAX * (pData.pp_lv * 0.5f);
 			
             // Both the skill and the hero level shorten the interval; for example range 60, rate
             // 10, factor 1, PARAMS_MAX 100 and pp_lv 20 give 60 - 6 - 6 = 48. The result is kept
@@ -192,17 +192,17 @@ public class Generator : MonoBehaviour
         }
 
         //　GENERATOR セーブデータ再取得
-	    List<OldObject> _savetemp = Singleton<SaveDataN>.Instance.LoadData<List<OldObject>>(saveTag,true,_data.type.ToString());
+	    List<OldObject> savedObjects = Singleton<SaveDataN>.Instance.LoadData<List<OldObject>>(saveTag,true,_data.type.ToString());
         // ToArray is called before the null check, so a null load result would already have thrown
         // here.
-        OldObject[] aObject = _savetemp.ToArray();
-        if (_savetemp != null)
+        OldObject[] aObject = savedObjects.ToArray();
+        if (savedObjects != null)
         {
-	        for ( int i = 0 ; i < _savetemp.Count ; i ++)
+	        for ( int i = 0 ; i < savedObjects.Count ; i ++)
 	        {
 	            // Restored objects keep their saved id, position and data, and their prefab is
 	            // matched by name.
-	            CreateGameObject(_data.GetBasePrefab(_savetemp[i].name), _data.parent, _savetemp[i].id, SaveDataN.VectorSave.ToVector3(_savetemp[i].vector), _savetemp[i].data);
+	            CreateGameObject(_data.GetBasePrefab(savedObjects[i].name), _data.parent, savedObjects[i].id, SaveDataN.VectorSave.ToVector3(savedObjects[i].vector), savedObjects[i].data);
 	        }
         }
     }
@@ -319,25 +319,25 @@ public class Generator : MonoBehaviour
 	//=========================================================
     private void CreateGameObject(GameObject _base, Transform _parent, int _id, Vector3[] _positions)
     {
-        GameObject o = Object.Instantiate(_base) as GameObject;
+        GameObject obj = Object.Instantiate(_base) as GameObject;
         // The id is appended to the object name; GetSettingList reads it back from the name to
         // track which slots are taken.
-        o.name = _base.name + _id;
-        o.transform.parent = _parent;
-        o.transform.localScale = _base.transform.localScale;
-        o.transform.localPosition = GetPosition(_id, _positions);
+        obj.name = _base.name + _id;
+        obj.transform.parent = _parent;
+        obj.transform.localScale = _base.transform.localScale;
+        obj.transform.localPosition = GetPosition(_id, _positions);
     }
     
     
     //　生成プレハブ・親・数値・モデル
         private void CreateGameObject(GameObject _base, Transform _parent, int _id, Vector3 _position, string _data = "")
         {
-            GameObject o = Object.Instantiate(_base) as GameObject;
-            o.name = _base.name + _id;
-            o.transform.parent = _parent;
-            o.transform.localScale = _base.transform.localScale;
-            o.transform.localPosition = _position;
-            ((IGenerateObject)o.GetComponent(typeof(IGenerateObject))).SetDataObject(_data);
+            GameObject obj = Object.Instantiate(_base) as GameObject;
+            obj.name = _base.name + _id;
+            obj.transform.parent = _parent;
+            obj.transform.localScale = _base.transform.localScale;
+            obj.transform.localPosition = _position;
+            ((IGenerateObject)obj.GetComponent(typeof(IGenerateObject))).SetDataObject(_data);
         }    
 
 	//=========================================================
@@ -356,19 +356,19 @@ public class Generator : MonoBehaviour
             return -1;
 
         int[] list = GetSettingList(_parent);
-        int o_id = 0;
-        while (o_id == 0)
+        int freeId = 0;
+        while (freeId == 0)
         {
-            o_id = Random.Range(1, _positions.Length + 1);
+            freeId = Random.Range(1, _positions.Length + 1);
             foreach (int id in list)
             {
-                if (id == o_id)
+                if (id == freeId)
                 {
-                    o_id = 0;
+                    freeId = 0;
                 }
             }
         }   
-        return o_id;
+        return freeId;
     }
 
 	//=========================================================
@@ -407,23 +407,23 @@ public class Generator : MonoBehaviour
 	    List<OldObject> list = new List<OldObject>();
 	    for (int i = 0; i < parent.childCount; i++)
 	    {
-            OldObject _objectdata = new OldObject();
-	        Transform o = parent.GetChild(i);
-	        IGenerateObject _instanceditem = (IGenerateObject)o.GetComponent(typeof(IGenerateObject));
-	        _objectdata.vector = new SaveDataN.VectorSave(o.localPosition);
-	        int id = CommonN.GetIntFromString(o.name);
-	        string name = CommonN.GetString(o.name);
-	        string data = _instanceditem.GetDataObject();
+            OldObject objectData = new OldObject();
+	        Transform child = parent.GetChild(i);
+	        IGenerateObject item = (IGenerateObject)child.GetComponent(typeof(IGenerateObject));
+	        objectData.vector = new SaveDataN.VectorSave(child.localPosition);
+	        int id = CommonN.GetIntFromString(child.name);
+	        string name = CommonN.GetString(child.name);
+	        string data = item.GetDataObject();
 	        // Objects that return empty data are left out of the save, so they are not restored on
 	        // the next load.
 	        if(data == string.Empty)
 	        {
 	            continue;
 	        }
-	        _objectdata.id = id;
-	        _objectdata.data = data;
-	        _objectdata.name = name;
-	        list.Add(_objectdata);
+	        objectData.id = id;
+	        objectData.data = data;
+	        objectData.name = name;
+	        list.Add(objectData);
 	    }
 	    return list;
 	}
@@ -484,9 +484,7 @@ public class Generator : MonoBehaviour
         // Generator SAVE --------------------------------------------
         foreach(GeneratorData data in datas)
         {
-            List<OldObject> values = new List<OldObject>();
-            
-            values = GetSettingDataList(data.parent);
+            List<OldObject> values = GetSettingDataList(data.parent);
             if(Singleton<SaveDataN>.Instance != null)
             {
                 Singleton<SaveDataN>.Instance.SaveData<List<OldObject>>(values, saveTag, true, data.type.ToString());

@@ -82,7 +82,6 @@ public class GueastController : CharacterContoller,IEventObject,IGenerateObject 
     public void OnGueastButtonClick() {
                 
         Vector3 pos = transform.localPosition + Vector3.up * 120;
-        GameObject root = GameObject.Find("Header_Footre_UIRoot");
         if (gueastData.step == 0) {
             
             Singleton<SoundMan>.Instance.PlaySE("OK", 1f);
@@ -101,8 +100,7 @@ public class GueastController : CharacterContoller,IEventObject,IGenerateObject 
                 isEventing = false;
             }
 
-            int argment = 0;
-            Singleton< GameDataManagerN >.Instance.SetData< int >(argment, GameDataManagerN.GAME_DATA_TAG.MESSAGE_TEXT);
+            Singleton< GameDataManagerN >.Instance.SetData< int >(0, GameDataManagerN.GAME_DATA_TAG.MESSAGE_TEXT);
         }
         // This is checked after the step-0 branch, so a visitor with tap == 0 also runs the defeat
         // check on its first tap.
@@ -197,9 +195,9 @@ public class GueastController : CharacterContoller,IEventObject,IGenerateObject 
     public void SetDataObject(string obj) {
         // If the JSON maps to null, the current data is kept. StartChild then treats a non-null
         // gueastData as restored and skips the fade-in.
-        GueastData set = LitJson.JsonMapper.ToObject<GueastData>(obj);
-        if(set != null) {
-            gueastData = set;
+        GueastData restored = LitJson.JsonMapper.ToObject<GueastData>(obj);
+        if(restored != null) {
+            gueastData = restored;
         }
     }
 
@@ -282,7 +280,6 @@ public class GueastController : CharacterContoller,IEventObject,IGenerateObject 
         InvokeAddCoinEvent();
 
         CallFinish();
-        GameObject header_root = GameObject.Find("Header_Footre_UIRoot");
         Singleton<SoundMan>.Instance.PlaySE("WIN", 1f);
     }
 
@@ -320,9 +317,7 @@ public class GueastController : CharacterContoller,IEventObject,IGenerateObject 
         // GetCoin is called here only to show the amount. The coins are actually granted later,
         // through PresentCoin, when the NG button is pressed.
         p.text = characterTextData.GetFriendCoinText(data.gender) + "\n(" + GetCoin() + "コイン獲得)" ;
-        PopUP.CallNGButton ng
-            = new PopUP.CallNGButton(PresentCoin);
-        p.Ng = ng;
+        p.Ng = new PopUP.CallNGButton(PresentCoin);
         CommonN.ShowDialog(p);
     }
 
@@ -336,12 +331,8 @@ public class GueastController : CharacterContoller,IEventObject,IGenerateObject 
         p.TypeFlg	= 0;
         p.title = data.name + "の来訪";
         p.text = data.name + "を仲間に誘いますか？";
-        PopUP.CallOKButton ok
-            = new PopUP.CallOKButton(CallGueast);
-        PopUP.CallNGButton ng
-            = new PopUP.CallNGButton(CallGueastFinish);
-        p.Ok = ok;
-        p.Ng = ng;
+        p.Ok = new PopUP.CallOKButton(CallGueast);
+        p.Ng = new PopUP.CallNGButton(CallGueastFinish);
         CommonN.ShowDialog(p);
     }
 
@@ -388,9 +379,7 @@ public class GueastController : CharacterContoller,IEventObject,IGenerateObject 
         p.TypeFlg = 1;
         p.title = data.name + "の来訪";
         p.text = text[no];
-        PopUP.CallNGButton ng
-            = new PopUP.CallNGButton(FinishMemberDialog);
-        p.Ng = ng;
+        p.Ng = new PopUP.CallNGButton(FinishMemberDialog);
         CommonN.ShowDialog(p);
     }
 
@@ -414,7 +403,7 @@ public class GueastController : CharacterContoller,IEventObject,IGenerateObject 
         PopUP.PopUPData p = new PopUP.PopUPData();
         p.TypeFlg	= 1;
         p.title = "山賊登場";
-        p.text = characterTextData.GetSanzokuKitaText(); ;
+        p.text = characterTextData.GetSanzokuKitaText();
         p.Ng = null;
         // No NG callback is set, so this dialog closes on its own after DeleteCount.
         p.DeleteCount = Singleton<GameDataManagerN>.Instance.EVENT_DIALOG_DELETE_TIME;
@@ -430,9 +419,7 @@ public class GueastController : CharacterContoller,IEventObject,IGenerateObject 
         p.TypeFlg = 1;
         p.title = "山賊撃退";
         p.text = characterTextData.GetSanzokuNigeText();
-        PopUP.CallNGButton ng
-            = new PopUP.CallNGButton(CallSanzokuFinish);
-        p.Ng = ng;
+        p.Ng = new PopUP.CallNGButton(CallSanzokuFinish);
         
         CommonN.ShowDialog(p);
 
@@ -490,7 +477,7 @@ public class GueastController : CharacterContoller,IEventObject,IGenerateObject 
     public float time = 30;
 
     //キャラクターの画面上のポジション
-    Vector3[] fadePosiiton = {
+    Vector3[] fadePosition = {
         new Vector3(495,-184,0),
         new Vector3(240,-184,0),
         new Vector3(-240,-184,0),
@@ -524,8 +511,8 @@ public class GueastController : CharacterContoller,IEventObject,IGenerateObject 
                 // Integer division truncates at each step. For example, 25 cleared stages with
                 // TEKISYU_ATTACK_COUNT 6 give 25/10 = 2, then 2*6/3 = 4, so tap falls in 4..8,
                 // since the upper bound of int Random.Range is exclusive.
-                int k = data.GetClearStage() / 10 * Singleton<GameDataManagerN>.Instance.TEKISYU_ATTACK_COUNT / 3;
-                gueastData.tap = Random.Range(k, k + 5);
+                int minTap = data.GetClearStage() / 10 * Singleton<GameDataManagerN>.Instance.TEKISYU_ATTACK_COUNT / 3;
+                gueastData.tap = Random.Range(minTap, minTap + 5);
             }
             else {
 
@@ -562,8 +549,8 @@ public class GueastController : CharacterContoller,IEventObject,IGenerateObject 
 
                 // For example, 9 cleared stages with SANZOKU_ATTACK_COUNT 3 give 10 + 9 = 19, so
                 // tap falls in 19..28.
-                int b = 10 + data.GetClearStage() * Singleton<GameDataManagerN>.Instance.SANZOKU_ATTACK_COUNT / 3;
-                gueastData.tap = Random.Range(b, b + 10);
+                int minTap = 10 + data.GetClearStage() * Singleton<GameDataManagerN>.Instance.SANZOKU_ATTACK_COUNT / 3;
+                gueastData.tap = Random.Range(minTap, minTap + 10);
             }
 
         }
@@ -635,8 +622,8 @@ public class GueastController : CharacterContoller,IEventObject,IGenerateObject 
     }
 
     /// <summary>
-    /// Each list holds two steps. Fade-in walks fadePosiiton[0..1] and fade-out walks
-    /// fadePosiiton[2..3], one per step.
+    /// Each list holds two steps. Fade-in walks fadePosition[0..1] and fade-out walks
+    /// fadePosition[2..3], one per step.
     /// </summary>
     protected override void CreateStateList() {
         stateList.fadeinState.Add(STATE.FADEIN);
@@ -686,13 +673,13 @@ public class GueastController : CharacterContoller,IEventObject,IGenerateObject 
 
         switch (state) {
         case STATE.FADEIN:
-            SetNextPosition(1.0f, fadePosiiton[f].x, fadePosiiton[f].y);
+            SetNextPosition(1.0f, fadePosition[f].x, fadePosition[f].y);
             break;
         case STATE.FADEOUT:
             // The offset of 2 maps fade-out steps 0 and 1 onto the two exit positions after the
             // two entry positions.
             f = step + 2;
-            SetNextPosition(1.0f, fadePosiiton[f].x, fadePosiiton[f].y);
+            SetNextPosition(1.0f, fadePosition[f].x, fadePosition[f].y);
             break;
         default:
             initFlag = true;

@@ -169,7 +169,6 @@ public class MemberController : MonoBehaviour, IGenerateObject {
 	/// </summary>
 	public void SelectMember() {
 
-		UIButton btn = gameObject.GetComponentInChildren<UIButton> ();
 		FriendListDiarog.FriendListData	recruit = new FriendListDiarog.FriendListData();
 		recruit.TypeFlg		= FriendListDiarog.FRIEND_TYPE_FLG.MEMBER;		// 選択タイプ
 		recruit.SetNo		= id - 1;			// 設定する番号
@@ -186,7 +185,6 @@ public class MemberController : MonoBehaviour, IGenerateObject {
 	void ChangeMember(int _member_index, int _member_id) {
 		int id = _member_index - 1;
 		PlayerData playerData = Singleton<GameDataManagerN>.Instance.GetData<PlayerData>(GameDataManagerN.GAME_DATA_TAG.PLAYER_DATA);
-		UIButton btn = gameObject.GetComponentInChildren<UIButton>();
 
 		playerData.member[id] = _member_id;
 		// The new-member flag is read once and cleared, so only the first timer creation is told
@@ -275,7 +273,6 @@ public class MemberController : MonoBehaviour, IGenerateObject {
 
 		StartStatusEffect();
 		
-		GameObject sh = GameObject.Find("Header_Footre_UIRoot");
 		// Experience is granted after the 0.7 second effect, and state returns to WAIT2 there.
 		Invoke("FinishEffect", 0.7f);
 
@@ -289,11 +286,11 @@ public class MemberController : MonoBehaviour, IGenerateObject {
 		state = MEMBER_STATE.WAIT2;
 		CharacterMaster.CharacterSkillData[] skillList = GetSkillDataList(playerData.member[id - 1], playerData);
 		SkillMaster master = Singleton<GameDataManagerN>.Instance.GetData<SkillMaster> (GameDataManagerN.GAME_DATA_TAG.SKILL_MASTER);
-		int friend_id = playerData.friend[playerData.member[id - 1] - 1];
+		int friend_lv = playerData.friend[playerData.member[id - 1] - 1];
 		for (int i = 0; i < skillList.Length; i++) {
 			CharacterMaster.CharacterSkillData skill_data = skillList[i];
 			int skill_up = master.GetSkillEfffect(
-				skill_data.skill_type, friend_id, skill_data.skill_effect
+				skill_data.skill_type, friend_lv, skill_data.skill_effect
 				);
 			// Counts are clamped so one collection cannot exceed MEMBER_TIME worth of charges.
 			int count = GetSkillEffectClamp(skill_data, counter[i]);
@@ -319,23 +316,23 @@ public class MemberController : MonoBehaviour, IGenerateObject {
 		}
 		int[] FRIENDS_USE_SKILLS = Singleton<GameDataManagerN>.Instance.FRIENDS_USE_SKILLS;
 		System.Collections.Generic.List<CharacterMaster.CharacterSkillData> skillDataList = new System.Collections.Generic.List<CharacterMaster.CharacterSkillData>();
-		int friend_id = _player_data.friend[_member_id - 1];
+		int friend_lv = _player_data.friend[_member_id - 1];
 		int l = 0;
-		if (CanUseMember(data.skill_type) && friend_id >= FRIENDS_USE_SKILLS[0]) {
+		if (CanUseMember(data.skill_type) && friend_lv >= FRIENDS_USE_SKILLS[0]) {
 			skillDataList.Add(new CharacterMaster.CharacterSkillData(data.skill_type, data.skill_effect, data.skill_time));
 		}
-		if (friend_id >= FRIENDS_USE_SKILLS[0]) {
+		if (friend_lv >= FRIENDS_USE_SKILLS[0]) {
 			l++;
 		}
 
-		if (CanUseMember(data.skill_type2) && friend_id >= FRIENDS_USE_SKILLS[1]) {
+		if (CanUseMember(data.skill_type2) && friend_lv >= FRIENDS_USE_SKILLS[1]) {
 			skillDataList.Add(new CharacterMaster.CharacterSkillData(data.skill_type2, data.skill_effect2, data.skill_time2));
 		}
-		if (friend_id >= FRIENDS_USE_SKILLS[1]) {
+		if (friend_lv >= FRIENDS_USE_SKILLS[1]) {
 			l++;
 		}
 
-		if (CanUseMember(data.skill_type3) && friend_id >= FRIENDS_USE_SKILLS[2]) {
+		if (CanUseMember(data.skill_type3) && friend_lv >= FRIENDS_USE_SKILLS[2]) {
 			skillDataList.Add(new CharacterMaster.CharacterSkillData(data.skill_type3, data.skill_effect3, data.skill_time3));
 		}
 
@@ -430,14 +427,13 @@ public class MemberController : MonoBehaviour, IGenerateObject {
 		// skill with zero time gets no timer, so it has no charges.
 		if (_skill.skill_time == 0) return 0;
 		int effect_time = Mathf.Clamp (_count * _skill.skill_time, 0, Singleton<GameDataManagerN>.Instance.MEMBER_TIME );
-		int time = effect_time / _skill.skill_time;
-		return time;
+		return effect_time / _skill.skill_time;
 	}
 	#region ステータスエフェクト
 
 	void StartStatusEffect() {
         int member = playerData.member[id - 1];
-        int friend_id = playerData.friend[member - 1];
+        int friend_lv = playerData.friend[member - 1];
         CharacterMaster.CharacterSkillData[] skillList = GetSkillDataList(member, playerData);
         ItemMaster itemMaster = Singleton<GameDataManagerN>.Instance.GetData<ItemMaster>(GameDataManagerN.GAME_DATA_TAG.ITEM_MASTER);
         SkillMaster master = Singleton<GameDataManagerN>.Instance.GetData<SkillMaster>(GameDataManagerN.GAME_DATA_TAG.SKILL_MASTER);
@@ -446,7 +442,7 @@ public class MemberController : MonoBehaviour, IGenerateObject {
         string skillName = string.Empty;
         int skillId = 0;
         string viewText = string.Empty;
-        int cId = 0;
+        int counterIndex = 0;
         foreach (CharacterMaster.CharacterSkillData sData in skillList) {
             skill = this.master.GetSkillDataByID(sData.skill_type);
             if (skill == null) {
@@ -454,14 +450,14 @@ public class MemberController : MonoBehaviour, IGenerateObject {
             }
             skillName = skill.text;
             skillId = skill.num;
-            // cId advances only for skills found in the master, so counter alignment assumes every
-            // skill resolves.
-            if (counter[cId] != 0) {
-                int skillEffect = master.GetSkillEfffect(sData.skill_type, friend_id, sData.skill_effect);
-                int effectCount = GetSkillEffectClamp(sData, counter[cId]);
+            // counterIndex advances only for skills found in the master, so counter alignment
+            // assumes every skill resolves.
+            if (counter[counterIndex] != 0) {
+                int skillEffect = master.GetSkillEfffect(sData.skill_type, friend_lv, sData.skill_effect);
+                int effectCount = GetSkillEffectClamp(sData, counter[counterIndex]);
                 viewText += itemMaster.GetSkillText(skillName, skillId, skillEffect * effectCount, 0);
             }
-            cId++;
+            counterIndex++;
         }
 
         // ステータス効果表示開始

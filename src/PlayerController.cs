@@ -3,12 +3,12 @@ using UnityEngine;
 public class PlayerController : CharacterContoller {
 	private PlayerData playerData;
 	public override void StartChild() {
-		int state = 0;
+		int charaId = 0;
 		playerData = Singleton<GameDataManagerN>.Instance.GetData<PlayerData>(GameDataManagerN.GAME_DATA_TAG.PLAYER_DATA);
 		if (playerData != null) {
-			state = playerData.id;
+			charaId = playerData.id;
 		}
-		SetCharacterSprite (state, true);
+		SetCharacterSprite (charaId, true);
 	}
 
 	public override void UpdateChild() {

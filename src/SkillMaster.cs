@@ -12,7 +12,7 @@ public class SkillMaster
 	public int GetSkillEfffect(int _id, int _lv, int _effect)
 	{
 		float add_rate = skill_data[_id -1].rate * 0.01f;
-		float add_effect = (float)_effect * (_lv * add_rate + 1);
+		float add_effect = _effect * (_lv * add_rate + 1);
 		return (int)add_effect;
 	}
 
@@ -35,12 +35,12 @@ public class SkillMaster
 				WorldMaster world = Singleton<GameDataManagerN>.Instance.GetData<WorldMaster> (GameDataManagerN.GAME_DATA_TAG.WORLD_MASTER);
 				// The area id is clamped to 1..48 before the name lookup.
 				data2 = Mathf.Clamp(data2 , 1 , 48);
-				text = string.Empty + world.GetAreaName(data2) + line[1] + ( (float)data * 0.01f ) + line[2];
+				text = string.Empty + world.GetAreaName(data2) + line[1] + ( data * 0.01f ) + line[2];
 			}
 			else if(skill_data.id == 6)
 			{
 				// Skill 6 shows data as a percent, so 150 is shown as 1.5.
-				text = line[0] + ((float)data * 0.01f) + string.Empty + line[1];
+				text = line[0] + (data * 0.01f) + string.Empty + line[1];
 			}
 			else
 			{
@@ -73,10 +73,10 @@ public class SkillMaster
 	/// </summary>
 	public int[] GetUpParamID(int[] _ids , bool _add_exp = false)
 	{
-		List<int> _datas = new List<int>();
+		List<int> paramIds = new List<int>();
 		if (_add_exp)
 		{
-			_datas.Add(5);
+			paramIds.Add(5);
 		}
 		foreach (var id in _ids)
 		{
@@ -87,33 +87,33 @@ public class SkillMaster
 			switch (data.id)
 			{
 				case 1://装備効率
-					_datas.Add(6);break;
+					paramIds.Add(6);break;
 				case 2://装備効率向上
-					_datas.Add(6);break;
+					paramIds.Add(6);break;
 				case 3://経験値アップ
-					_datas.Add(5);break;
+					paramIds.Add(5);break;
 				case 4://経験培養
-					_datas.Add(5);break;
+					paramIds.Add(5);break;
 				
 				case 8:
-					_datas.Add(1);break;
+					paramIds.Add(1);break;
 				case 9:
-					_datas.Add(2);break;
+					paramIds.Add(2);break;
 				case 10:
-					_datas.Add(4);break;
+					paramIds.Add(4);break;
 				case 11:
-					_datas.Add(1);_datas.Add(2);break;
+					paramIds.Add(1);paramIds.Add(2);break;
 				case 12:
-					_datas.Add(1);_datas.Add(4);break;
+					paramIds.Add(1);paramIds.Add(4);break;
 				case 13:
-					_datas.Add(2);_datas.Add(4);break;
+					paramIds.Add(2);paramIds.Add(4);break;
 				case 14:
-					_datas.Add(2);_datas.Add(3);_datas.Add(4);break;
+					paramIds.Add(2);paramIds.Add(3);paramIds.Add(4);break;
 				case 15:
-					_datas.Add(3);break;
+					paramIds.Add(3);break;
 			}
 		}
-		return _datas.ToArray();
+		return paramIds.ToArray();
 	}
 
 	/// <summary>
@@ -122,15 +122,15 @@ public class SkillMaster
 	/// </summary>
 	public CharacterMaster.CharacterSkillData[] GetPowerUpSkill(CharacterMaster.CharacterSkillData[] _data)
 	{
-		List<CharacterMaster.CharacterSkillData> _bat = new List<CharacterMaster.CharacterSkillData>();
+		List<CharacterMaster.CharacterSkillData> powerUpSkills = new List<CharacterMaster.CharacterSkillData>();
 		foreach (var data in _data)
 		{
 			if(data.skill_type != 7 && data.skill_type != 6 && data.skill_type != 5)
 			{
-				_bat.Add(data);
+				powerUpSkills.Add(data);
 			}
 		}
-		return _bat.ToArray();
+		return powerUpSkills.ToArray();
 	}
 
 	/// <summary>

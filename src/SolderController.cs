@@ -4,7 +4,7 @@ using UnityEngine;
 public class SolderController : CharacterContoller, IGenerateObject{
 	// コンポーネント定義
 	float[] startPosition = {-80f,-140f, -220f, -304f, -380f};
-	float[] fadePosiitonX = {-140f,140f};
+	float[] fadePositionX = {-140f,140f};
 	public int type;
 	public bool randPosFlag;
 	public float positionY = 5;
@@ -15,7 +15,7 @@ public class SolderController : CharacterContoller, IGenerateObject{
 	// Use this for initialization
 	public override void StartChild() {
 		// 開始位置を設定
-		positionX = fadePosiitonX[type] + Random.Range(-70, 70);
+		positionX = fadePositionX[type] + Random.Range(-70, 70);
 		// 最初のステートを設定
 		state = STATE.FADEIN;
 		if (randPosFlag) {
