@@ -58,19 +58,19 @@ public class CityMain : MonoBehaviour
 		//-------
 		//reference
 		//-------
-		TimeMan				time = Singleton<TimeMan>.Instance;
+		TimeMan				timeMan = Singleton<TimeMan>.Instance;
 
 	    //---------------
         //火事イベントタイマー
         //ボス戦終了時に、過去時間調整で失敗させないように、先読みにしてます
         //---------------
-		time.CreateTimer(
+		timeMan.CreateTimer(
 				TimeMan.TIMER_KEY.FIREEVENT_TIMER,
                 FIRE_TIME, 1, "0", false);
 
 		// Any finished count above zero shows the event once; extra elapsed periods are not
 		// carried over.
-		int	count = time.GetTimerFinishCount(
+		int	count = timeMan.GetTimerFinishCount(
 			TimeMan.TIMER_KEY.FIREEVENT_TIMER, "0", false);
 
 		if (count > 0)
@@ -79,10 +79,10 @@ public class CityMain : MonoBehaviour
 
 			
 			//タイマー初期化
-			time.DeleteKey(TimeMan.TIMER_KEY.FIREEVENT_TIMER, "0");
+			timeMan.DeleteKey(TimeMan.TIMER_KEY.FIREEVENT_TIMER, "0");
 
 
-			time.CreateTimer(
+			timeMan.CreateTimer(
 				TimeMan.TIMER_KEY.FIREEVENT_TIMER,
                 FIRE_TIME, 1, "0", false);
 		}
@@ -131,7 +131,7 @@ public class CityMain : MonoBehaviour
 		}
 
 		// Scene 0 is the same target as the friend list's back button.
-		Singleton<SeenSelectSysN>.Instance.SelectSeen(0);
+		Singleton<SeenSelectSysN>.Instance.SelectSeen((int)SeenSelectSysN.SEEN_DATA.MAINPAGE);
 	}
 
 	#endregion  //	Button_Event

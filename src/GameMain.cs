@@ -50,11 +50,11 @@ public class GameMain : MonoBehaviour
 	{    
 		Singleton<SoundMan>.Instance.PlayBGM("BGM_MAIN", 1.0f);
 		
-		GameObject o = GameObject.Find("Header_Footre_UIRoot");
-		o.GetComponent<Header_Footre>().SetHeaderBackGround(0);
-		o.GetComponent<Header_Footre>().ShowBelt();
+		GameObject header = GameObject.Find("Header_Footre_UIRoot");
+		header.GetComponent<Header_Footre>().SetHeaderBackGround(0);
+		header.GetComponent<Header_Footre>().ShowBelt();
 
-		o.GetComponent<Header_Footre>().CheckSerachFinish();
+		header.GetComponent<Header_Footre>().CheckSerachFinish();
 		
 		GameOverData gData = Singleton<GameDataManagerN>.Instance.GetData<GameOverData>(GameDataManagerN.GAME_DATA_TAG.GAME_OVER);
 		// A non-empty game-over type is cleared before moving on, so the next visit to the main
@@ -64,7 +64,7 @@ public class GameMain : MonoBehaviour
 			gData.type = string.Empty;
 			Singleton<GameDataManagerN>.Instance.SetData<GameOverData>(gData,GameDataManagerN.GAME_DATA_TAG.GAME_OVER);
 			GameObject.Find("Header_Footre_UIRoot").GetComponent<Header_Footre>().SetButtonFlag(false);
-			Singleton<SeenSelectSysN>.Instance.SelectSeen(9);
+			Singleton<SeenSelectSysN>.Instance.SelectSeen((int)SeenSelectSysN.SEEN_DATA.GAMEOVER);
 		}
 		
 		if(Singleton<GameDataManagerN>.Instance.TUTORIAL_FLG)
@@ -87,8 +87,8 @@ public class GameMain : MonoBehaviour
 
         // Range(0,3) over ints returns 0, 1 or 2, so adShowFlag is set on about one start in
         // three.
-        int randam = UnityEngine.Random.Range(0,3);
-        if(randam == 0)
+        int rand = UnityEngine.Random.Range(0,3);
+        if(rand == 0)
         {
             adShowFlag = true;
         }

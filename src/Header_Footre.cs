@@ -132,11 +132,11 @@ public class Header_Footre : MonoBehaviour
 			int nextExp = lvs[i] * Singleton<GameDataManagerN>.Instance.EXP_LV_RATE;
 			
 			// At level 99 nothing rises, so EXP is kept and no level-up plays.
-			if(nextExp <= exps[i] && lvs[i] < 99){
+			if(nextExp <= exps[i] && lvs[i] < PlayerData.PARAMS_MAX){
 				exps[i] -= nextExp;
 				lvs[i] ++;
 				// Levels stay within 1 to 99.
-				lvs[i] = Mathf.Clamp(lvs[i], 1, 99);
+				lvs[i] = Mathf.Clamp(lvs[i], 1, PlayerData.PARAMS_MAX);
 				
 				paramUpTriger = true;
 				
@@ -208,7 +208,7 @@ public class Header_Footre : MonoBehaviour
 				isEventing = false;
 			}else{
 				
-				bool flg = false;
+				bool eventRunning = false;
 				for(int i=0; i<eventParent.childCount; i++){
 					
 					Transform tr = eventParent.GetChild(i);
@@ -218,17 +218,17 @@ public class Header_Footre : MonoBehaviour
 
 					// A child with no IEventObject counts as an unfinished event.
 					if(iobj == null){
-						flg = true;
+						eventRunning = true;
 						break;
 					}else{
 						if(iobj.isEndEvent() == false){
-							flg = true;
+							eventRunning = true;
 							break;
 						}
 					}
 				}
 
-				isEventing = flg;
+				isEventing = eventRunning;
 			}
 
 			// The generator restarts and the city view toggles only on a change of state, not on
@@ -271,7 +271,7 @@ public class Header_Footre : MonoBehaviour
 			
 			// Fill percentage toward the next level. Example: 35 EXP at level 4 with rate 10 gives
 			// 87, which is clamped to the range 0..100.
-			int par = Mathf.FloorToInt(((float)exps[i] / ((float)lvs[i] * (float)Singleton<GameDataManagerN>.Instance.EXP_LV_RATE)) * 100);
+			int par = Mathf.FloorToInt(((float)exps[i] / ((float)lvs[i] * Singleton<GameDataManagerN>.Instance.EXP_LV_RATE)) * 100);
 			par = Mathf.Clamp(par, 0, 100);
 			param[i].ChangeParam(par, lvs[i]);
 		}
@@ -293,7 +293,7 @@ public class Header_Footre : MonoBehaviour
 
 		MilDigits.ChangeDigits(playerData.mil);
 		// The maximum is 100 per player level. Example: level 5 shows 500.
-		MilMaxDigits.ChangeDigits((playerData.lv)*100);
+		MilMaxDigits.ChangeDigits(playerData.MilMax);
 
 	}
 
@@ -321,12 +321,12 @@ public class Header_Footre : MonoBehaviour
         if(UIButton.current.name == "Footre_Button1")
         {
           // 編成
-          index = 0;
+          index = (int)SeenSelectSysN.SEEN_DATA.MAINPAGE;
         }
         else if (UIButton.current.name == "Footre_Button2")
         {
           // 物資
-          index = 7;
+          index = (int)SeenSelectSysN.SEEN_DATA.WORLDMAP_DIALOG;
         }
         else if (UIButton.current.name == "Footre_Button3")
         {
@@ -338,12 +338,12 @@ public class Header_Footre : MonoBehaviour
           // scene is selected.
           Singleton<GameDataManagerN>.Instance.SetData<FriendListDiarog.FriendListData>(friendData, GameDataManagerN.GAME_DATA_TAG.FRIENDDATA);
          
-          index = 1;
+          index = (int)SeenSelectSysN.SEEN_DATA.SHOP_ITEM;
         }
         else if (UIButton.current.name == "Footre_Button4")
         {
             // 仲間
-            index = 3;
+            index = (int)SeenSelectSysN.SEEN_DATA.FRIEND_LIST;
         }
 		else if (UIButton.current.name == "Footre_Button5")
         {
@@ -368,8 +368,8 @@ public class Header_Footre : MonoBehaviour
 		}
 	}
 
-	public void SetFooterActive(bool _atctive){
-		FooterBackGroundObject.SetActive(_atctive);
+	public void SetFooterActive(bool _active){
+		FooterBackGroundObject.SetActive(_active);
 	}
 
 	private void ShowBattleResultDialog(string _text) {
@@ -464,7 +464,7 @@ public class Header_Footre : MonoBehaviour
 		if(Singleton<FadeMan>.Instance.isFading) return;
 		Singleton<SoundMan>.Instance.PlaySE("OK", 1.0f);
 
-		Singleton<SeenSelectSysN>.Instance.SelectSeen(10);
+		Singleton<SeenSelectSysN>.Instance.SelectSeen((int)SeenSelectSysN.SEEN_DATA.HISTORY);
 		Logger.Log("OnHistoryButton");
 	}
 
@@ -473,7 +473,7 @@ public class Header_Footre : MonoBehaviour
 		if(Singleton<FadeMan>.Instance.isFading) return;
 		Singleton<SoundMan>.Instance.PlaySE("OK", 1.0f);
 
-		Singleton<SeenSelectSysN>.Instance.SelectSeen(13);
+		Singleton<SeenSelectSysN>.Instance.SelectSeen((int)SeenSelectSysN.SEEN_DATA.CITY_MAIN);
 		Logger.Log("OnHistoryButton");
 	}
 
@@ -488,9 +488,9 @@ public class Header_Footre : MonoBehaviour
 
 	void ChangeCharacterInvoke(){
 		
-		GameObject g = GameObject.Find("Player");
-		if(g != null){
-			PlayerController player = g.GetComponent<PlayerController>();
+		GameObject playerObject = GameObject.Find("Player");
+		if(playerObject != null){
+			PlayerController player = playerObject.GetComponent<PlayerController>();
 			player.SetCharacterSprite(playerData.id, true);
 		}
 	}
@@ -534,14 +534,14 @@ public class Header_Footre : MonoBehaviour
 				int id = members[i].GetUsingSkill();
 				CharacterData data = chara.GetByID(id);
 				if(data != null){
-					string s = data.name;
-					if(s != string.Empty){
+					string charaName = data.name;
+					if(charaName != string.Empty){
 						
 						if(text != string.Empty){
-							s = "と" + s;
+							charaName = "と" + charaName;
 						}
 
-						text += s;
+						text += charaName;
 					}
 				}
 			}
@@ -639,8 +639,8 @@ public class Header_Footre : MonoBehaviour
 
 	PlayerData playerData = Singleton<GameDataManagerN>.Instance.GetData<PlayerData>(GameDataManagerN.GAME_DATA_TAG.PLAYER_DATA);
 
-	CharacterMaster ccm = Singleton<GameDataManagerN>.Instance.GetData<CharacterMaster>(GameDataManagerN.GAME_DATA_TAG.CHARACTER_MASTER);
-	string name = ccm.GetByID(playerData.id).name;
+	CharacterMaster charaMaster = Singleton<GameDataManagerN>.Instance.GetData<CharacterMaster>(GameDataManagerN.GAME_DATA_TAG.CHARACTER_MASTER);
+	string name = charaMaster.GetByID(playerData.id).name;
 	
 	PopUP.PopUPData popupData = new PopUP.PopUPData();
 	popupData.TypeFlg = 2;
@@ -666,8 +666,8 @@ public class Header_Footre : MonoBehaviour
 
 	PlayerData playerData = Singleton<GameDataManagerN>.Instance.GetData<PlayerData>(GameDataManagerN.GAME_DATA_TAG.PLAYER_DATA);
 
-	CharacterMaster ccm = Singleton<GameDataManagerN>.Instance.GetData<CharacterMaster>(GameDataManagerN.GAME_DATA_TAG.CHARACTER_MASTER);
-	string name = ccm.GetByID(playerData.id).name;
+	CharacterMaster charaMaster = Singleton<GameDataManagerN>.Instance.GetData<CharacterMaster>(GameDataManagerN.GAME_DATA_TAG.CHARACTER_MASTER);
+	string name = charaMaster.GetByID(playerData.id).name;
 
 	// The whole message is URL-escaped, so the line breaks and the hashtag survive in the query
 	// string.
@@ -680,8 +680,8 @@ public class Header_Footre : MonoBehaviour
 
 	PlayerData playerData = Singleton<GameDataManagerN>.Instance.GetData<PlayerData>(GameDataManagerN.GAME_DATA_TAG.PLAYER_DATA);
 
-	CharacterMaster ccm = Singleton<GameDataManagerN>.Instance.GetData<CharacterMaster>(GameDataManagerN.GAME_DATA_TAG.CHARACTER_MASTER);
-	string name = ccm.GetByID(playerData.id).name;
+	CharacterMaster charaMaster = Singleton<GameDataManagerN>.Instance.GetData<CharacterMaster>(GameDataManagerN.GAME_DATA_TAG.CHARACTER_MASTER);
+	string name = charaMaster.GetByID(playerData.id).name;
 	  
     Application.OpenURL("http://line.naver.jp/R/msg/text/?" + WWW.EscapeURL(name + "タイプに成長した！\n" + Singleton<GameDataManagerN>.Instance.APP_URL + "\n三国志タップ！", System.Text.Encoding.UTF8));
   }

@@ -264,7 +264,7 @@ public class PlayerData
         this.exp = 0;
         // Random.Range with ints excludes the upper bound, so the level drops by 1 to 3, never
         // below 1.
-        this.lv = Mathf.Clamp(this.lv - UnityEngine.Random.Range(1, 4), 1, 99);
+        this.lv = Mathf.Clamp(this.lv - UnityEngine.Random.Range(1, 4), 1, PlayerData.PARAMS_MAX);
         // Reassigning through Mil clamps again after the level drop. For example, lv 5 becomes 3
         // and Mil 450 becomes 300.
         this.Mil = this.Mil;
@@ -529,8 +529,7 @@ public class PlayerData
     /// <returns></returns>
     public int GetCharaCount(int _id)
     {
-        var count = this.friend[_id - 1] + this.friendInvate[_id - 1];
-        return count;
+        return this.friend[_id - 1] + this.friendInvate[_id - 1];
     }
 
     /// <summary>
@@ -643,10 +642,10 @@ public class PlayerData
             // Computed only while the cached value is 0 or below, then stored. Take _mil 100, a
             // world value of 3 and gameClearCount 2. That gives 100 + 60 + 50 = 210. The world
             // value is clamped to 5, so that bonus is at most 100%.
-            var seccess_rate = (int)(_mil * (Mathf.Clamp(this.world[_world_id - 1], 0, 5) * 0.2f));
+            var success_rate = (int)(_mil * (Mathf.Clamp(this.world[_world_id - 1], 0, 5) * 0.2f));
             //ニューゲーム+になる度に半分の経験値	
             var subconciousness = (int)(_mil * ((this.gameClearCount - 1) * 0.5f));
-            ret = _mil + seccess_rate + subconciousness;
+            ret = _mil + success_rate + subconciousness;
             worldRemMilitary[_world_id - 1] = ret;
         }
         return ret;

@@ -95,7 +95,7 @@ public class SeenSelectSysN : Singleton<SeenSelectSysN>
 				OldSelectSeenNo = SelectSeenNo;
 				SelectSeenNo = SeenNo;
 				Select = true;
-				Singleton<FadeMan>.Instance.LoadLevelAdditive( "" + SeenData[SelectSeenNo,0], 0.5f );
+				Singleton<FadeMan>.Instance.LoadLevelAdditive( SeenData[SelectSeenNo,0], 0.5f );
 			}
 		}
 	}
@@ -109,7 +109,7 @@ public class SeenSelectSysN : Singleton<SeenSelectSysN>
 		SelectSeenNo = SeenNo;
 		Select = true;
 
-		Singleton<FadeMan>.Instance.LoadLevelAdditive( "" + SeenData[SelectSeenNo,0], 0.5f );
+		Singleton<FadeMan>.Instance.LoadLevelAdditive( SeenData[SelectSeenNo,0], 0.5f );
 	}
 
 	/// <summary>
