@@ -42,11 +42,11 @@ public class FlashPopUp : MonoBehaviour {
         {
             i_label[0].text = popup.title;
 
-            GameObject go = GameObject.Find ("DialogBackgroundN_UI Root");
-            if (go != null)
+            GameObject background = GameObject.Find ("DialogBackgroundN_UI Root");
+            if (background != null)
             {
                 // Removes the dimmed background so this popup does not block input.
-                Destroy (go);
+                Destroy (background);
             }
         }
     }

@@ -117,35 +117,33 @@ public class FriendListDiarog : MonoBehaviour
 		// One handler serves both the back button and every row's level button; row buttons are
 		// renamed to the companion id in SetListFriend.
 		if(UIButton.current.name == "BackButton") {
-			Singleton<SeenSelectSysN>.Instance.SelectSeen(0);
+			Singleton<SeenSelectSysN>.Instance.SelectSeen((int)SeenSelectSysN.SEEN_DATA.MAINPAGE);
 		}
 		else {
 			Logger.Log("OnButton_Back");
-			int NO = int.Parse(UIButton.current.name);
+			int id = int.Parse(UIButton.current.name);
 			// friend and friendInvate are indexed by id - 1, so id 1 reads slot 0.
-			int cost = Attack(NO, playerData.friend[NO-1]);
+			int cost = LevelUpCost(id, playerData.friend[id-1]);
 			BuyNo = cost;
-			Buyid=NO;
-			if(playerData.friend[NO-1] >= PlayerData.FRIEND_MAX_LEVEL)
+			Buyid=id;
+			if(playerData.friend[id-1] >= PlayerData.FRIEND_MAX_LEVEL)
 			{
 				PopUP.PopUPData src = new PopUP.PopUPData();
 				src.TypeFlg = 1;
 				src.title = "";
 				src.text = "最大レベルに達しています";
-				PopUP.CallOKButton call = new PopUP.CallOKButton(CallOK);
-				src.Ok = call;
+				src.Ok = new PopUP.CallOKButton(CallOK);
 				src.Ng = null;
 				Singleton<GameDataManagerN>.Instance.SetData<PopUP.PopUPData>(src,GameDataManagerN.GAME_DATA_TAG.POPUPDATA);
 				Singleton<DialogN>.Instance.SetDialogWindow("PopUP","PopUP_UI_Root","PopUP_Panel");
 			}
-			else if(playerData.friendInvate[NO-1] <= 0)
+			else if(playerData.friendInvate[id-1] <= 0)
 			{
 				PopUP.PopUPData src = new PopUP.PopUPData();
 				src.TypeFlg = 1;
 				src.title = "";
 				src.text = "所持数が2以上の時にレベルを上げることが出来ます";
-				PopUP.CallOKButton call = new PopUP.CallOKButton(CallOK);
-				src.Ok = call;
+				src.Ok = new PopUP.CallOKButton(CallOK);
 				src.Ng = null;
 				Singleton<GameDataManagerN>.Instance.SetData<PopUP.PopUPData>(src,GameDataManagerN.GAME_DATA_TAG.POPUPDATA);
 				Singleton<DialogN>.Instance.SetDialogWindow("PopUP","PopUP_UI_Root","PopUP_Panel");
@@ -156,10 +154,8 @@ public class FriendListDiarog : MonoBehaviour
 				src.TypeFlg = 0;
 				src.title = "";
 				src.text = cost+"コインでレベルを上げますか？";
-				PopUP.CallOKButton call = new PopUP.CallOKButton(CallOK);
-				src.Ok = call;
-				PopUP.CallNGButton ng =new PopUP.CallNGButton(CallNG);
-				src.Ng = ng;
+				src.Ok = new PopUP.CallOKButton(CallOK);
+				src.Ng = new PopUP.CallNGButton(CallNG);
 				Singleton<GameDataManagerN>.Instance.SetData<PopUP.PopUPData>(src,GameDataManagerN.GAME_DATA_TAG.POPUPDATA);
 				Singleton<DialogN>.Instance.SetDialogWindow("PopUP","PopUP_UI_Root","PopUP_Panel");
 			}
@@ -169,8 +165,7 @@ public class FriendListDiarog : MonoBehaviour
 				src.TypeFlg = 1;
 				src.title = "";
 				src.text = (cost-playerData.coin)+"コイン不足しています。";
-				PopUP.CallOKButton call = new PopUP.CallOKButton(CallOK);
-				src.Ok = call;
+				src.Ok = new PopUP.CallOKButton(CallOK);
 				src.Ng = null;
 				Singleton<GameDataManagerN>.Instance.SetData<PopUP.PopUPData>(src,GameDataManagerN.GAME_DATA_TAG.POPUPDATA);
 				Singleton<DialogN>.Instance.SetDialogWindow("PopUP","PopUP_UI_Root","PopUP_Panel");
@@ -193,10 +188,10 @@ public class FriendListDiarog : MonoBehaviour
 			{
 				int lv = playerData.friend[index];
 				int skillEffect = skilldata.GetSkillEfffect(Cdata.character_data[index].skill_type,lv,Cdata.character_data[index].skill_effect);
-				int skillEffec2 = skilldata.GetSkillEfffect(Cdata.character_data[index].skill_type2,lv,Cdata.character_data[index].skill_effect2);
+				int skillEffect2 = skilldata.GetSkillEfffect(Cdata.character_data[index].skill_type2,lv,Cdata.character_data[index].skill_effect2);
 				string skill1 = color  + skilldata.GetSkillText2(Cdata.character_data[index].skill_type,skillEffect,Cdata.character_data[index].skill_time);
-				string skill2 = color  + skilldata.GetSkillText2(Cdata.character_data[index].skill_type2,skillEffec2,Cdata.character_data[index].skill_time2);
-				int atk = Attack(index+1, playerData.friend[index]);
+				string skill2 = color  + skilldata.GetSkillText2(Cdata.character_data[index].skill_type2,skillEffect2,Cdata.character_data[index].skill_time2);
+				int atk = LevelUpCost(index+1, playerData.friend[index]);
 				// Owned count adds one when level is above zero, so 2 spare copies at level 3
 				// shows 3.
 				SetListFriend(Cdata.character_data[index].name, skill1+"\n"+skill2+"\n", "" + atk, Cdata.character_data[index].id, playerData.friend[index] , "" + (playerData.friendInvate[index] + Mathf.Clamp(playerData.friend[index], 0, 1)) ,"" + Cdata.GetBattleMilitary( index+1 , playerData.friend[index]),"" + Cdata.GetBattleAttack( index+1,  playerData.friend[index]),"" +  Cdata.GetBattleSpeed( index+1,  playerData.friend[index]),Cdata.character_data[index].element,Cdata.character_data[index].lazer,comboMaster.combo_data[Cdata.character_data[index].combo-1].ToArray(),Cdata.character_data[index].rarity);
@@ -215,7 +210,7 @@ public class FriendListDiarog : MonoBehaviour
 			playerData.friendInvate[Buyid-1]--;
 			// The flash callback opens the stats popup, which reads the already raised level and
 			// compares it with level - 1.
-			bool played= CommonN.PlayFlash(Header_Footre.FLASH_LEVEL_UP, 
+			CommonN.PlayFlash(Header_Footre.FLASH_LEVEL_UP, 
 				FinishLevelUpAnim, false, false);
 			playerData.Save();
 
@@ -284,20 +279,19 @@ public class FriendListDiarog : MonoBehaviour
 				
 		}
 		
-		UI2DSprite drawKariSprite = newList.transform.FindChild("Image2_2DSprite").gameObject.GetComponent<UI2DSprite>();
+		UI2DSprite icon = newList.transform.FindChild("Image2_2DSprite").gameObject.GetComponent<UI2DSprite>();
 		
 		//キャラスプライトセット
-		drawKariSprite.sprite2D = I_Sdata[id];
+		icon.sprite2D = I_Sdata[id];
 		
 		//ボタン
 		GameObject button = newList.transform.FindChild("LevelButton").gameObject;
 		button.SetActive(true);
-		GameObject nbutton = newList.transform.FindChild("LevelButton").gameObject;
 		// NGUI calls the handler by name, so renaming OnButton_Back breaks every row's level
 		// button.
 		EventDelegate delegateObject = new EventDelegate(this, "OnButton_Back");
-		nbutton.GetComponent<UIButton>().onClick.Add(delegateObject);
-		nbutton.name= "" + (id);
+		button.GetComponent<UIButton>().onClick.Add(delegateObject);
+		button.name= "" + (id);
 		// そのキャラのレベルアップ費用。
 		button.transform.FindChild("LevelLabel").GetComponent<UILabel>().text = coin;
 		if(lv>=PlayerData.FRIEND_MAX_LEVEL)
@@ -308,14 +302,14 @@ public class FriendListDiarog : MonoBehaviour
 		}
 
 		//レアリティ
-		string r = "";
+		string rarityStr = "";
 		// Always three stars: filled up to rarity, hollow for the rest, e.g. rarity 2 gives ★★☆.
 		for( int i=0;i<3;i++)
 		{
-			if(rality >= i+1) r += "★";
-			else r  += "☆";
+			if(rality >= i+1) rarityStr += "★";
+			else rarityStr  += "☆";
 		}
-		newList.transform.FindChild("level_label").GetComponent<UILabel>().text = r;
+		newList.transform.FindChild("level_label").GetComponent<UILabel>().text = rarityStr;
 	}
 
 	
@@ -323,7 +317,7 @@ public class FriendListDiarog : MonoBehaviour
 	/// Level-up cost: 80 + 4 * id, times 1.1025 per level, then scaled and capped by rarity. Id 1
 	/// at level 2 is 84 * 1.2155 = 102.1, floored to 102 at ★1, or 306 at ★2.
 	/// </summary>
-	int Attack(int id , int lv){
+	int LevelUpCost(int id , int lv){
 
 		float value = 80;
 		value += id * 4; //より一層可能にする。　総ダメージあげる。

@@ -22,9 +22,9 @@ public class FriendListSet : MonoBehaviour
 	//=========================================================
 	void Start () 
 	{
-		GameObject o = GameObject.Find("Header_Footre_UIRoot");
-		o.GetComponent<Header_Footre>().SetHeaderBackGround(1);
-		o.GetComponent<Header_Footre>().DeleteBelt();
+		GameObject header = GameObject.Find("Header_Footre_UIRoot");
+		header.GetComponent<Header_Footre>().SetHeaderBackGround(1);
+		header.GetComponent<Header_Footre>().DeleteBelt();
 		
 		Cdata = Singleton<GameDataManagerN>.Instance.GetData<CharacterMaster>(GameDataManagerN.GAME_DATA_TAG.CHARACTER_MASTER);
 		skilldata = Singleton<GameDataManagerN>.Instance.GetData<SkillMaster>(GameDataManagerN.GAME_DATA_TAG.SKILL_MASTER);
@@ -61,7 +61,7 @@ public class FriendListSet : MonoBehaviour
 	private int ChUnitData(int id)
 	{	
         // Returns the last slot index holding this id, or -1 when no slot holds it.
-        int setnum = (int)-1;
+        int setnum = -1;
 		for(int i = 0;i < playerData.member.Length;i++)
 		{	
 			if(playerData.member[i] == id)
@@ -91,7 +91,7 @@ public class FriendListSet : MonoBehaviour
 		// object name; list buttons are named with the character id.
 		if(UIButton.current.name == "BackButton")
 		{
-			Singleton<SeenSelectSysN>.Instance.SelectSeen(13);
+			Singleton<SeenSelectSysN>.Instance.SelectSeen((int)SeenSelectSysN.SEEN_DATA.CITY_MAIN);
 			return;
 		}
 
@@ -99,8 +99,8 @@ public class FriendListSet : MonoBehaviour
 		
         // Tapping the character already in the edited slot empties that slot with 0; tapping any
         // other character puts it in the slot and marks the slot as new.
-        int num = ChUnitData(int.Parse(UIButton.current.name));
-        if (num == data.SetNo)
+        int slot = ChUnitData(int.Parse(UIButton.current.name));
+        if (slot == data.SetNo)
         {
 			playerData.member[data.SetNo] = 0;
         }else{
@@ -137,7 +137,7 @@ public class FriendListSet : MonoBehaviour
 	//=========================================================
 	private void SetList()
 	{
-		SkillMaster smas = Singleton<GameDataManagerN>.Instance.GetData<SkillMaster>(GameDataManagerN.GAME_DATA_TAG.SKILL_MASTER);
+		SkillMaster skillMaster = Singleton<GameDataManagerN>.Instance.GetData<SkillMaster>(GameDataManagerN.GAME_DATA_TAG.SKILL_MASTER);
 		
 		int j = 0;
 		for(int i = 0;i < Cdata.character_data.Count;i++)
@@ -152,10 +152,10 @@ public class FriendListSet : MonoBehaviour
 			{
                 // スキルレベルの取得はそのキャラクターの友好度で取得する(other等をもらうと変化するため)
 				int skill_lv = playerData.friend[j];
-				int efflect1 = smas.GetSkillEfffect(Cdata.character_data[j].skill_type,skill_lv,Cdata.character_data[j].skill_effect); 
-				int efflect2 = smas.GetSkillEfffect(Cdata.character_data[j].skill_type2,skill_lv,Cdata.character_data[j].skill_effect2);
-				string skill_text = unit_col + "" + skilldata.GetSkillText2(Cdata.character_data[j].skill_type,efflect1,Cdata.character_data[j].skill_time);
-				string skill_text2 = unit_col + "" + skilldata.GetSkillText2(Cdata.character_data[j].skill_type2,efflect2,Cdata.character_data[j].skill_time2);
+				int effect1 = skillMaster.GetSkillEfffect(Cdata.character_data[j].skill_type,skill_lv,Cdata.character_data[j].skill_effect); 
+				int effect2 = skillMaster.GetSkillEfffect(Cdata.character_data[j].skill_type2,skill_lv,Cdata.character_data[j].skill_effect2);
+				string skill_text = unit_col + "" + skilldata.GetSkillText2(Cdata.character_data[j].skill_type,effect1,Cdata.character_data[j].skill_time);
+				string skill_text2 = unit_col + "" + skilldata.GetSkillText2(Cdata.character_data[j].skill_type2,effect2,Cdata.character_data[j].skill_time2);
             	//セットしているかのチェック
 				int flag = 0;
 				// flag is 0 when the character is in no slot, 1 when it sits in the slot being
@@ -241,10 +241,10 @@ public class FriendListSet : MonoBehaviour
 		
 		// element and lazer are 1-based, values 1 to 3; any other value is out of range for these
 		// arrays.
-		Sprite sp = Singleton<SpriteMan>.Instance.GetSprite("UI/UIAtlas2",elementName[element - 1],true);
+		Sprite elementSprite = Singleton<SpriteMan>.Instance.GetSprite("UI/UIAtlas2",elementName[element - 1],true);
 		Sprite spLaser = Singleton<SpriteMan>.Instance.GetSprite("UI/UIAtlas2",lazerName[lazer - 1],true);
 		
-		prefab.transform.FindChild("Element").GetComponent<UI2DSprite>().sprite2D = sp;
+		prefab.transform.FindChild("Element").GetComponent<UI2DSprite>().sprite2D = elementSprite;
 		prefab.transform.FindChild("BomboParent/Center").GetComponent<UI2DSprite>().sprite2D = spLaser;
 		
 		//かかるかどうかをチェック
@@ -257,10 +257,10 @@ public class FriendListSet : MonoBehaviour
 			}
 			// Combo markers are child objects named "1", "2" and so on under BomboParent; a slot
 			// with no matching child is skipped.
-			Transform s = prefab.transform.FindChild("BomboParent/" + (i+1));
-			if(s != null)
+			Transform comboSlot = prefab.transform.FindChild("BomboParent/" + (i+1));
+			if(comboSlot != null)
 			{
-				s.gameObject.SetActive(active);
+				comboSlot.gameObject.SetActive(active);
 			}
 		}
 		
@@ -270,24 +270,24 @@ public class FriendListSet : MonoBehaviour
 		// in use.
 		ui2d.sprite2D = I_Sdata[id];
 		 //選択ボタンの張り付け
-		GameObject go = prefab.transform.FindChild("SetButton").gameObject;
-		EventDelegate ev = new EventDelegate(this,"OnButton_Back");
-		go.GetComponent<UIButton>().onClick.Add (ev);
+		GameObject button = prefab.transform.FindChild("SetButton").gameObject;
+		EventDelegate clickEvent = new EventDelegate(this,"OnButton_Back");
+		button.GetComponent<UIButton>().onClick.Add (clickEvent);
 		// The button name is set to the id so OnButton_Back can read it back with int.Parse.
-		go.name = "" + id;
+		button.name = "" + id;
 		//まだいれれるかどうか
 
         if(showflg == 1)
         {
-            go.GetComponent<UIButton>().isEnabled = true;
+            button.GetComponent<UIButton>().isEnabled = true;
 			prefab.transform.FindChild("Limit01Sprite").gameObject.SetActive(true);
         }else if(showflg == 0)
         {
-            go.GetComponent<UIButton>().isEnabled = true;
+            button.GetComponent<UIButton>().isEnabled = true;
 			prefab.transform.FindChild("Limit01Sprite").gameObject.SetActive(false);
         }else if(showflg == -1)
         {
-            go.GetComponent<UIButton>().isEnabled = false;
+            button.GetComponent<UIButton>().isEnabled = false;
 			prefab.transform.FindChild("Limit01Sprite").gameObject.SetActive(false);
         }
 

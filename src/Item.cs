@@ -140,13 +140,13 @@ public class Item : MonoBehaviour, IGenerateObject {
         myItem.sprite2D = Singleton<SpriteMan >.Instance.GetSprite(ItemPath, ItemName, true );
 
         UI2DSprite ShadowItem = transform.FindChild("Shadow").GetComponent<UI2DSprite>();
-        float aitem = 0.5f;
+        float half = 0.5f;
         CommonN.SetDimensions(ShadowItem, ItemShadowSize);
         Transform tf = ShadowItem.transform;
         // The shadow is raised by half the sprite height times (1 - ItemShadowPos). For example,
         // height 100 with pos 0.6 gives 50 - 30 = 20, and pos 1.0 leaves it in place.
         tf.localPosition = tf.localPosition
-            + new Vector3(0, myItem.sprite2D.rect.height*aitem - myItem.sprite2D.rect.height*ItemShadowPos*aitem, 0);
+            + new Vector3(0, myItem.sprite2D.rect.height*half - myItem.sprite2D.rect.height*ItemShadowPos*half, 0);
 
         GetComponent<Animator>().SetTrigger("StartTrigger");
     }

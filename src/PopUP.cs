@@ -46,10 +46,10 @@ public class PopUP : MonoBehaviour
             {
                 // The background is looked up by its scene object name, so renaming that root
                 // stops this from finding it.
-                GameObject i_back = GameObject.Find("DialogBackgroundN_UI Root");
-                if(i_back != null)
+                GameObject background = GameObject.Find("DialogBackgroundN_UI Root");
+                if(background != null)
                 {
-                    Destroy(i_back);
+                    Destroy(background);
                 }
             }
             
@@ -90,10 +90,10 @@ public class PopUP : MonoBehaviour
         else
         {
             // With no data the dialog has nothing to show, so the background is removed as well.
-            GameObject i_back = GameObject.Find("DialogBackgroundN_UI Root");
-            if(i_back != null)
+            GameObject background = GameObject.Find("DialogBackgroundN_UI Root");
+            if(background != null)
             {
-                Destroy(i_back);
+                Destroy(background);
             }
         }
 

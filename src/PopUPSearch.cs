@@ -58,10 +58,10 @@ public class PopUPSearch : MonoBehaviour
             if(popup.notBackCover)
             {
                 // The background is found by name. Removing it leaves no cover behind the dialog.
-                GameObject i_back = GameObject.Find("DialogBackgroundN_UI Root");
-                if(i_back != null)
+                GameObject background = GameObject.Find("DialogBackgroundN_UI Root");
+                if(background != null)
                 {
-                    Destroy(i_back);
+                    Destroy(background);
                 }
             }
             
@@ -107,10 +107,10 @@ public class PopUPSearch : MonoBehaviour
         }
         else
         {
-            GameObject i_back = GameObject.Find("DialogBackgroundN_UI Root");
-            if(i_back != null)
+            GameObject background = GameObject.Find("DialogBackgroundN_UI Root");
+            if(background != null)
             {
-                Destroy(i_back);
+                Destroy(background);
             }
         }
 

@@ -45,10 +45,10 @@ public class PopUPSearchStart : MonoBehaviour
         else
         {
             // No data means nothing to show, so the background is removed too.
-            GameObject i_back = GameObject.Find("DialogBackgroundN_UI Root");
-            if(i_back != null)
+            GameObject background = GameObject.Find("DialogBackgroundN_UI Root");
+            if(background != null)
             {
-                Destroy(i_back);
+                Destroy(background);
             }
         }
 	}

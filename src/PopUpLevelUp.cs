@@ -34,16 +34,11 @@ public class PopUpLevelUp : MonoBehaviour
             data.skill2
         };
 
-        UILabel label = null;
-        string str = string.Empty;
-
         // Labels are walked by their own count, so more than eight labels would index past this
         // array.
         for (int i = 0; i < labels.Length; i++)
         {
-            label = labels[i];
-            str = text[i];
-            label.text = str;
+            labels[i].text = text[i];
         }
     }
 

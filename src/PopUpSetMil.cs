@@ -21,7 +21,7 @@ public class PopUpSetMil : MonoBehaviour
 
     SetMilData mil_data;
 
-    bool updatingMilPulus = false;
+    bool updatingMilPlus = false;
     bool updatingMilMinus = false;
 
     int time = 0;
@@ -41,7 +41,7 @@ public class PopUpSetMil : MonoBehaviour
 	
 	void Update ()
     {
-        int temp = useMil;
+        int oldMil = useMil;
 
         // Steps happen only every delayMax frames, once every 4 frames by default.
         delay++;
@@ -51,25 +51,25 @@ public class PopUpSetMil : MonoBehaviour
         }
         delay = 0;
 
-        if (updatingMilPulus && useMil != milMax)
+        if (updatingMilPlus && useMil != milMax)
         {   
             // The step size grows with the number of digits in time. While time is 0 to 9 the step
             // is 1. At time 10 it becomes 10, at 100 it becomes 100.
-            int val = (int)(Mathf.Pow(10,(time + "").Length)/10);
-            time += 1 * val;
-            useMil += val;
+            int step = (int)(Mathf.Pow(10,(time + "").Length)/10);
+            time += step;
+            useMil += step;
         }
         // If plus and minus are both held, the steps cancel out.
         if (updatingMilMinus && useMil != BattleFriendList.MIN_MIL)
         {   
-            int val = (int)(Mathf.Pow(10,(time + "").Length)/10);
-            time += 1 * val;
-            useMil += -val;
+            int step = (int)(Mathf.Pow(10,(time + "").Length)/10);
+            time += step;
+            useMil += -step;
         }
 
         // The clamp and the save run only when the value changed, so an overshoot is pulled back
         // to the limit.
-        if (temp != useMil)
+        if (oldMil != useMil)
         {
             useMil = Mathf.Clamp(useMil, BattleFriendList.MIN_MIL, milMax);
             SetMilText ();
@@ -93,7 +93,7 @@ public class PopUpSetMil : MonoBehaviour
         delay = delayMax;
         if (UIEventTrigger.current.name == "PopUP_MilPlus")
         {
-            updatingMilPulus = true;
+            updatingMilPlus = true;
         }
         else if (UIEventTrigger.current.name == "PopUP_MilMainasu")
         {
@@ -107,7 +107,7 @@ public class PopUpSetMil : MonoBehaviour
         time = 0;
         if (UIEventTrigger.current.name == "PopUP_MilPlus")
         {
-            updatingMilPulus = false;
+            updatingMilPlus = false;
         }
         if (UIEventTrigger.current.name == "PopUP_MilMainasu")
         {

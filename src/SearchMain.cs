@@ -76,11 +76,11 @@ public class SearchMain : MonoBehaviour {
             int finish = Singleton<TimeMan>.Instance.GetTimerFinishCount(TimeMan.TIMER_KEY.SEARCH_TIMER,"0",true);
             if(  finish > 0){
                 int seen_num = Singleton<SeenSelectSysN>.Instance.GetNowSeenNum();
-                if(seen_num == 0){//メニューなら抜ける
+                if(seen_num == (int)SeenSelectSysN.SEEN_DATA.MAINPAGE){//メニューなら抜ける
                     FinishSearch();
                 }else{//それ以外ならメニューに戻ってからシーンを抜ける
                     Singleton<GameDataManagerN>.Instance.SetData<bool>(true,GameDataManagerN.GAME_DATA_TAG.SEARCH_DATA);//探索の結果オープンを行うことの通知
-                    Singleton<SeenSelectSysN>.Instance.SelectSeen(0);
+                    Singleton<SeenSelectSysN>.Instance.SelectSeen((int)SeenSelectSysN.SEEN_DATA.MAINPAGE);
                 }
             }else{//ポップアップを呼ぶ
                 ShowSearching();
@@ -130,37 +130,36 @@ public class SearchMain : MonoBehaviour {
             //探索を行う
             searching = true;
             int rand = Random.Range(0,100);
-            int[] temp = ApplyParam(searchTypeRates,1);
-            search_type = (SEARCH_TYPE)SelectType(rand,temp);
+            int[] typeRates = ApplyParam(searchTypeRates,1);
+            search_type = (SEARCH_TYPE)SelectType(rand,typeRates);
             
             Logger.Log("type "+rand+" , search_type "+search_type);
             
             //探索時間
             rand = Random.Range(0,100);
             
-            int[] temp2 = ApplyParam(searchCharaRalityRates,2);
-            chara_rality = (SEARCH_CHARA_RALITY)SelectType(rand,temp2);
+            int[] ralityRates = ApplyParam(searchCharaRalityRates,2);
+            chara_rality = (SEARCH_CHARA_RALITY)SelectType(rand,ralityRates);
             Logger.Log("rality "+rand+" , chara_rality "+chara_rality);
             
-            int[] time = _times;
-            int secounds = 0;
+            int seconds = 0;
             if(search_type ==SEARCH_TYPE.CHARA ){
                 if(chara_rality == SEARCH_CHARA_RALITY.NORMAL){
-                    secounds = time[0];
+                    seconds = _times[0];
                 }else if(chara_rality == SEARCH_CHARA_RALITY.RARE){
-                    secounds = time[1];
+                    seconds = _times[1];
                 }else if(chara_rality == SEARCH_CHARA_RALITY.SUPER_RARE){
-                    secounds=time[2];
+                    seconds=_times[2];
                 }
             }else if (search_type == SEARCH_TYPE.COIN){
-                secounds = time[3];
+                seconds = _times[3];
             }else if(search_type == SEARCH_TYPE.MILI){
-                secounds=time[4];
+                seconds=_times[4];
             }else if(search_type == SEARCH_TYPE.MISS){
-                secounds = time[5];
+                seconds = _times[5];
             }
             
-            Singleton<TimeMan>.Instance.CreateTimer(TimeMan.TIMER_KEY.SEARCH_TIMER,secounds,1.0f,"0",false);
+            Singleton<TimeMan>.Instance.CreateTimer(TimeMan.TIMER_KEY.SEARCH_TIMER,seconds,1.0f,"0",false);
             Singleton<TimeMan>.Instance.SaveKeys();
 
             Singleton<SaveDataN>.Instance.SaveDataInt("SEARCH_TYPE",(int)chara_rality);//探索結果以外に終了した時にリジューム用の識別データ
@@ -228,7 +227,6 @@ public class SearchMain : MonoBehaviour {
         if(result != -1){
             return;
         }
-        GameObject Headerobj = GameObject.Find("Header_Footre_UIRoot");
         LayoutParent.gameObject.SetActive(false);
         if(search_type ==SEARCH_TYPE.CHARA ){
             int typeint=Singleton<SaveDataN>.Instance.LoadDataInt("SEARCH_TYPE");
