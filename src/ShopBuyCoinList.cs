@@ -58,8 +58,7 @@ public class ShopBuyCoinList : MonoBehaviour
 			data.TypeFlg = 1;
 			data.title = "エラー";
 			data.text = "課金処理の初期化に失敗しました。";
-			PopUP.CallOKButton overBtn = new PopUP.CallOKButton(CallOK);
-			data.Ok = overBtn;
+			data.Ok = new PopUP.CallOKButton(CallOK);
 			data.Ng = null;
 			Singleton<GameDataManagerN>.Instance.SetData<PopUP.PopUPData>(data,GameDataManagerN.GAME_DATA_TAG.POPUPDATA);//データの通知
 			Singleton<DialogN>.Instance.SetDialogWindow("PopUP","PopUP_UI_Root","PopUP_Panel");
@@ -72,7 +71,7 @@ public class ShopBuyCoinList : MonoBehaviour
 
     private void CallOK(){
 
-        Singleton<SeenSelectSysN>.Instance.SelectSeen(0);
+        Singleton<SeenSelectSysN>.Instance.SelectSeen((int)SeenSelectSysN.SEEN_DATA.MAINPAGE);
     }
 
 	private void showlist(){
@@ -106,7 +105,6 @@ public class ShopBuyCoinList : MonoBehaviour
 		data.TypeFlg = 1;
 		data.title = "確認";
 		data.text = "コインの購入が完了しました。";
-		PopUP.CallOKButton overBtn = new PopUP.CallOKButton(CallOK);
 		data.Ok = null;
 		data.Ng = null;
 		Singleton<GameDataManagerN>.Instance.SetData<PopUP.PopUPData>(data,GameDataManagerN.GAME_DATA_TAG.POPUPDATA);//データの通知
@@ -166,26 +164,25 @@ public class ShopBuyCoinList : MonoBehaviour
         if(buyflg){return;}
 
 		if(UIButton.current.name == "BackButton"){
-			Singleton<SeenSelectSysN>.Instance.SelectSeen(1);
+			Singleton<SeenSelectSysN>.Instance.SelectSeen((int)SeenSelectSysN.SEEN_DATA.SHOP_ITEM);
 		}else{
             if(UIButton.current.name == "10"){return;}
             GameObject Headerobj = GameObject.Find("Header_Footre_UIRoot");
             Headerobj.GetComponent<Header_Footre>().SetButtonFlag(false);
             buyflg = true;
             Logger.Log("OnButton buyflg: "+buyflg);
-            int rowyenID = int.Parse(UIButton.current.name);
+            int itemNo = int.Parse(UIButton.current.name);
             
             PopUP.PopUPData data = new PopUP.PopUPData();
             data.TypeFlg = 3;
             data.title = " ";
             data.text = "処理中・・・・";
-            PopUP.CallOKButton overBtn = null;
-            data.Ok = overBtn;
+            data.Ok = null;
             data.Ng = null;
             Singleton<GameDataManagerN>.Instance.SetData<PopUP.PopUPData>(data,GameDataManagerN.GAME_DATA_TAG.POPUPDATA);//データの通知
             Singleton<DialogN>.Instance.SetDialogWindow("PopUP","PopUP_UI_Root","PopUP_Panel");
             
-            Singleton<UnibillSys>.Instance.BuyItem(rowyenID,new UnibillSys.onPurchasedColl(onPurchased),new UnibillSys.onCancelledColl(onCancelled),new UnibillSys.onDeferredColl(onDeferred),new UnibillSys.onFailedColl(onFailed));
+            Singleton<UnibillSys>.Instance.BuyItem(itemNo,new UnibillSys.onPurchasedColl(onPurchased),new UnibillSys.onCancelledColl(onCancelled),new UnibillSys.onDeferredColl(onDeferred),new UnibillSys.onFailedColl(onFailed));
         }
 
 	}
@@ -196,13 +193,12 @@ public class ShopBuyCoinList : MonoBehaviour
         obj.transform.parent = I_GridObj.transform;
         obj.transform.localPosition = new Vector3(0,0,0);
         obj.transform.localScale = new Vector3(1,1,1);
-        GameObject ShopItem_Buy = obj.transform.FindChild("BayButton").gameObject;
-        ShopItem_Buy.SetActive(true);
+        GameObject button = obj.transform.FindChild("BayButton").gameObject;
+        button.SetActive(true);
         obj.transform.FindChild("name_Label").GetComponent<UILabel>().text=name;
         obj.transform.FindChild("text_Label").GetComponent<UILabel>().text=text;
-        GameObject obj2 = obj.transform.FindChild("BayButton").gameObject;
-        obj2.name = ""+id;
-        obj2.transform.FindChild("BuyLabel").GetComponent<UILabel>().text=coin;
+        button.name = ""+id;
+        button.transform.FindChild("BuyLabel").GetComponent<UILabel>().text=coin;
 	}
 
     public void OnClickTokusyo(){

@@ -34,23 +34,23 @@ public class ShopItem : MonoBehaviour
 
         if (UIButton.current.name == "ItemSuuButton")
         {
-            Singleton<SeenSelectSysN>.Instance.SelectSeen(2);
+            Singleton<SeenSelectSysN>.Instance.SelectSeen((int)SeenSelectSysN.SEEN_DATA.SHOP_ITEMLIST);
         }
         else if (UIButton.current.name == "ItemTypeButton")
         {
-            Singleton<SeenSelectSysN>.Instance.SelectSeen(5);
+            Singleton<SeenSelectSysN>.Instance.SelectSeen((int)SeenSelectSysN.SEEN_DATA.SHOP_TYPELIST);
         }
         else if (UIButton.current.name == "BackButton")
         {
-            Singleton<SeenSelectSysN>.Instance.SelectSeen(0);
+            Singleton<SeenSelectSysN>.Instance.SelectSeen((int)SeenSelectSysN.SEEN_DATA.MAINPAGE);
         }
         else if (UIButton.current.name == "CoinButton")
         {
-            Singleton<SeenSelectSysN>.Instance.SelectSeen(4);
+            Singleton<SeenSelectSysN>.Instance.SelectSeen((int)SeenSelectSysN.SEEN_DATA.SHOP_BUY_COIN_LIST);
         }
         else if (UIButton.current.name == "MilitaryforcesButton")
         {
-            Singleton<SeenSelectSysN>.Instance.SelectSeen(14);
+            Singleton<SeenSelectSysN>.Instance.SelectSeen((int)SeenSelectSysN.SEEN_DATA.SHOP_MILITARY);
         }
 
     }

@@ -24,13 +24,13 @@ public class ShopItemList : MonoBehaviour
 
     //リストの作成
     private void SetList(){
-        int startList=playerData.dust-7+1;
+        int startList=playerData.dust-Singleton<GameDataManagerN>.Instance.DEFAULT_DUST+1;
         if(startList>13){startList=13;}
 
         for(int i=startList-1;i>=0;i--)
         {
             bool type=false;
-            if(i>=playerData.dust-7)
+            if(i>=playerData.dust-Singleton<GameDataManagerN>.Instance.DEFAULT_DUST)
             {
                 type=true;
             }
@@ -46,7 +46,7 @@ public class ShopItemList : MonoBehaviour
         Singleton<SoundMan>.Instance.PlaySE("OK",1);
 
         if(UIButton.current.name == "BackButton"){
-            Singleton<SeenSelectSysN>.Instance.SelectSeen(1);
+            Singleton<SeenSelectSysN>.Instance.SelectSeen((int)SeenSelectSysN.SEEN_DATA.SHOP_ITEM);
         }else{
             int btnID=int.Parse(UIButton.current.name);
             BuyNo=btnID;
@@ -58,10 +58,8 @@ public class ShopItemList : MonoBehaviour
                 data.TypeFlg = 0;
                 data.title = "購入";
                 data.text = yen+"コインで「書類の数"+suu+"個」を\n購入しますか？";
-                PopUP.CallOKButton overBtn = new PopUP.CallOKButton(CallOK);
-                data.Ok = overBtn;
-                PopUP.CallNGButton cancelBtn = new PopUP.CallNGButton(CallNG);
-                data.Ng = cancelBtn;
+                data.Ok = new PopUP.CallOKButton(CallOK);
+                data.Ng = new PopUP.CallNGButton(CallNG);
                 Singleton<GameDataManagerN>.Instance.SetData<PopUP.PopUPData>(data,GameDataManagerN.GAME_DATA_TAG.POPUPDATA);//データの通知
                 Singleton<DialogN>.Instance.SetDialogWindow("PopUP","PopUP_UI_Root","PopUP_Panel");
             }else{
@@ -69,8 +67,7 @@ public class ShopItemList : MonoBehaviour
                 data.TypeFlg = 1;
                 data.title = "コイン不足";
                 data.text = (yen-playerData.coin)+"枚コイン不足しています。";
-                PopUP.CallOKButton overBtn = new PopUP.CallOKButton(CallOK);
-                data.Ok = overBtn;
+                data.Ok = new PopUP.CallOKButton(CallOK);
                 data.Ng = null;
                 Singleton<GameDataManagerN>.Instance.SetData<PopUP.PopUPData>(data,GameDataManagerN.GAME_DATA_TAG.POPUPDATA);//データの通知
                 Singleton<DialogN>.Instance.SetDialogWindow("PopUP","PopUP_UI_Root","PopUP_Panel");
@@ -116,27 +113,26 @@ public class ShopItemList : MonoBehaviour
         obj.transform.parent = I_GridObj.transform;
         obj.transform.localPosition = new Vector3(0,0,0);
         obj.transform.localScale = new Vector3(1,1,1);
-        GameObject ShopItem_Buy = obj.transform.FindChild("BayButton").gameObject;
-        ShopItem_Buy.SetActive(true);
+        GameObject button = obj.transform.FindChild("BayButton").gameObject;
+        button.SetActive(true);
         obj.transform.FindChild("name_Label").GetComponent<UILabel>().text=name;
         obj.transform.FindChild("text_Label").GetComponent<UILabel>().text=text;
-        GameObject obj2 = obj.transform.FindChild("BayButton").gameObject;
 
         //ボタン登録
         EventDelegate newEventDelegate = new EventDelegate(this, "OnButton_Back");
-        obj2.GetComponent<UIButton>().onClick.Add(newEventDelegate);
+        button.GetComponent<UIButton>().onClick.Add(newEventDelegate);
 
         if(!type)
         {
-            obj2.GetComponent<UIButton>().isEnabled=false;
+            button.GetComponent<UIButton>().isEnabled=false;
         }else{
-            obj2.GetComponent<UIButton>().isEnabled=true;
+            button.GetComponent<UIButton>().isEnabled=true;
              obj.transform.FindChild("Limit01Sprite").gameObject.SetActive(false);
         }
-        obj2.name = ""+id;
-        obj2.transform.FindChild("BuyLabel").GetComponent<UILabel>().text=coin;
+        button.name = ""+id;
+        button.transform.FindChild("BuyLabel").GetComponent<UILabel>().text=coin;
 
-        UI2DSprite itemSprite2 = obj.transform.FindChild("Image2_2DSprite").GetComponent<UI2DSprite>();
-        itemSprite2.sprite2D =  Singleton<SpriteMan>.Instance.GetSprite(ShopTypeList.ItemPath, "icon_item_14_02",true);
+        UI2DSprite itemSprite = obj.transform.FindChild("Image2_2DSprite").GetComponent<UI2DSprite>();
+        itemSprite.sprite2D =  Singleton<SpriteMan>.Instance.GetSprite(ShopTypeList.ItemPath, "icon_item_14_02",true);
     }
 }

@@ -46,14 +46,13 @@ public class ShopMilitaryforces : MonoBehaviour {
 		// The back button and every buy button share this handler; buy buttons are told apart by
 		// their name, which SetListItem sets to the row index.
 		if(UIButton.current.name =="BackButton") {
-			Singleton<SeenSelectSysN>.Instance.SelectSeen(1);
+			Singleton<SeenSelectSysN>.Instance.SelectSeen((int)SeenSelectSysN.SEEN_DATA.SHOP_ITEM);
 		} else {
 			// Throws if a button other than BackButton has a non-numeric name.
 			int id = int.Parse(UIButton.current.name);
 			BuyNo = id;
 			
 			int sale = shop_mil_master.shop_mil_data [id].para02;
-			int mil = shop_mil_master.shop_mil_data [id].para01;
 			
 			//コインが足りている
 			if (playerData.coin >= sale) {
@@ -69,12 +68,10 @@ public class ShopMilitaryforces : MonoBehaviour {
 				data.text = "" + sale + "コインで「" + shop_mil_master.shop_mil_data[id].name + "」を\n購入しますか？";
 				
 				//OKボタン設定
-				PopUP.CallOKButton ok = new PopUP.CallOKButton (CallOK);
-				data.Ok = ok;
+				data.Ok = new PopUP.CallOKButton (CallOK);
 				
 				//NOボタン設定
-				PopUP.CallNGButton ng = new PopUP.CallNGButton (CallNG);
-				data.Ng = ng;
+				data.Ng = new PopUP.CallNGButton (CallNG);
 
 				//情報更新
 				Singleton<GameDataManagerN>.Instance.SetData<PopUP.PopUPData> (data, GameDataManagerN.GAME_DATA_TAG.POPUPDATA);
@@ -98,10 +95,9 @@ public class ShopMilitaryforces : MonoBehaviour {
 				data.text = "" + (sale - playerData.coin) + "枚コイン不足しています。";
 				
 				//OKボタン設定
-				PopUP.CallOKButton ok = new PopUP.CallOKButton (CallOK);
 				// The shortage popup also wires CallOK, so confirming it runs the purchase path
 				// with BuyNo set just above.
-				data.Ok = ok;
+				data.Ok = new PopUP.CallOKButton (CallOK);
 				data.Ng = null;
 
 				//情報更新
@@ -193,16 +189,15 @@ public class ShopMilitaryforces : MonoBehaviour {
 	
 	//リスト項目
 	void SetListItem (string name, string text, string coin, int id, bool type) {
-		GameObject NewPrefabObj;
-		NewPrefabObj = GameObject.Instantiate (I_PrefButton) as GameObject;
+		GameObject NewPrefabObj = GameObject.Instantiate (I_PrefButton) as GameObject;
 		
 		NewPrefabObj.SetActive (true);
 		NewPrefabObj.transform.parent = I_GridObj.transform;
 		NewPrefabObj.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
 		NewPrefabObj.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 		
-		GameObject obj1 = NewPrefabObj.transform.FindChild ("BayButton").gameObject;
-		obj1.SetActive (true);
+		GameObject obj = NewPrefabObj.transform.FindChild ("BayButton").gameObject;
+		obj.SetActive (true);
 		
 		//名前
 		NewPrefabObj.transform.FindChild ("name_Label").GetComponent<UILabel>().text = name;
@@ -210,9 +205,8 @@ public class ShopMilitaryforces : MonoBehaviour {
 		NewPrefabObj.transform.FindChild ("text_Label").GetComponent<UILabel>().text = text;
 		
 		//買ったときのイベント
-		GameObject obj = NewPrefabObj.transform.FindChild ("BayButton").gameObject;
-		EventDelegate input2 = new EventDelegate (this, "OnButton_Back"); 
-		obj.GetComponent<UIButton>().onClick.Add(input2);
+		EventDelegate clickEvent = new EventDelegate (this, "OnButton_Back"); 
+		obj.GetComponent<UIButton>().onClick.Add(clickEvent);
 		
 		if (type == false) {
 			obj.GetComponent<UIButton>().isEnabled = false;

@@ -67,7 +67,7 @@ public class ShopTypeList : MonoBehaviour {
 		Singleton<SoundMan>.Instance.PlaySE ("OK", 1.0f);
 
 		if(UIButton.current.name =="BackButton") {
-			Singleton<SeenSelectSysN>.Instance.SelectSeen(1);
+			Singleton<SeenSelectSysN>.Instance.SelectSeen((int)SeenSelectSysN.SEEN_DATA.SHOP_ITEM);
 		} else {
 			int id = int.Parse(UIButton.current.name);
 			// BuyNo holds the item_data index that CallOK charges for.
@@ -89,12 +89,10 @@ public class ShopTypeList : MonoBehaviour {
 				data.text = "" + sale + "コインで" + itemdata.item_data[id].name + "を\n購入しますか？";
 
 				//OKボタン設定
-				PopUP.CallOKButton ok = new PopUP.CallOKButton (CallOK);
-				data.Ok = ok;
+				data.Ok = new PopUP.CallOKButton (CallOK);
 				
 				//NOボタン設定
-				PopUP.CallNGButton ng = new PopUP.CallNGButton (CallNG);
-				data.Ng = ng;
+				data.Ng = new PopUP.CallNGButton (CallNG);
 				
 				//情報更新
 				Singleton<GameDataManagerN>.Instance.SetData<PopUP.PopUPData> (data, GameDataManagerN.GAME_DATA_TAG.POPUPDATA);
@@ -118,10 +116,9 @@ public class ShopTypeList : MonoBehaviour {
 				data.text = "" + (sale - playerData.coin) + "枚コイン不足しています。";
 				
 				//OKボタン設定
-				PopUP.CallOKButton ok = new PopUP.CallOKButton (CallOK);
 				// The shortage popup wires CallOK too, so its OK button runs the purchase for
 				// BuyNo.
-				data.Ok = ok;
+				data.Ok = new PopUP.CallOKButton (CallOK);
 				data.Ng = null;
 				
 				//情報更新
@@ -177,16 +174,15 @@ public class ShopTypeList : MonoBehaviour {
 	
 	//リスト項目
 	void SetListItem (string name, string text, string coin, int id, bool type) {
-		GameObject NewPrefabObj;
-		NewPrefabObj = GameObject.Instantiate (I_PrefButton) as GameObject;
+		GameObject NewPrefabObj = GameObject.Instantiate (I_PrefButton) as GameObject;
 		
 		NewPrefabObj.SetActive (true);
 		NewPrefabObj.transform.parent = I_GridObj.transform;
 		NewPrefabObj.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
 		NewPrefabObj.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 		
-		GameObject obj1 = NewPrefabObj.transform.FindChild ("BayButton").gameObject;
-		obj1.SetActive (true);
+		GameObject obj = NewPrefabObj.transform.FindChild ("BayButton").gameObject;
+		obj.SetActive (true);
 		
 		//アイテム名
 		NewPrefabObj.transform.FindChild ("name_Label").GetComponent<UILabel>().text = name;
@@ -194,9 +190,8 @@ public class ShopTypeList : MonoBehaviour {
 		NewPrefabObj.transform.FindChild ("text_Label").GetComponent<UILabel>().text = text;
 		
 		//買ったときのイベント
-		GameObject obj = NewPrefabObj.transform.FindChild ("BayButton").gameObject;
-		EventDelegate input2 = new EventDelegate (this, "OnButton_Back"); 
-		obj.GetComponent<UIButton>().onClick.Add(input2);
+		EventDelegate clickEvent = new EventDelegate (this, "OnButton_Back"); 
+		obj.GetComponent<UIButton>().onClick.Add(clickEvent);
 		
 		// Owned items keep the Limit01Sprite marker visible and a disabled buy button; buyable
 		// items hide the marker.
@@ -220,23 +215,18 @@ public class ShopTypeList : MonoBehaviour {
 
 	Sprite GetItemSprite(int _id) {
 		
-		int pot = _id;
 		string itemName = "icon_";
 		
-		int itemSpriteCount = Item.itemDetails [pot].ItemSpriteCount;
+		int itemSpriteCount = Item.itemDetails [_id].ItemSpriteCount;
 		
 		//アイコン画像がランダムの場合処理まとめる
 		if (itemSpriteCount == 0) {
-			itemName += Item.itemDetails [pot].ItemNameList;
+			itemName += Item.itemDetails [_id].ItemNameList;
 		} else {
 			int numberRand = UnityEngine.Random.Range (0, itemSpriteCount) + 1;
-			itemName += Item.itemDetails [pot].ItemNameList.Replace ("_01", "_0" + numberRand);
+			itemName += Item.itemDetails [_id].ItemNameList.Replace ("_01", "_0" + numberRand);
 		}
 		
-		Sprite itemSprite;
-		
-		itemSprite = Singleton<SpriteMan>.Instance.GetSprite (ItemPath, itemName, true);
-
-		return itemSprite;
+		return Singleton<SpriteMan>.Instance.GetSprite (ItemPath, itemName, true);
 	}
 }
